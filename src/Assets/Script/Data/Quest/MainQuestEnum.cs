@@ -1,0 +1,6 @@
+public class MainQuestEnum  
+{
+	public const int StartQuest = 0;
+	public const int ProceedQuest = 1;
+	public const int OverQuest = 2;	
+}

@@ -1,0 +1,4 @@
+public class UnSpawned
+{
+	public int num;
+}

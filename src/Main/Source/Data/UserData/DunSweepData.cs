@@ -1,0 +1,10 @@
+public class DunSweepData
+{
+    public int leftTimes;
+    public double recoverTime;
+    public int buyTimeLeft;
+
+    public DunSweepData()
+    { 
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ActivitySelectItemColorBoard : MonoBehaviour {
+
+	public Color activeColor;
+	public Color unactiveColor;
+
+}
