@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Garvobex.Utils;
 using System;
 using System.Linq;
 
@@ -356,14 +355,14 @@ public class PlayerData
         if (heroConfig.main_weapon != 0)
         {
             WeaponData weaponData = new WeaponData(heroConfig.main_weapon, 0, heroConfig.main_weapon, 0);
-            data.setEquip(GunType.Main, weaponData);
+            data.setEquip((int)GunType.Main, weaponData);
         }
 
         //副武器
         if (heroConfig.assist_weapon != 0)
         {
             WeaponData weaponData = new WeaponData(heroConfig.assist_weapon, 0, heroConfig.assist_weapon, 0);
-            data.setEquip(GunType.Assist, weaponData);
+            data.setEquip((int)GunType.Assist, weaponData);
         }
         _heros.Add(data);
         _role.calHeroActive(_heros);
@@ -445,7 +444,7 @@ public class PlayerData
         }
     }
 
-    public List<HeroData> getHerosByType(int type)
+    public List<HeroData> getHerosByType(int type = -1)
     {
         List<HeroData> heros = new List<HeroData>();
         foreach (HeroData data in _heros)
@@ -646,8 +645,8 @@ public class PlayerData
     {
         foreach (HeroData data in _heros)
         {
-            if (data.getEquipID(GunType.Main) == weaponID
-                || data.getEquipID(GunType.Assist) == weaponID)
+            if (data.getEquipID((int)GunType.Main) == weaponID
+                || data.getEquipID((int)GunType.Assist) == weaponID)
             {
                 return data;
             }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PKEditor;
 using System.Collections.Generic;
 
 public class PKBornPostionController  {

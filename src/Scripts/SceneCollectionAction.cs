@@ -98,7 +98,7 @@ public class SceneCollectionAction : MonoBehaviour {
 		if (_config != null && ha != null) {
 			// buff 直接添加
 			if (_config.buff != 0) {
-				ha.addbuff(_config.buff, ha.id, ha.attack,ha.lv);			
+				ha.addbuff(_config.buff, ha.id, ha.attack,ha.lv, ha, 1);			
 			}
 			// 恢复 - 固定值
 			if (_config.hpAddType == 1) {

@@ -68,7 +68,7 @@ public class GuidHand
                 _shields3[i].gameObject.SetActive(false);
             }
             _shield0Pos = _shields[0].position;
-            UISortManager.instance.addPanelToLayer(_guidObj.GetComponent<UIPanel>(),UISortManager.LayerType.Top);
+            UISortManager.instance.addPanelToLayer(_guidObj.GetComponent<UIPanel>(),UISortManager.LayerUITop);
         }
     }
 

@@ -486,7 +486,7 @@ public class TeamDungeonController
                 {
                     return;
                 }
-                heroAction.do_hurt(hp);
+                heroAction.do_hurt(hp, false, null);
                 DungeonSceneMan.instance.fightUI.updateHeroHP();
             }
         }

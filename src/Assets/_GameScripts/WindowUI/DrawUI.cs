@@ -131,7 +131,7 @@ public class DrawUI : WindowBase
         {
             _config = cf;
             //根据奖池内容显示掉落物品
-            AwardsIcon.updateIconAll(cf.reward, _gIcon, _gName);
+            AwardsIcon.updateIconAll(cf.reward, _gIcon, _gName, null);
             _dCost2.text = _config.cost2[0][2].ToString();
             updateFreeCost();
             if (_downBtnTips && _buyBtn1Tips)

@@ -667,7 +667,7 @@ public class ChatUI : WindowBase
 		if (team.isPassword == 1)
 		{
 			UIUtil.canOpenUI(1);
-			UIManager.instance.loadWindow("pre_ui_team_psd", team, null, null, is_none_close: true, is_bg_clickable: true);
+			UIManager.instance.loadWindow("pre_ui_team_psd", team, null, null, true, true);
 		}
 		else
 		{

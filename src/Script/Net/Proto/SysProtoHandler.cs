@@ -192,8 +192,8 @@ public class SysProtoHandler
           {
                uint skillID = Convert.ToUInt32(skills[i]["skill_id"]);
                int skillID_i = Convert.ToInt32(skills[i]["skill_id"]);
-               int lv = Convert.ToInt32(skills[i]["skill_lv"]);
-               RoleSkill skill = skillID == 0 ? null : new RoleSkill(skillID_i, lv);
+               int skillLv = Convert.ToInt32(skills[i]["skill_lv"]);
+               RoleSkill skill = skillID == 0 ? null : new RoleSkill(skillID_i, skillLv);
                if (skill != null)
                {
                     userdata.skillList.Add(skill);

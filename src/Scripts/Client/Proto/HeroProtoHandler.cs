@@ -169,5 +169,22 @@ public partial class HeroProtoHandler {
         GainItemManager.instance.addMes(gh);
         MvcEventDispatcher.instance.dispatch(new EventSimpleParam("hero_data_add", data));
     }
+
+    //角色可用的被动技能：各英雄按军衔解锁的被动技能
+    public static void callRolePSkill()
+    {
+        PlayerRoleData role = GameData.instance.myPlayer.role;
+        role.skillPassiveList.Clear();
+        foreach (HeroData hero in GameData.instance.myPlayer.getAllHeros())
+        {
+            foreach (int id in hero.curPSkill)
+            {
+                if (role.getPSkill(id) == null)
+                {
+                    role.skillPassiveList.Add(GameData.instance.configData.getPassiveSkill(id));
+                }
+            }
+        }
+    }
 	
 }

@@ -100,6 +100,15 @@ public class ToolTipManager
         NGUITools.SetActive(lvUpTip, false);
     }
 
+    //在世界坐标处播放升级提示
+    public void playLvUpTip(Vector3 worldPos, string mes)
+    {
+        Vector2 screenPos = MainMapControl.instance.mainCamera.camera.WorldToScreenPoint(worldPos);
+        lvUpTip.transform.localPosition = NGUIMath.ScreenToParentPixels(screenPos, lvUpTip.transform);
+        lvUpTip.transform.Find("mes").GetComponent<UILabel>().text = mes;
+        TransformUtil.replayTweenThenUnActive(lvUpTip);
+    }
+
     public void showNormalMes(string mesStr)
     {
         _normalTipStr.Add(mesStr);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.Script.ActionClass;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -587,7 +586,7 @@ public class MonAction : ActionBase
 
                 if ( _fightNum != null )
                 {
-                    _fightNum.playStr((isCrit ? "bao" : string.Empty) + hurt, transform.position + Vector3.up, isCrit ? FightNumManager.Type.heroone_crit:FightNumManager.Type.heroone_num);
+                    _fightNum.playStr((isCrit ? "bao" : string.Empty) + hurt, transform.position + Vector3.up, isCrit ? FightNumManager.Type.EnemyCritHit:FightNumManager.Type.EnemyHit);
                 }
 
                 return;
@@ -640,7 +639,7 @@ public class MonAction : ActionBase
 
             if ( _fightNum != null )
             {
-                _fightNum.playStr((isCrit ? "bao" : string.Empty) + hurt, transform.position + Vector3.up, isCrit ? FightNumManager.Type.heroone_crit:FightNumManager.Type.heroone_num);
+                _fightNum.playStr((isCrit ? "bao" : string.Empty) + hurt, transform.position + Vector3.up, isCrit ? FightNumManager.Type.EnemyCritHit:FightNumManager.Type.EnemyHit);
                 _fightNum.addHit();
             }
 
@@ -670,7 +669,7 @@ public class MonAction : ActionBase
             setDieImmediately(0.25f);
         }
 
-        if ( DungeonSceneMan.instance.curType == DungeonType.DEFEND )
+        if ( DungeonSceneMan.instance.curType == (int)DungeonType.DEFEND )
         {
             DefDungeonController.instance.addMonDmg( _id, hurt, _hp <= 1 );
         }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SimpleFramework;
 
 public class JJCProtoHandler
 {

@@ -1,4 +1,3 @@
-using SimpleFramework;
 
 public class MailProtoHandler
 {

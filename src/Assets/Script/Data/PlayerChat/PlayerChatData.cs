@@ -13,6 +13,7 @@ public class PlayerChatData
 	protected string _targetName;
 	
 	public DynamicObj _infos;//用于记录进化的战力提升参数
+	public enum CHAT_TYPE { WORD = 0, SYSTEM_SEND_TEAM = 10 }//0 世界，10 组队邀请（同ChatRecord.chatFormat）
 	public PlayerChatData ()
 	{
 	} 
@@ -24,7 +25,7 @@ public class PlayerChatData
 	}
 
 
-	public PlayerChatData (int type, int uid, int face, string name, int lv, int time, string content, int baseType)
+	public PlayerChatData (int type, int uid, int face, string name, int lv, int time, string content, int baseType = 0)
 	{
 		_type = type;
 		_uid = uid;

@@ -37,7 +37,7 @@ public class HeroData : ICloneable
 	private int _monAtt;
 	private int _monDef;
 	
-	public HeroData (int id, int level, int starLv, int configID, int luckValue, int exp, int starExp, int fightIdx)
+	public HeroData (int id, int level, int starLv, int configID, int luckValue = 0, int exp = 0, int starExp = 0, int fightIdx = -1)
 	{
 		_id = id;
 		_level = level;

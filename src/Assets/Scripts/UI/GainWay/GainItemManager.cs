@@ -3,7 +3,6 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using SimpleDelegate;
-using EventBus;
 
 public class GainItemManager : EventDispatcher
 {
@@ -40,6 +39,8 @@ public class GainItemManager : EventDispatcher
 	public const int MODE_SAVE_MES_NOT_SHOW = 1;//只保存不显示
 	public const int MODE_SHOW_MES = 2;//显示货物获得UI
 	public const int MODE_DISABLE = 3;//禁用
+	public const int DAILY_TASK_REWORD = MODE_DISABLE;//领任务奖励，奖励由goods_tips显示
+	public const int DAILY_VITALITY_REWORD = MODE_SHOW_MES;//关闭活跃度界面，恢复显示
 
 	private static GainItemManager _instance;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Cross;
 
 [System.Serializable]
 public class CreateTeamUI : WindowBase

@@ -31,7 +31,7 @@ public class WeaponData
     /// <param name="strengLv">强化等级</param>
     /// <param name="configID">配置ID</param>
     /// <param name="starExp">星级经验</param>
-    public WeaponData(int serverID, int strengLv, int configID, int starExp)
+    public WeaponData(int serverID, int strengLv, int configID, int starExp = 0)
     {
         this._serverID = serverID;
         this._strengthenLevel = strengLv;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ccU3DEngine;
 using System;
 using System.Collections.Generic;
 
@@ -978,6 +977,7 @@ public class RoleEquip
 }
 
 
+#if DUPLICATE_COPIES // WingImprintData, WingData and FunnelData are built from src_new/Data/WingData.cs and UserData/FunnelData.cs
 public class WingImprintData
 {
     public int attrValue;
@@ -1054,6 +1054,7 @@ public class FunnelData
         this.exp = exp;
     }
 }
+#endif
 
 /// <summary>
 /// 玩家商城数据

@@ -32,6 +32,7 @@ public class WeaponConfig
     public string effectDesc;       //描述
     public int hitBackRate;     //击退概率
     public float hitBackSpeed;          //击退速度
+    public enum WHT { LINE = 1, CUT, EXPOSE }//命中类型：直线、切割、爆炸（值按bulletAction判断的顺序）
 
 
     public static WeaponConfig instance(string str)

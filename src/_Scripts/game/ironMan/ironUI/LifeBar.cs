@@ -70,6 +70,19 @@ public class LifeBar
 		_sectorLeft = sectorNum;
 	}
 
+	//开始时场上已有的boss
+	public void searchForBoss()
+	{
+		foreach (MonAction mon in DungeonSceneMan.instance.teams[DungeonSceneMan.instance.enemyTeamID].mons)
+		{
+			if (mon.isBoss && mon.hp > 0)
+			{
+				showBossTip(mon);
+				return;
+			}
+		}
+	}
+
 	public void update()
 	{
 		if (!_isShowing || !_tranform.gameObject.activeSelf || !(_boss != null))

@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.game.module;
 using System;
 
 public class DefResultUI : WindowBase

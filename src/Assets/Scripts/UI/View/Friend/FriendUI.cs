@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using EventBus;
 
 /// <summary>
 /// 好友界面

@@ -13,7 +13,7 @@ public class DynamicObj : Hashtable {
 		}
 	}
 	
-	public DynamicObj(object[] kvs) {
+	public DynamicObj(params object[] kvs) {
 		for (int i = 1; i < kvs.Length; i += 2) {
 			this[kvs[i - 1]] = kvs[i];
 		}

@@ -285,7 +285,7 @@ public class NetManager
 		sendProtoParamsByLoading(protoID, true, objs);
 	}
 	
-	public void sendProtoParamsByLoading(uint protoID, bool showLoading, params object[] objs)
+	public void sendProtoParamsByLoading(uint protoID, bool isLoading, params object[] objs)
 	{
 		DynamicObj obj = new DynamicObj();
 		ProtoStructArr.PPA[] pas = ProtoStructArr.getProtoStruct(protoID);
@@ -307,7 +307,7 @@ public class NetManager
 		{
 			obj[pas[i].name] = objs[i];
 		}
-		this.sendProto(protoID, obj, showLoading);
+		this.sendProto(protoID, obj, isLoading);
 	}
 	public DynamicObj createProtoObj(uint protoID, IList objs)
 	{

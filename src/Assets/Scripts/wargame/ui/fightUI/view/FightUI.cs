@@ -192,7 +192,7 @@ public partial class FightUI : MonoBehaviour {
 	
 	private void OnEnable(){
 		_lifeBar.sectorNum = DungeonSceneMan.instance.dungeonControl.isInIronMode ? DungeonSceneMan.instance.dungeonControl.ironDungeonController.getLifeBarSection() : 1;
-		if (DungeonSceneMan.instance.curType != DungeonType.TYPE_STRIKE) {
+		if (DungeonSceneMan.instance.curType != (int)DungeonType.TYPE_STRIKE) {
 			_lifeBar.start();
 		}
 		_lifeBar.setShowScore(DungeonSceneMan.instance.dungeonControl.isInIronMode);
@@ -249,12 +249,12 @@ public partial class FightUI : MonoBehaviour {
 			
 			RotationManager.updateJoyStick();
 			
-			if ( DungeonSceneMan.instance.curType != DungeonType.TYPE_PVP ) {
+			if ( DungeonSceneMan.instance.curType != (int)DungeonType.TYPE_PVP ) {
 				this.updateCD();
 				_lifeBar.update();
 			}
 			
-			if ( DungeonSceneMan.instance.curType == DungeonType.TYPE_PVP || DungeonSceneMan.instance.curType == DungeonType.TYPE_CHAOS ) {
+			if ( DungeonSceneMan.instance.curType == (int)DungeonType.TYPE_PVP || DungeonSceneMan.instance.curType == (int)DungeonType.TYPE_CHAOS ) {
 				int totalSecond = Mathf.RoundToInt( DungeonSceneMan.instance.totalTime );
 				if ( DungeonSceneMan.instance.pkType == 1 ) {
 					CommonConfig cfg = GameData.instance.configData.getCommonConfig( 5 );
@@ -290,10 +290,10 @@ public partial class FightUI : MonoBehaviour {
 	}
 	
 	public void initByModle() {
-		bool isPVP = DungeonSceneMan.instance.curType == DungeonType.TYPE_PVP;
+		bool isPVP = DungeonSceneMan.instance.curType == (int)DungeonType.TYPE_PVP;
 		
 		_moneyFlyObj.gameObject.SetActive( false );
-		_strikeReward.gameObject.SetActive( DungeonSceneMan.instance.curType == DungeonType.TYPE_STRIKE );
+		_strikeReward.gameObject.SetActive( DungeonSceneMan.instance.curType == (int)DungeonType.TYPE_STRIKE );
 		this.transform.Find( "bottom" ).gameObject.SetActive( !isPVP );
 		this.transform.Find( "dirJoyStick" ).gameObject.SetActive( !isPVP );
 		this.transform.Find( "shootJoyStick" ).gameObject.SetActive( !isPVP );
@@ -301,7 +301,7 @@ public partial class FightUI : MonoBehaviour {
 		this.transform.Find( "rightBottom" ).gameObject.SetActive( !isPVP );
 		this.transform.Find( "rightTop" ).gameObject.SetActive( !isPVP );
 		this.transform.Find( "top" ).gameObject.SetActive( !isPVP );
-		this.transform.Find( "pvp" ).gameObject.SetActive( isPVP || DungeonSceneMan.instance.curType == DungeonType.TYPE_CHAOS );
+		this.transform.Find( "pvp" ).gameObject.SetActive( isPVP || DungeonSceneMan.instance.curType == (int)DungeonType.TYPE_CHAOS );
 		
 		
 		_fightPart.text = string.Empty;
@@ -310,14 +310,14 @@ public partial class FightUI : MonoBehaviour {
 		_xueClip.volume = SoundController.instance.UIvolum;
 		_xueClip.enabled = SoundController.instance.UIvolum > 0.01f;
 		
-		_templeTimeObj.SetActive( DungeonType.TYPE_STRIKE == DungeonSceneMan.instance.curType );
-		_spObj.gameObject.SetActive( false == ( DungeonType.TYPE_STRIKE == DungeonSceneMan.instance.curType ) );
-		_pInfosObj.gameObject.SetActive( false == ( DungeonType.TYPE_STRIKE == DungeonSceneMan.instance.curType ) );
-		_templeTime.gameObject.SetActive( false == ( DungeonType.TYPE_STRIKE == DungeonSceneMan.instance.curType ) );
+		_templeTimeObj.SetActive( (int)DungeonType.TYPE_STRIKE == DungeonSceneMan.instance.curType );
+		_spObj.gameObject.SetActive( false == ( (int)DungeonType.TYPE_STRIKE == DungeonSceneMan.instance.curType ) );
+		_pInfosObj.gameObject.SetActive( false == ( (int)DungeonType.TYPE_STRIKE == DungeonSceneMan.instance.curType ) );
+		_templeTime.gameObject.SetActive( false == ( (int)DungeonType.TYPE_STRIKE == DungeonSceneMan.instance.curType ) );
 		_shuijingbar.value = 1;
-		_defBarObj.SetActive( DungeonType.TYPE_GROUP == DungeonSceneMan.instance.curType );
+		_defBarObj.SetActive( (int)DungeonType.TYPE_GROUP == DungeonSceneMan.instance.curType );
 		
-		_moneyCollectNum.gameObject.SetActive ( DungeonSceneMan.instance.curType == DungeonType.TYPE_GOLD );
+		_moneyCollectNum.gameObject.SetActive ( DungeonSceneMan.instance.curType == (int)DungeonType.TYPE_GOLD );
 		
 		for( int i = 0, count = _heros.Count; i < count; ++i ) {
 			_heros[i].transform.gameObject.SetActive( false );
@@ -342,12 +342,12 @@ public partial class FightUI : MonoBehaviour {
 		_pvpBar0.value = 1;
 		_pvpBar1.value = 1;
         switch (DungeonSceneMan.instance.curType) {
-            case DungeonType.TYPE_PVP:
-            case DungeonType.TYPE_CHAOS: {
+            case (int)DungeonType.TYPE_PVP:
+            case (int)DungeonType.TYPE_CHAOS: {
                     break;
                 }
             default: {
-                    if (DungeonSceneMan.instance.curType == DungeonType.TYPE_GROUP)
+                    if (DungeonSceneMan.instance.curType == (int)DungeonType.TYPE_GROUP)
                     {
                         _pauseBtn.gameObject.SetActive(true);
                     }
@@ -356,18 +356,18 @@ public partial class FightUI : MonoBehaviour {
                         _remainTime.gameObject.SetActive(true);
                         if (DungeonSceneMan.instance.curDungeon != null)
                         {
-                            _pauseBtn.gameObject.SetActive(DungeonSceneMan.instance.curType == DungeonType.TYPE_NORMAL && DungeonSceneMan.instance.curDungeon.id != 1 || DungeonSceneMan.instance.curType == DungeonType.TYPE_GROUP);
+                            _pauseBtn.gameObject.SetActive(DungeonSceneMan.instance.curType == (int)DungeonType.TYPE_NORMAL && DungeonSceneMan.instance.curDungeon.id != 1 || DungeonSceneMan.instance.curType == (int)DungeonType.TYPE_GROUP);
                         }
-                        NGUITools.SetActive(_remainTime.gameObject, DungeonSceneMan.instance.curType == DungeonType.TYPE_NORMAL || DungeonSceneMan.instance.curType == DungeonType.TYPE_GOLD);
+                        NGUITools.SetActive(_remainTime.gameObject, DungeonSceneMan.instance.curType == (int)DungeonType.TYPE_NORMAL || DungeonSceneMan.instance.curType == (int)DungeonType.TYPE_GOLD);
                     }
                     break;
                 }
         }
         
 		
-		_activityTarget.gameObject.SetActive( DungeonSceneMan.instance.dungeonControl.isInIronMode || DungeonSceneMan.instance.dungeonControl.isInTreasureBoxMode  || DungeonSceneMan.instance.curType == DungeonType.TYPE_STRIKE );
+		_activityTarget.gameObject.SetActive( DungeonSceneMan.instance.dungeonControl.isInIronMode || DungeonSceneMan.instance.dungeonControl.isInTreasureBoxMode  || DungeonSceneMan.instance.curType == (int)DungeonType.TYPE_STRIKE );
 		float offsetY = DungeonSceneMan.instance.dungeonControl.isInTreasureBoxMode ? -75 : -100;
-		if ( DungeonSceneMan.instance.curType == DungeonType.TYPE_STRIKE ) {
+		if ( DungeonSceneMan.instance.curType == (int)DungeonType.TYPE_STRIKE ) {
 			offsetY = -75;
 			_pauseBtn.gameObject.SetActive( true );
 		}
@@ -408,20 +408,20 @@ public partial class FightUI : MonoBehaviour {
 	}
 	
 	public void updateDungeonName(){
-		if ( DungeonSceneMan.instance.curType == DungeonType.TYPE_NORMAL ) {
+		if ( DungeonSceneMan.instance.curType == (int)DungeonType.TYPE_NORMAL ) {
 			if ( DungeonSceneMan.instance.curDungeon == null ) {
 				_fightPart.text = string.Empty;
                 return;
 			}
 			_fightName.text = DungeonSceneMan.instance.curDungeon.dName;
 			_fightPart.text = ( DungeonSceneMan.instance.dungeonControl.currentMapIndex + 1 ) + "/" + ( DungeonSceneMan.instance.dungeonControl.maxMapIndex + 1 );
-		} else if ( DungeonSceneMan.instance.curType == DungeonType.TYPE_STRIKE ) {
+		} else if ( DungeonSceneMan.instance.curType == (int)DungeonType.TYPE_STRIKE ) {
 			_fightPart.text = string.Empty;
 		}
 	}
 	
 	public void updateHeroHP(){
-		if ( DungeonSceneMan.instance.curType == DungeonType.TYPE_GROUP ) {
+		if ( DungeonSceneMan.instance.curType == (int)DungeonType.TYPE_GROUP ) {
 			for( int i = 0, count = _heros.Count; i < count; ++i ) {
 				HeroState hs = _heros[i];
 				if ( NGUITools.GetActive( hs.transform.gameObject ) ) {
@@ -433,13 +433,13 @@ public partial class FightUI : MonoBehaviour {
 					}
 				}
 			}
-		} else if ( DungeonSceneMan.instance.curType == DungeonType.TYPE_PVP ) {
+		} else if ( DungeonSceneMan.instance.curType == (int)DungeonType.TYPE_PVP ) {
 			this._pvpBar0.value = DungeonSceneMan.instance.getPvPHpProgress( DungeonTeamType.OTHER );
 			this._pvpBar1.value = DungeonSceneMan.instance.getPvPHpProgress( DungeonTeamType.ME );
-		} else if( DungeonSceneMan.instance.curType == DungeonType.TYPE_CHAOS ){
+		} else if( DungeonSceneMan.instance.curType == (int)DungeonType.TYPE_CHAOS ){
 			this._pvpBar0.value = PvPTimeController.instance.getHpFactor( 0 );
 			this._pvpBar1.value = PvPTimeController.instance.getHpFactor( 1 );
-		} else if ( DungeonSceneMan.instance.curType == DungeonType.TYPE_WORLD ) {
+		} else if ( DungeonSceneMan.instance.curType == (int)DungeonType.TYPE_WORLD ) {
 		} else {
             for (int i = 0, count = _heros.Count; i < count; ++i)
             {
@@ -481,7 +481,7 @@ public partial class FightUI : MonoBehaviour {
 	}
 	
 	private void initHeros() {
-		if ( DungeonSceneMan.instance.curType == DungeonType.TYPE_GROUP ){
+		if ( DungeonSceneMan.instance.curType == (int)DungeonType.TYPE_GROUP ){
 			for( int i = 0; i < _heros.Count; ++i ) {
 				this._heros[i].transform.gameObject.SetActive( false );
 			}
@@ -644,11 +644,11 @@ public partial class FightUI : MonoBehaviour {
 			}
 			DungeonSceneMan.instance.curHeroAction.readyCastSkill( icon.idx );
 			icon.setCurCD( icon.totalCD );
-			if ( DungeonSceneMan.instance.curType == DungeonType.TYPE_GROUP ) {
+			if ( DungeonSceneMan.instance.curType == (int)DungeonType.TYPE_GROUP ) {
 				NetManager.instance.sendProtoParamsByLoading( 1062u, false, icon.data.id );
-			} else if ( DungeonSceneMan.instance.curType == DungeonType.TYPE_CHAOS ){
+			} else if ( DungeonSceneMan.instance.curType == (int)DungeonType.TYPE_CHAOS ){
 				NetManager.instance.sendProtoParamsByLoading( 1157u, false, icon.data.id );
-			} else if ( DungeonSceneMan.instance.curType == DungeonType.TYPE_DOUBLE ) {
+			} else if ( DungeonSceneMan.instance.curType == (int)DungeonType.TYPE_DOUBLE ) {
 				NetManager.instance.sendProtoParamsByLoading( 1412u, false, icon.data.id );
 			}
 		}
@@ -656,7 +656,7 @@ public partial class FightUI : MonoBehaviour {
 	
 	private void btnHandler(){
 		if ( UIButton.current == _pauseBtn ) {
-			if ( DungeonSceneMan.instance.curType == DungeonType.TYPE_GROUP ) {
+			if ( DungeonSceneMan.instance.curType == (int)DungeonType.TYPE_GROUP ) {
 				MessageBoxManager.instance.addMes("中途退出组队副本将不获得奖励，确定退出吗？", defClick, null, new int[]{0,1} );
             } else {
 				NGUITools.SetActive( _pausePanel,true );

@@ -424,7 +424,7 @@ public class QuestIcon {
         set { _menuName = value; }
     }
 
-    public void UpdateQuestByData(PlayerDailyTaskData task) {
+    public void UpdateQuestByData(PlayerDailyTaskData task = null) {
         taskData = task;
         qTransform.gameObject.SetActive(task != null);
         mainType = 0;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using POCOProtocol;
 using System.Collections;
 using System.Collections.Generic;
 

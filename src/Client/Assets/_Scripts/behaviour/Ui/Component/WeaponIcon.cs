@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using POCOProtocol;
 
 public class WeaponIcon
 {

@@ -1,0 +1,5 @@
+//对象池回收时重置
+public interface IRset
+{
+    void reset();
+}

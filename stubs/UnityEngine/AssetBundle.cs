@@ -1,0 +1,92 @@
+// Stand-in for the Unity engine (UnityEngine): AssetBundle and its requests, read from the bundle's plain form.
+// Plain form of a bundle: a UTF-8 text file, one asset per line:
+//   NAME: Comp1 Comp2 ...   a prefab: a GameObject asset NAME with these components on its root, each a type name
+//                           looked up over all loaded assemblies (game classes in Game, NGUI ones in NGUI)
+//   NAME: @text PATH        a TextAsset whose text/bytes are the file PATH, relative to Application.streamingAssetsPath
+// Blank lines and lines starting with # are skipped; the first asset is mainAsset. The engine fills in the rest of a
+// prefab as a blank placeholder would (see GameObject.cs). Requests are done as soon as they are made.
+using System;
+using System.Collections.Generic;
+using System.IO;
+namespace UnityEngine
+{
+    public class AssetBundle : Object
+    {
+        readonly List<string> _names = new List<string>();
+        readonly Dictionary<string, string> _lines = new Dictionary<string, string>();
+        readonly Dictionary<string, Object> _loaded = new Dictionary<string, Object>();
+
+        internal AssetBundle(byte[] plain)
+        {
+            foreach (string raw in TextAsset.Utf8(plain).Split('\n'))
+            {
+                string line = raw.Trim();
+                int colon = line.IndexOf(':');
+                if (line.Length == 0 || line[0] == '#' || colon < 0) continue;
+                string name = line.Substring(0, colon).Trim();
+                _names.Add(name);
+                _lines[name] = line.Substring(colon + 1).Trim();
+            }
+        }
+
+        public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) { return new AssetBundleCreateRequest(new AssetBundle(binary)); }
+
+        public Object mainAsset { get { return _names.Count > 0 ? Load(_names[0]) : null; } }
+        public bool Contains(string name) { return _lines.ContainsKey(name); }
+        public Object Load(string name) { return Load(name, typeof(Object)); }
+        public Object Load(string name, Type type)
+        {
+            Object asset;
+            if (!_loaded.TryGetValue(name, out asset) && _lines.ContainsKey(name)) _loaded[name] = asset = Make(name, _lines[name]);
+            return (object)asset != null && type.IsInstanceOfType(asset) ? asset : null;
+        }
+        public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest(Load(name, type)); }
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            if (unloadAllLoadedObjects) foreach (Object o in _loaded.Values) DestroyImmediate(o);
+            _loaded.Clear();
+            _lines.Clear();
+            _names.Clear();
+        }
+
+        // an asset from its plain line: a TextAsset or a prefab
+        internal static Object Make(string name, string line)
+        {
+            if (line.StartsWith("@text"))
+            {
+                string path = Path.Combine(Application.streamingAssetsPath, line.Substring(5).Trim());
+                return new TextAsset(name, File.ReadAllBytes(path));
+            }
+            GameObject prefab = GameObject.CreateAsset(name);
+            foreach (string typeName in line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))
+            {
+                Type t = FindType(typeName);
+                if (t != null) prefab.AddComponent(t);
+                else Debug.LogWarning("asset " + name + ": no component type " + typeName);
+            }
+            return prefab;
+        }
+        static Type FindType(string name)
+        {
+            foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type t = a.GetType(name);
+                if (t != null && typeof(Component).IsAssignableFrom(t)) return t;
+            }
+            return null;
+        }
+    }
+
+    public class AssetBundleCreateRequest : AsyncOperation
+    {
+        internal AssetBundleCreateRequest(AssetBundle bundle) { assetBundle = bundle; }
+        public AssetBundle assetBundle { get; private set; }
+    }
+
+    public class AssetBundleRequest : AsyncOperation
+    {
+        internal AssetBundleRequest(Object asset) { this.asset = asset; }
+        public Object asset { get; private set; }
+        public float progress { get { return 1f; } }
+    }
+}
