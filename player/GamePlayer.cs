@@ -25,7 +25,12 @@ public class GamePlayer
             for (DirectoryInfo d = new DirectoryInfo(start); root == null && d != null; d = d.Parent)
                 if (Directory.Exists(Path.Combine(d.FullName, "Assets", "StreamingAssets"))) root = d.FullName;
         if (root == null) Console.Error.WriteLine("no game root (a folder with Assets/StreamingAssets) found; set GAME_ROOT");
-        else Environment.SetEnvironmentVariable("GAME_ROOT", root);
+        else
+        {
+            // as in the editor, the game runs in the project folder ("Assets/..." paths are relative to it)
+            Environment.SetEnvironmentVariable("GAME_ROOT", root);
+            Directory.SetCurrentDirectory(root);
+        }
         return root;
     }
 
@@ -51,25 +56,16 @@ public class GamePlayer
         GameObject effect = new GameObject("UI3DEffectCamera");
         effect.transform.parent = ui.transform;
         effect.AddComponent<Camera>();
-        Add(ui, "UIManager");
+        ui.AddComponent<UIManager>();
         Object.DontDestroyOnLoad(ui);
 
         GameObject sound = new GameObject("SoundController");
         for (int i = 0; i < 4; i++) sound.AddComponent<AudioSource>();
-        Add(sound, "SoundController");
+        sound.AddComponent<SoundController>();
 
         GameObject controller = new GameObject("GameController");
         new GameObject("gameLight").transform.parent = controller.transform;
-        Add(controller, "GameModeController");
-    }
-
-    // TODO: UIManager, SoundController and GameModeController are still left out of src/Game.csproj (they wait
-    // for other missing classes); added by name until they compile, then go.AddComponent<T>() directly.
-    static void Add(GameObject go, string type)
-    {
-        Type t = Type.GetType(type + ", Game");
-        if (t == null) Console.Error.WriteLine("[player] " + type + " is not in the build yet");
-        else go.AddComponent(t);
+        controller.AddComponent<GameModeController>();
     }
 
     public void Frames(int n)
@@ -139,14 +135,18 @@ public class GamePlayer
         return null;
     }
 
-    // down the active children named by parts[1..] (never Transform.Find, which fills placeholders)
+    // down the active children named by parts[1..] (never Transform.Find, which fills placeholders);
+    // "name#k" is the k-th active child of that name, as screen prints it where names repeat
     static Transform Walk(Transform t, string[] parts)
     {
         for (int i = 1; i < parts.Length && t != null; i++)
         {
+            string name = parts[i];
+            int k = 1, hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out k)) name = name.Substring(0, hash);
             Transform next = null;
             foreach (Transform c in t)
-                if (c.name == parts[i] && c.gameObject.activeSelf) { next = c; break; }
+                if (c.name == name && c.gameObject.activeSelf && --k == 0) { next = c; break; }
             t = next;
         }
         return t;
@@ -154,7 +154,11 @@ public class GamePlayer
 
     public static string PathOf(Transform t)
     {
-        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+        if (t.parent == null) return t.name;
+        int k = 0, same = 0;
+        foreach (Transform c in t.parent)
+            if (c.name == t.name && c.gameObject.activeSelf) { same++; if (c == t) k = same; }
+        return PathOf(t.parent) + "/" + t.name + (same > 1 ? "#" + k : "");
     }
 
     // the stand-in renderer: each active window (active child of the UI root, cameras aside), then its labels,

@@ -28,9 +28,16 @@ public class GameModeController : MonoBehaviour
         TimerUtil.instance.update();
     }
 
-    //资产信息加载完：初始化界面，显示公告
+    //资产信息加载完：加载界面资产包
     private void configInited()
     {
+        ResManager.instance.loadAssetBoundle(ResManager.UI_LEVEL, uiLoaded, null, false);
+    }
+
+    //界面资产加载完：初始化界面，显示公告
+    private void uiLoaded(object res, object info)
+    {
+        ResManager.instance.loadAllUI(1);
         UIManager.instance.initUI();
         PreLoading pre = UIManager.instance.preLoading;
         pre.autoLoading(false);

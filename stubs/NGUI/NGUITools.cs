@@ -7,7 +7,7 @@ using UnityEngine;
 public static class NGUITools
 {
     // a copy of the prefab as the last child of parent, at its origin, on its layer
-    public static GameObject AddChild(GameObject parent, GameObject prefab)
+    public static GameObject AddChild(this GameObject parent, GameObject prefab)
     {
         GameObject go = UnityEngine.Object.Instantiate(prefab) as GameObject;
         if (go != null && parent != null)

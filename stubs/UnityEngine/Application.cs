@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public static class Application
     {
-        static string root { get { return Path.GetFullPath(Environment.GetEnvironmentVariable("GAME_ROOT") ?? Directory.GetCurrentDirectory()); } }
+        internal static string root { get { return Path.GetFullPath(Environment.GetEnvironmentVariable("GAME_ROOT") ?? Directory.GetCurrentDirectory()); } }
         public static RuntimePlatform platform { get { return RuntimePlatform.WindowsEditor; } }
         public static string dataPath { get { return Path.Combine(root, "Assets"); } }
         public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }

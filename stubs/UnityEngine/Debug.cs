@@ -6,6 +6,7 @@ namespace UnityEngine
     {
         public static void Log(object message) { Console.WriteLine(message); }
         public static void LogWarning(object message) { Console.WriteLine("[warning] " + message); }
+        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Console.Error.WriteLine("[error] " + message); }
         public static void LogException(Exception e) { Console.Error.WriteLine("[exception] " + e); }
     }

@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public static class Input
     {
-        public static int touchCount { get { return 0; } }
         public static bool GetKey(KeyCode key) { return false; }
         public static float GetAxis(string axisName) { return 0f; }
     }

@@ -28,14 +28,10 @@ namespace UnityEngine
         public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static float Repeat(float t, float length) { return Clamp(t - (float)Math.Floor(t / length) * length, 0f, length); }
-        public static float DeltaAngle(float current, float target)
-        {
-            float d = Repeat(target - current, 360f);
-            return d > 180f ? d - 360f : d;
-        }
         public static float MoveTowardsAngle(float current, float target, float maxDelta)
         {
-            float d = DeltaAngle(current, target);
+            float d = Repeat(target - current, 360f);
+            if (d > 180f) d -= 360f;
             return Abs(d) <= maxDelta ? current + d : current + Math.Sign(d) * maxDelta;
         }
     }

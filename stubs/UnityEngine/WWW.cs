@@ -1,9 +1,11 @@
-// Stand-in for the Unity engine (UnityEngine): WWW on local files only. A `file://` URL or a plain path is read at
-// once (bytes, text, and the plain form of a bundle, see AssetBundle.cs); an http(s) URL answers the error "no network".
+// Stand-in for the Unity engine (UnityEngine): WWW on local files only. A `file://` URL or a plain path (relative
+// ones from <root>, see Application.cs) is read at once: bytes, text, and the plain form of a bundle (see
+// AssetBundle.cs); an http(s) URL answers the error "no network".
 using System;
 using System.IO;
 namespace UnityEngine
 {
+    // a YieldInstruction, so that a coroutine can yield it (it is done at once)
     public class WWW : YieldInstruction, IDisposable
     {
         readonly byte[] _bytes = new byte[0];
@@ -23,12 +25,11 @@ namespace UnityEngine
             this.url = url;
             if (url.StartsWith("http://") || url.StartsWith("https://")) { error = "no network"; return; }
             string path = url.StartsWith("file://") ? url.Substring(7) : url;
-            if (path.StartsWith("/") && path.Length > 2 && path[2] == ':') path = path.Substring(1);   // file:///C:/...
+            path = Path.Combine(Application.root, path);   // a relative path is taken from <root>
             if (File.Exists(path)) _bytes = File.ReadAllBytes(path);
             else error = "Couldn't open file " + path;
         }
 
-        internal override bool KeepWaiting { get { return !isDone; } }
         public void Dispose() { }
     }
 }

@@ -123,7 +123,7 @@ public class GoodsProtoHandler
 			int num = Convert.ToInt32(countData[i]["num"]);
 			dataList[i] = t + "," + id + "," + num;
 		}
-        MvcEventDispatcher.instance.dispatch(new EventSimpleParam("draw_result_change", new String[] { "type", "data" }, new Object[] { type, dataList }));
+        MvcEventDispatcher.instance.dispatch(new EventSimpleParam("draw_result_change", new String[] { "type", "data" }, new object[] { type, dataList }));
 		SoundController.instance.playUI("sound_prize");
 
 	}

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 
-public class CollectionUtil
+public static class CollectionUtil
 {
-    public static int getIndexOfInArray<T>(T[] arr, T item)
+    public static int getIndexOfInArray<T>(this T[] arr, T item)
     {
         return Array.IndexOf(arr, item);
     }

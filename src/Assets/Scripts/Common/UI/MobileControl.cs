@@ -12,6 +12,11 @@ public class MobileControl
 
     public static T callCurActivity<T>(string methodName, params string[] args)
     {
+        if (methodName == "getVersionName" && typeof(T) == typeof(string))
+        {
+            //没有设备时, 版本号取自程序本身
+            return (T)(object)typeof(MobileControl).Assembly.GetName().Version.ToString();
+        }
         return default(T);
     }
 }

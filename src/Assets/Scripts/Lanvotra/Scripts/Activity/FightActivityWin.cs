@@ -257,7 +257,7 @@ public class FightActivityWin : WindowBase
 
     private void showGoods()
     {
-        _changeDatas = _uidata != null ? _uidata.dungeonReward.heroInfo : new List<HeroData>();
+        _changeDatas = _uidata != null ? _uidata.dungeonReward.heroInfo : new HeroData[0];
         IList<GoodsChangeData> GoodsList = _uidata != null ? _uidata.dungeonReward.goodInfos : new List<GoodsChangeData>();
         if (_curType == 12)
         {

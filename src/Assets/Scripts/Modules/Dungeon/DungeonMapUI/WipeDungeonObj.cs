@@ -36,7 +36,7 @@ class WipeDungeonObj
 
     public void updateTime()
     {
-        float time = GameData.instance.myPlayer.dunSweepData.recoverTime - DateUtil.ConvertDateTimeInt(GameData.instance.serverTime);
+        float time = (float)(GameData.instance.myPlayer.dunSweepData.recoverTime - DateUtil.ConvertDateTimeInt(GameData.instance.serverTime));
         if (time < 0) time = 0;
         if (MAX_SWEEP_TIME <= GameData.instance.myPlayer.dunSweepData.leftTimes) _recoverTime.displayEmpty();
         else _recoverTime.update(time);

@@ -190,7 +190,7 @@ public class FightWin : WindowBase
             }
 
             int timeNum = (int)DungeonSceneMan.instance.totalTime;
-            _changeDatas = wdata == null ? new List<HeroData>() : wdata.dungeonReward.heroInfo;
+            _changeDatas = wdata == null ? new HeroData[0] : wdata.dungeonReward.heroInfo;
             IList<GoodsChangeData> goodsData = wdata == null ? new List<GoodsChangeData>() : wdata.dungeonReward.goodInfos;
             if (_curType == (int)DungeonType.ArenaDungeon)
             {
