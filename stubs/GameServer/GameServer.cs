@@ -14,7 +14,7 @@ using System.Threading;
 public class GameServer
 {
     private readonly TcpListener _listener;
-    private readonly Dictionary<uint, JsonElement> _replies = new Dictionary<uint, JsonElement>();
+    private readonly Dictionary<string, JsonElement> _replies = new Dictionary<string, JsonElement>();
 
     public GameServer(string replyFile, int port)
     {
@@ -22,7 +22,7 @@ public class GameServer
         JsonDocument doc = JsonDocument.Parse(File.ReadAllText(replyFile), opt);
         foreach (JsonProperty p in doc.RootElement.EnumerateObject())
         {
-            _replies[uint.Parse(p.Name)] = p.Value;
+            _replies[p.Name] = p.Value;
         }
         _listener = new TcpListener(IPAddress.Loopback, port);
     }
@@ -114,8 +114,13 @@ public class GameServer
         bool ok;
         DynamicObj request = ProtoStreamUtil.read(reader, arr, out ok);
         Console.WriteLine("recv " + id + " " + request);
-        JsonElement replies;
-        if (!_replies.TryGetValue(id, out replies))
+        JsonElement replies = default(JsonElement);
+        bool found = false;
+        foreach (DictionaryEntry f in request)
+        {
+            found = found || _replies.TryGetValue(id + " " + f.Key + "=" + f.Value, out replies);
+        }
+        if (!found && !_replies.TryGetValue(id.ToString(), out replies))
         {
             Console.WriteLine("  no answer in the reply table for " + id);
             return;

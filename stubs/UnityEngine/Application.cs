@@ -7,7 +7,8 @@ namespace UnityEngine
     public static class Application
     {
         internal static string root { get { return Path.GetFullPath(Environment.GetEnvironmentVariable("GAME_ROOT") ?? Directory.GetCurrentDirectory()); } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.WindowsEditor; } }
+        // a desktop player, not the editor: the SDK steps run through the FNSdk stand-in
+        public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
         public static string dataPath { get { return Path.Combine(root, "Assets"); } }
         public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
         public static string persistentDataPath { get { return Directory.CreateDirectory(Path.Combine(root, "PersistentData")).FullName; } }
