@@ -56,7 +56,8 @@ public class GamePlayer
         GameObject effect = new GameObject("UI3DEffectCamera");
         effect.transform.parent = ui.transform;
         effect.AddComponent<Camera>();
-        ui.AddComponent<UIManager>();
+        // the UIManager's shield prefab, set in the scene
+        ui.AddComponent<UIManager>().shield = Resources.Load("shield") as GameObject;
         Object.DontDestroyOnLoad(ui);
 
         GameObject sound = new GameObject("SoundController");

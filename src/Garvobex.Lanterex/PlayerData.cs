@@ -347,7 +347,7 @@ public class PlayerData
             SimpleDebug.Warning("has hero before add ,configID:" + configID);
         }
 
-        HeroConfig heroConfig = GameData.instance.configData.getHeroConfigByHeroID(configID, 1);
+        HeroConfig heroConfig = GameData.instance.configData.getHeroConfigByConfigID(configID);
 
         HeroData data = new HeroData(serverID, level, star, configID, lucky, exp, starExp, fightIdx);
 

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// 游戏根控制：启动资源和配置加载，每帧驱动网络、资源和计时器，
-/// 在登录、主城、副本之间切换(curState, 3为主城)
+/// 在登录、创建角色、主城之间切换(curState, 3为主城)
 /// </summary>
 public class GameModeController : MonoBehaviour
 {
@@ -17,6 +17,8 @@ public class GameModeController : MonoBehaviour
     void Start()
     {
         HandlerRegister.register();
+        MvcEventDispatcher.instance.addEventListener("login_ok", loginOKHandler);
+        MvcEventDispatcher.instance.addEventListener("enter_map_ok", enterMapHandler);
         ResManager.instance.initConfigCallback = configInited;
         ResManager.instance.initConfig();
     }
@@ -39,6 +41,8 @@ public class GameModeController : MonoBehaviour
     {
         ResManager.instance.loadAllUI(1);
         UIManager.instance.initUI();
+        ToolTipManager.instance.initUI();
+        GainItemManager.instance.initUI();
         PreLoading pre = UIManager.instance.preLoading;
         pre.autoLoading(false);
         pre.showObj(1);
@@ -51,6 +55,39 @@ public class GameModeController : MonoBehaviour
         NetManager.instance.sendProtoParams(1u, GameData.instance.myPlayer.suid);
     }
 
+    //登录成功(玩家数据已先到达)：创建角色或进入主城
+    private void loginOKHandler(EventBase e)
+    {
+        UIManager.instance.preLoading.gameObject.SetActive(false);
+        GuidControl.instance.checkGuid();
+        if (GuidControl.instance.isRunning(1))
+        {
+            return;
+        }
+        if (SysProtoHandler.needRoleCreate)
+        {
+            UIManager.instance.loadWindow("pre_ui_role_create", null, null, null, true, true, 0.5f, UILayer.WindowLayer.Top);
+        }
+        else
+        {
+            MapProtoHandler.sendMapEnter();
+        }
+    }
+
+    //进入主城：主角和主界面
+    private void enterMapHandler(EventBase e)
+    {
+        curState = (int)GameMode.MAIN;
+        MainMapControl.instance.initMainPlayer();
+        if (UIManager.instance.mainUI == null)
+        {
+            GameObject mainRes = ResManager.instance.getRes("pre_ui_main") as GameObject;
+            UIManager.instance.mainUI = NGUITools.AddChild(UIManager.instance.uiParent, mainRes).GetComponent<MainUI>();
+            UIManager.instance.mainUI.name = "pre_ui_main";
+        }
+        UIManager.instance.mainUI.gameObject.SetActive(true);
+    }
+
     //断开连接，回到登录界面
     public void returnLogin(string mes)
     {
@@ -59,7 +96,13 @@ public class GameModeController : MonoBehaviour
         NetManager.instance.reLogin();
         GameData.instance.reLogin();
         UIManager.instance.closeAllWindow();
-        UIManager.instance.preLoading.showObj(2);
+        if (UIManager.instance.mainUI != null)
+        {
+            UIManager.instance.mainUI.gameObject.SetActive(false);
+        }
+        PreLoading pre = UIManager.instance.preLoading;
+        pre.gameObject.SetActive(true);
+        pre.showObj(2);
         if (!string.IsNullOrEmpty(mes))
         {
             MessageBoxManager.instance.addMes(mes);

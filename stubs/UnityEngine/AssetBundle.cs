@@ -3,6 +3,8 @@
 //   NAME: Comp1 Comp2 ...   a prefab: a GameObject asset NAME with these components on its root, each a type name
 //                           looked up over all loaded assemblies (game classes in Game, NGUI ones in NGUI)
 //   NAME: @text PATH        a TextAsset whose text/bytes are the file PATH, relative to Application.streamingAssetsPath
+//   NAME/PATH: Comp1 ...    a child that the prefab NAME holds at PATH, with all its components listed (none after
+//                           the colon: it has none); the children not listed are filled in as blank placeholders
 // Blank lines and lines starting with # are skipped; the first asset is mainAsset. The engine fills in the rest of a
 // prefab as a blank placeholder would (see GameObject.cs). Requests are done as soon as they are made.
 using System;
@@ -24,7 +26,7 @@ namespace UnityEngine
                 int colon = line.IndexOf(':');
                 if (line.Length == 0 || line[0] == '#' || colon < 0) continue;
                 string name = line.Substring(0, colon).Trim();
-                _names.Add(name);
+                if (name.IndexOf('/') < 0) _names.Add(name);
                 _lines[name] = line.Substring(colon + 1).Trim();
             }
         }
@@ -32,12 +34,17 @@ namespace UnityEngine
         public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) { return new AssetBundleCreateRequest(new AssetBundle(binary)); }
 
         public Object mainAsset { get { return _names.Count > 0 ? Load(_names[0]) : null; } }
-        public bool Contains(string name) { return _lines.ContainsKey(name); }
+        public bool Contains(string name) { return _names.Contains(name); }
         public Object Load(string name) { return Load(name, typeof(Object)); }
         public Object Load(string name, Type type)
         {
             Object asset;
-            if (!_loaded.TryGetValue(name, out asset) && _lines.ContainsKey(name)) _loaded[name] = asset = Make(name, _lines[name]);
+            if (!_loaded.TryGetValue(name, out asset) && Contains(name))
+            {
+                _loaded[name] = asset = Make(name, _lines[name]);
+                foreach (KeyValuePair<string, string> child in _lines)
+                    if (child.Key.StartsWith(name + "/")) AddAll(((GameObject)asset).transform.Find(child.Key.Substring(name.Length + 1)).gameObject, child.Value, true);
+            }
             return (object)asset != null && type.IsInstanceOfType(asset) ? asset : null;
         }
         public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest(Load(name, type)); }
@@ -57,14 +64,18 @@ namespace UnityEngine
                 string path = Path.Combine(Application.streamingAssetsPath, line.Substring(5).Trim());
                 return new TextAsset(name, File.ReadAllBytes(path));
             }
-            GameObject prefab = GameObject.CreateAsset(name);
+            return AddAll(GameObject.CreateAsset(name), line, false);
+        }
+        static GameObject AddAll(GameObject go, string line, bool listed)
+        {
+            go.listed = listed;
             foreach (string typeName in line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))
             {
                 Type t = FindType(typeName);
-                if (t != null) prefab.AddComponent(t);
-                else Debug.LogWarning("asset " + name + ": no component type " + typeName);
+                if (t != null) go.AddComponent(t);
+                else Debug.LogWarning("asset " + go.name + ": no component type " + typeName);
             }
-            return prefab;
+            return go;
         }
         static Type FindType(string name)
         {

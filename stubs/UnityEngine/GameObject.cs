@@ -10,7 +10,7 @@ namespace UnityEngine
     public class GameObject : Object
     {
         internal readonly List<Component> comps = new List<Component>();
-        internal bool asset, placeholder, keep;
+        internal bool asset, placeholder, keep, listed;   // listed: a prefab's child whose components the plain form lists
         bool _active = true;
         readonly Transform _transform;
 
@@ -82,7 +82,7 @@ namespace UnityEngine
         }
         bool Fills(Type t)
         {
-            return placeholder && !t.IsAbstract && typeof(Component).IsAssignableFrom(t)
+            return placeholder && !listed && !t.IsAbstract && typeof(Component).IsAssignableFrom(t)
                 && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour);
         }
         public T[] GetComponents<T>()
@@ -139,7 +139,7 @@ namespace UnityEngine
         // a copy of this subtree (no life cycle yet), every object and component in map
         internal GameObject Copy(Transform parent, Dictionary<Object, Object> map)
         {
-            GameObject g = new GameObject(name) { tag = tag, layer = layer, _active = _active, placeholder = placeholder };
+            GameObject g = new GameObject(name) { tag = tag, layer = layer, _active = _active, placeholder = placeholder, listed = listed };
             map[this] = g;
             map[_transform] = g._transform;
             g._transform.SetParent(parent, false);
