@@ -3,7 +3,8 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-[Collection("EngineLoop")]
+//DungeonSceneMan 找场景里的灯光 GameController/gameLight: 用启动好的游戏
+[Collection("Game")]
 public class DungeonControlTests
 {
     static DungeonControlTests()
@@ -14,11 +15,6 @@ public class DungeonControlTests
             root = Path.GetDirectoryName(root);
         }
         Environment.SetEnvironmentVariable("GAME_ROOT", root);
-        //DungeonSceneMan 找场景里的灯光
-        if (GameObject.Find("GameController/gameLight") == null)
-        {
-            new GameObject("gameLight").transform.parent = new GameObject("GameController").transform;
-        }
     }
 
     [Fact]

@@ -1,26 +1,38 @@
+extern alias server;
 using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Job tests drive the game as the player program does; the engine, the game's singletons and the socket are one
-// per process, so they share one started game and no test class runs beside another.
+// Job tests drive the game as the player program does, against the server stand-in on 127.0.0.1:6543; the engine,
+// the game's singletons and the socket are one per process, so they share one started game and no test class runs
+// beside another.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class StartedGame
+public class StartedGame : IDisposable
 {
+    public const string PRE = "UI/pre_ui_pre_preloading(Clone)/";
+    public const string ROLE = "UI/pre_ui_role_create(Clone)/";
     public readonly GamePlayer player = new GamePlayer();
     public readonly string loginScreen;
-    public readonly string notice = System.IO.File.ReadAllText(GamePlayer.FindRoot() + "/Assets/StreamingAssets/notice.txt").Trim();
+    public readonly string notice;
+    private readonly server::GameServer _server;
 
     public StartedGame()
     {
+        string root = GamePlayer.FindRoot();
+        notice = File.ReadAllText(root + "/Assets/StreamingAssets/notice.txt").Trim();
+        _server = new server::GameServer(root + "/stubs/GameServer/replies.json", 6543);
+        _server.start();
         player.sleepMs = 1;
         player.Start();
-        for (int i = 0; i < 300 && !Screen().Contains(notice); i++)
-        {
-            player.Frames(1);
-        }
+        FramesUntil(notice);
         loginScreen = Screen();
+    }
+
+    public void Dispose()
+    {
+        _server.stop();
     }
 
     public string Screen()
@@ -31,6 +43,52 @@ public class StartedGame
     public string Click(string path)
     {
         return player.Run("click " + path);
+    }
+
+    public string Type(string path, string text)
+    {
+        return player.Run("type " + path + " " + text);
+    }
+
+    // runs frames until the screen shows the text (at most 20 s: the server answers over a socket); returns the screen
+    public string FramesUntil(string text)
+    {
+        System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+        string s = Screen();
+        while (!s.Contains(text) && watch.ElapsedMilliseconds < 20000)
+        {
+            player.Frames(1);
+            s = Screen();
+        }
+        return s;
+    }
+
+    // from wherever the game is: back to the login screen, log in (every login of the stand-in is a new account)
+    public string LogIn()
+    {
+        if (SysProtoHandler.isLogined)
+        {
+            UIUtil.getGameMode().returnLogin(string.Empty);
+        }
+        if (Screen().Contains(PRE + "noticeObj/OkBtn"))
+        {
+            Click(PRE + "noticeObj/OkBtn");
+        }
+        Click(PRE + "startObj/startBtn");
+        return FramesUntil("[window] " + ROLE.TrimEnd('/'));
+    }
+
+    // a logged in player with a role, in the main city
+    public string ToMainCity(string name)
+    {
+        if (SysProtoHandler.isLogined && GameModeController.curState == 3)
+        {
+            return Screen();
+        }
+        LogIn();
+        Type(ROLE + "roleName", name);
+        Click(ROLE + "okBtn");
+        return FramesUntil("[window] UI/pre_ui_main");
     }
 }
 

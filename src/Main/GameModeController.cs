@@ -43,6 +43,7 @@ public class GameModeController : MonoBehaviour
         UIManager.instance.initUI();
         ToolTipManager.instance.initUI();
         GainItemManager.instance.initUI();
+        MessageBoxManager.instance.initUI();
         PreLoading pre = UIManager.instance.preLoading;
         pre.autoLoading(false);
         pre.showObj(1);
@@ -88,13 +89,13 @@ public class GameModeController : MonoBehaviour
         UIManager.instance.mainUI.gameObject.SetActive(true);
     }
 
-    //断开连接，回到登录界面
+    //回到登录界面，重新登录sdk帐号
     public void returnLogin(string mes)
     {
         curState = 0;
         SysProtoHandler.isLogined = false;
-        NetManager.instance.reLogin();
         GameData.instance.reLogin();
+        FNSdk.Instance().Login();
         UIManager.instance.closeAllWindow();
         if (UIManager.instance.mainUI != null)
         {
