@@ -42,6 +42,7 @@ public class GamePlayer
     // - SoundController with its 4 AudioSources (its Awake asserts 4): PreLoading.Awake reads its bgVolum.
     // - GameController with gameLight (DungeonSceneMan and MainMapControl find "GameController/gameLight"), then
     //   GameModeController, the start (UIUtil.getGameMode() finds it on "GameController").
+    // - DebugPanel under UI: ChatUI shows its command input (DebugPanel._panel) when the world chat sends "@zhaoxidebug".
     // Left out: "GameCamera", "/changjing", "/pvpPos" (found by scenes' own objects once loaded) and "/guid"
     // (the guide makes it), none of which the start needs.
     public void Start()
@@ -58,6 +59,8 @@ public class GamePlayer
         effect.AddComponent<Camera>();
         // the UIManager's shield prefab, set in the scene
         ui.AddComponent<UIManager>().shield = Resources.Load("shield") as GameObject;
+        // the scene's debug panel (DebugPanel, prefab in Resources): hidden until the chat's debug word shows it
+        NGUITools.AddChild(ui, Resources.Load("DebugPanel") as GameObject).name = "DebugPanel";
         Object.DontDestroyOnLoad(ui);
 
         GameObject sound = new GameObject("SoundController");

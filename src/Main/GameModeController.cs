@@ -8,6 +8,8 @@ public class GameModeController : MonoBehaviour
 {
     public static int curState;
     public static bool isLoadingMap;
+    private const string MAIN_SCENE = "scene_main";
+    private SceneLoader _mapLoader = new SceneLoader();
 
     void Awake()
     {
@@ -28,6 +30,7 @@ public class GameModeController : MonoBehaviour
         ResManager.instance.update();
         NetManager.instance.update();
         TimerUtil.instance.update();
+        _mapLoader.update();
     }
 
     //资产信息加载完：加载界面资产包
@@ -75,11 +78,19 @@ public class GameModeController : MonoBehaviour
         }
     }
 
-    //进入主城：主角和主界面
+    //进入主城：载入主城场景，载入完再放主界面、主角、其他玩家和NPC
     private void enterMapHandler(EventBase e)
     {
         curState = (int)GameMode.MAIN;
+        isLoadingMap = true;
         MainMapControl.instance.initMainPlayer();
+        _mapLoader.loadScene(MAIN_SCENE, mapLoaded);
+    }
+
+    //主城场景载入完
+    private void mapLoaded()
+    {
+        isLoadingMap = false;
         if (UIManager.instance.mainUI == null)
         {
             GameObject mainRes = ResManager.instance.getRes("pre_ui_main") as GameObject;
@@ -87,6 +98,9 @@ public class GameModeController : MonoBehaviour
             UIManager.instance.mainUI.name = "pre_ui_main";
         }
         UIManager.instance.mainUI.gameObject.SetActive(true);
+        UIManager.instance.mainUI.updateUI();
+        MainMapControl.instance.initMapAction();
+        GuidControl.instance.checkGuid();
     }
 
     //回到登录界面，重新登录sdk帐号

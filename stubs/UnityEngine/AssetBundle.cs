@@ -84,6 +84,13 @@ namespace UnityEngine
                 Type t = a.GetType(name);
                 if (t != null && typeof(Component).IsAssignableFrom(t)) return t;
             }
+            // a type of an assembly not loaded yet (a plug-in the game references, e.g. EasyTouch)
+            foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+                foreach (System.Reflection.AssemblyName r in a.GetReferencedAssemblies())
+                {
+                    Type t = System.Reflection.Assembly.Load(r).GetType(name);
+                    if (t != null && typeof(Component).IsAssignableFrom(t)) return t;
+                }
             return null;
         }
     }

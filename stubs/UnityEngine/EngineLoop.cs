@@ -1,10 +1,13 @@
 // Stand-in for the Unity engine (UnityEngine): the player loop. RunFrame() runs one frame: pending Start,
-// FixedUpdate, Update, coroutines, Invoke timers, LateUpdate, then the destroys due at the end of the frame, each in
-// object creation order. Reset() destroys every scene object and clears the engine state (for tests).
+// FixedUpdate, Update, the navigation agents' steps, coroutines, Invoke timers, LateUpdate, then the destroys due at
+// the end of the frame, each in object creation order. Reset() destroys every scene object and clears the engine
+// state (for tests).
 // LoadScene(name) (internal, for Application.LoadLevelAsync) loads a scene at the end of the frame: it destroys the
 // root objects not kept by DontDestroyOnLoad, then builds the scene's plain form if there is one:
 // <streamingAssetsPath>/scenes/NAME.txt, one root object a line, `ROOT: Comp1 Comp2 ...` (component type names over
-// all loaded assemblies; # comments). Each root is a placeholder (see GameObject.cs).
+// all loaded assemblies; # comments). Each root is a placeholder (see GameObject.cs). A line `ROOT/CHILD: ...` gives
+// a child that the scene holds at that path; a word `@X,Y,Z` among the components gives the object's position,
+// `@X,Y,Z,RX,RY,RZ` its position and euler angles.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -44,6 +47,7 @@ namespace UnityEngine
             }
             Each("FixedUpdate");
             Each("Update");
+            NavMeshAgent.Step(deltaTime);
             foreach (Coroutine c in routines.ToArray()) c.Update();
             routines.RemoveAll(c => c.done);
             foreach (Timer t in timers.ToArray())
@@ -92,9 +96,16 @@ namespace UnityEngine
             {
                 string[] parts = raw.Split(':');
                 if (parts.Length < 2 || raw.TrimStart().StartsWith("#")) continue;
-                GameObject root = new GameObject(parts[0].Trim()) { placeholder = true };
+                string[] at = parts[0].Trim().Split(new[] { '/' }, 2);
+                GameObject root = at.Length > 1 ? GameObject.Find("/" + at[0]).transform.Find(at[1]).gameObject : new GameObject(at[0]) { placeholder = true };
                 foreach (string name in parts[1].Split((char[])null, StringSplitOptions.RemoveEmptyEntries))
-                    foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+                    if (name[0] == '@')
+                    {
+                        float[] xyz = Array.ConvertAll(name.Substring(1).Split(','), v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture));
+                        root.transform.position = new Vector3(xyz[0], xyz[1], xyz[2]);
+                        if (xyz.Length > 5) root.transform.eulerAngles = new Vector3(xyz[3], xyz[4], xyz[5]);
+                    }
+                    else foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
                         if (a.GetType(name) != null) { root.AddComponent(a.GetType(name)); break; }
             }
         }

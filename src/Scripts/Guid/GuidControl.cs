@@ -22,6 +22,9 @@ public class GuidControl
 
     private GuidHand _hand;
 
+    //引导所属的登录玩家
+    private PlayerData _player;
+
     public GuidHand getGuid(int id)
     {
         if (_hand != null && _hand._curGuid != null && _hand._curGuid.id == id)
@@ -42,11 +45,17 @@ public class GuidControl
     /// </summary>
     public void checkGuid()
     {
+        PlayerData player = GameData.instance.myPlayer;
+        if (_hand != null && _player != player)
+        {
+            //重新登录了: 旧引导作废
+            _hand.destroy();
+            _hand = null;
+        }
         if (GameSetting.instance.skipAllGuid || (_hand != null && _hand.isGuiding && !_hand.error))
         {
             return;
         }
-        PlayerData player = GameData.instance.myPlayer;
         GuidConfig c;
         for (int id = 1; (c = GameData.instance.configData.getGuidConfig(id)) != null; id++)
         {
@@ -65,6 +74,7 @@ public class GuidControl
             {
                 _hand.destroy();
             }
+            _player = player;
             _hand = new GuidHand();
             _hand.startGuid(id);
             return;

@@ -60,6 +60,11 @@ public class MainQuestControl
         {
             return;
         }
+        if (task == null)
+        {
+            //已完成: 服务器已把任务移除
+            currTaskData.state = 2;
+        }
 
         if (q.isGuid)
         {
@@ -113,8 +118,10 @@ public class MainQuestControl
 
     public void QuestDialogStart(object info)
     {
+        //NPC说这一步的任务描述
         NPCQuestInfoConfig npc = GameData.instance.configData.getQuestInfoByNpcId(currTaskData.config.npcid);
-        UIManager.instance.loadWindow("pre_ui_npc_dialog_ui", new object[] { _step, npc.message }, null, null, true, true, 0.5f, 3);
+        string[][] mes = new string[][] { new string[] { npc.npcid + string.Empty, npc.dName, GameData.instance.myPlayer.currQuestData.config.message[_step] } };
+        UIManager.instance.loadWindow("pre_ui_npc_dialog_ui", new object[] { _step, mes }, null, null, true, true, 0.5f, 3);
     }
 
     public PlayerDailyTaskData getCurTaskByNpc(int npcId)
