@@ -1,5 +1,4 @@
-// Stand-in for NGUI: the value controls. UIInput (a text field: value, onChange; Submit() is what NGUI runs when
-// the user presses Enter), UIPopupList (a choice among items), UIProgressBar/UISlider/UIScrollBar (a value 0..1).
+// Stand-in for NGUI: the value controls. UIInput (a text field: value, onChange, onSubmit), UIPopupList (a choice among items), UIProgressBar/UISlider/UIScrollBar (a value 0..1).
 // Each runs its onChange list when its value changes, with `current` set where NGUI has it.
 using System.Collections.Generic;
 using UnityEngine;
@@ -25,13 +24,6 @@ public class UIInput : MonoBehaviour
             EventDelegate.Execute(onChange);
             current = null;
         }
-    }
-
-    public void Submit()
-    {
-        current = this;
-        EventDelegate.Execute(onSubmit);
-        current = null;
     }
 }
 

@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine): what a coroutine can wait on.
-// For H1b: a coroutine that yields a YieldInstruction waits (one frame at least) while its
+// A coroutine that yields a YieldInstruction waits (one frame at least) while its
 // `internal virtual bool KeepWaiting` is true: AssetBundleRequest/AssetBundleCreateRequest override it, and WWW
 // can too by deriving from YieldInstruction. AsyncOperation.isDone is !KeepWaiting.
-// Also for H1b: Application.LoadLevelAsync(name) is `return EngineLoop.LoadScene(name);` (see EngineLoop.cs).
+// Application.LoadLevelAsync(name) is `return EngineLoop.LoadScene(name);` (see EngineLoop.cs).
 namespace UnityEngine
 {
     public class YieldInstruction

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): GameObject, a node of the scene with its components.
-// Assets (for H1b): `GameObject.CreateAsset(name)` (internal) makes a prefab asset: an object outside the scene (not
+// Assets: `GameObject.CreateAsset(name)` (internal) makes a prefab asset: an object outside the scene (not
 // active in the hierarchy: no Awake, no Update, not found by Find) that is a placeholder, like every object copied
 // or made from it: Find(path) makes the missing children and GetComponent<T>() adds a missing concrete T.
 // Give its root components with `asset.AddComponent(type)`; Instantiate(asset) gives a live scene object.
