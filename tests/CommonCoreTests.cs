@@ -54,7 +54,8 @@ public class CommonCoreTests
             EngineLoop.RunFrame();
             TimerUtil.instance.update();
         }
-        Assert.True(fired[0] >= start + 0.1f && fired[1] >= start + 0.2f);
+        //浮点累加的误差之内
+        Assert.True(fired[0] >= start + 0.1f - 0.001f && fired[1] >= start + 0.2f - 0.001f);
 
         TimerUtil.instance.unregistRepeatFunc(tick);
         Assert.Equal(0, TimerUtil.instance.getFuncRetainTime(tick));

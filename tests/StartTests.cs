@@ -23,6 +23,10 @@ public class StartTests
     [Fact]
     public void J2_ServerListPicksAServer()
     {
+        if (SysProtoHandler.isLogined)
+        {
+            UIUtil.getGameMode().returnLogin(string.Empty);
+        }
         if (_game.Screen().Contains("noticeObj/OkBtn"))
         {
             _game.Click(PRE + "noticeObj/OkBtn");

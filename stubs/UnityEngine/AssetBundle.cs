@@ -5,6 +5,8 @@
 //   NAME: @text PATH        a TextAsset whose text/bytes are the file PATH, relative to Application.streamingAssetsPath
 //   NAME/PATH: Comp1 ...    a child that the prefab NAME holds at PATH, with all its components listed (none after
 //                           the colon: it has none); the children not listed are filled in as blank placeholders
+// After a component, `field=value` sets one of its fields as Unity's inspector would: a string field to the text, any
+// other to the object at the child path value (a GameObject, or its component of the field's type).
 // Blank lines and lines starting with # are skipped; the first asset is mainAsset. The engine fills in the rest of a
 // prefab as a blank placeholder would (see GameObject.cs). Requests are done as soon as they are made.
 using System;
@@ -69,10 +71,20 @@ namespace UnityEngine
         static GameObject AddAll(GameObject go, string line, bool listed)
         {
             go.listed = listed;
+            Component last = null;
             foreach (string typeName in line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))
             {
+                int eq = typeName.IndexOf('=');
+                if (eq > 0 && last != null)
+                {
+                    var f = last.GetType().GetField(typeName.Substring(0, eq), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+                    string v = typeName.Substring(eq + 1);
+                    GameObject g = f.FieldType == typeof(string) ? null : go.transform.Find(v).gameObject;
+                    f.SetValue(last, g == null ? v : f.FieldType == typeof(GameObject) ? (object)g : g.GetComponent(f.FieldType));
+                    continue;
+                }
                 Type t = FindType(typeName);
-                if (t != null) go.AddComponent(t);
+                if (t != null) last = go.AddComponent(t);
                 else Debug.LogWarning("asset " + go.name + ": no component type " + typeName);
             }
             return go;

@@ -1,0 +1,72 @@
+using Xunit;
+
+// J20 the weapon window of the main city (WeaponDetail, button btn30): the guns of config WeaponConfig.txt by unlock
+// level, the player's own ones (1101, 1102 of the login's 302) among them; a gun's detail shows its config values
+[Collection("Game")]
+public class WeaponTests
+{
+    const string BTNS = "UI/pre_ui_main/right/btnObjs2/btnTnObj/";
+    const string WIN = "UI/pre_ui_weapon_detail(Clone)/";
+    const string GRID = "page/weaponPage/view/lockGrid/00001/grid/";
+    private readonly StartedGame _game;
+
+    public WeaponTests(StartedGame game)
+    {
+        _game = game;
+    }
+
+    [Fact]
+    public void J20_TheWeaponWindowListsTheGunsAndShowsAGunsDetail()
+    {
+        _game.LogIn();
+        _game.Type(StartedGame.ROLE + "roleName", "阿飞");
+        _game.Click(StartedGame.ROLE + "okBtn");
+        string s = _game.FramesUntil("点这里展开菜单");
+        // the new account's guide (open, then close the menu) done first, as a user would
+        if (s.Contains("点这里展开菜单"))
+        {
+            _game.Click(BTNS + "btn11");
+            _game.Click(BTNS + "btn15");
+        }
+        Assert.NotNull(GameData.instance.myPlayer.getWeaponDataByConfigID(1101));
+        Assert.NotNull(GameData.instance.myPlayer.getWeaponDataByConfigID(1102));
+
+        _game.Click(BTNS + "btn30");
+        s = _game.FramesUntil(GRID + "1102/name");
+        Assert.Contains("toggle " + WIN + "tabs/tab0: on", s);
+        Assert.Contains("label  " + GRID + "1101/name: 沙漠之鹰", s);
+        Assert.Contains("label  " + GRID + "1102/name: M4突击步枪", s);
+        Assert.Contains("label  page/weaponPage/view/lockGrid/00001/unlockTxt: 已解锁", s);
+
+        // a mistake: the promote page opens at level 25; the weapon page stays
+        _game.Click(WIN + "tabs/tab2");
+        s = _game.FramesUntil("主角达到25级后开放");
+        Assert.Contains("主角达到25级后开放", s);
+        Assert.Contains("label  " + GRID + "1101/name: 沙漠之鹰", s);
+        Assert.DoesNotContain("promotePage", s);
+
+        // the equipped gun (1101): its detail (attack 50 + level 1 x grow 5, 0.3 s a shot)
+        _game.Click(WIN + GRID + "1101");
+        s = _game.Screen();
+        Assert.Contains("label  page/detailPage/gunMes/name: 沙漠之鹰", s);
+        Assert.Contains("label  page/detailPage/gunMes/att: 55", s);
+        Assert.Contains("label  page/detailPage/gunMes/shootDelay: 3.3发/秒", s);
+        Assert.Contains("label  page/detailPage/gunMes/wType: 单手枪", s);
+
+        // the other own gun is compared with it and equipped: the server's 308 answer
+        _game.Click(WIN + "page/detailPage/returnBtn");
+        _game.Click(WIN + GRID + "1102");
+        s = _game.Screen();
+        Assert.Contains("label  comparePage/one/name: 沙漠之鹰", s);
+        Assert.Contains("label  comparePage/two/att: 65", s);
+        _game.Click(WIN + "comparePage/two/equipBtn");
+        s = _game.FramesUntil("战斗力+65");
+        Assert.Equal(1102, GameData.instance.myPlayer.role.weapons[0].config.id);
+        Assert.Contains("/mes: 战斗力+65", s);
+        Assert.Contains("label  " + GRID + "1102/name: M4突击步枪", s);
+        // back to the login screen, as the game started
+        UIManager.instance.closeAllWindow();
+        UIUtil.getGameMode().returnLogin(string.Empty);
+        _game.FramesUntil(StartedGame.PRE + "startObj/startBtn");
+    }
+}
