@@ -18,6 +18,8 @@ public class DungeonMapTests
     public void J34_TheMapShowsTheChapterStarsAndItsRewardIsClaimed()
     {
         _game.ToMainCity("阿豹");
+        // the reward windows that turn the gain boxes off (npc_dialog_ui, DailyTaskIcon: mode 3) turn them on again when closed
+        GainItemManager.instance.mode = GainItemManager.MODE_SHOW_MES;
         // the hang-up button walks the hero to the dungeon gate; the map opens on the server's answers (524, 525):
         // chapter 1 with 1001 and 1002 passed at 3 stars each, 1003 the next, chapter 2 still locked
         _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn4");

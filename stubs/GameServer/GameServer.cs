@@ -127,7 +127,16 @@ public class GameServer
         }
         foreach (JsonElement r in replies.EnumerateArray())
         {
-            uint rid = r.GetProperty("id").GetUInt32();
+            // the first "id" is the message's; a second one is its field "id" (the last one is read as the field)
+            uint rid = 0;
+            foreach (JsonProperty f in r.EnumerateObject())
+            {
+                if (f.Name == "id")
+                {
+                    rid = f.Value.GetUInt32();
+                    break;
+                }
+            }
             DynamicObj msg = build(r, ProtoStructArr.getProtoStruct(rid), request);
             ArrayList buffer = new ArrayList();
             ProtoStreamUtil.writeUInt16Reverse((ushort)rid, buffer);

@@ -6,7 +6,8 @@
 //   NAME/PATH: Comp1 ...    a child that the prefab NAME holds at PATH, with all its components listed (none after
 //                           the colon: it has none); the children not listed are filled in as blank placeholders
 // After a component, `field=value` sets one of its fields as Unity's inspector would: a string field to the text, any
-// other to the object at the child path value (a GameObject, or its component of the field's type).
+// other to the object at the child path value (a GameObject, or its component of the field's type); a value starting
+// with [ is JSON without spaces for a list of serializable objects (their public fields).
 // Blank lines and lines starting with # are skipped; the first asset is mainAsset. The engine fills in the rest of a
 // prefab as a blank placeholder would (see GameObject.cs). Requests are done as soon as they are made.
 using System;
@@ -79,6 +80,11 @@ namespace UnityEngine
                 {
                     var f = last.GetType().GetField(typeName.Substring(0, eq), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
                     string v = typeName.Substring(eq + 1);
+                    if (v[0] == '[')
+                    {
+                        f.SetValue(last, System.Text.Json.JsonSerializer.Deserialize(v, f.FieldType, new System.Text.Json.JsonSerializerOptions { IncludeFields = true }));
+                        continue;
+                    }
                     GameObject g = f.FieldType == typeof(string) ? null : go.transform.Find(v).gameObject;
                     f.SetValue(last, g == null ? v : f.FieldType == typeof(GameObject) ? (object)g : g.GetComponent(f.FieldType));
                     continue;

@@ -492,6 +492,7 @@ public class HeroData : ICloneable
 	public HeroData clone ()
 	{
 		HeroData heroData = new HeroData (_id, _level, _starLv, _config.id, _luckValue, _heroExp, _starExp, _fightIdx, _militaryConfig.id);
+		heroData._strengthenLevel = _strengthenLevel;
 
 		heroData.setEquip (1, getMainWeaponData ());
 		heroData.setEquip (2, getAssistantWeaponData ());
