@@ -19,15 +19,7 @@ public class DailyTaskTests
     [Fact]
     public void J60_TheDailyTasksAndTheVitalityTip()
     {
-        _game.LogIn();
-        _game.Type(StartedGame.ROLE + "roleName", "阿飞");
-        _game.Click(StartedGame.ROLE + "okBtn");
-        string s = _game.FramesUntil("点这里展开菜单");
-        if (s.Contains("点这里展开菜单"))
-        {
-            _game.Click(BTNS + "btn11");
-            _game.Click(BTNS + "btn15");
-        }
+        string s = _game.NewRoleGuideDone("阿飞");
         _game.Click(BTNS + "btn2");
         s = _game.FramesUntil("rewards/reward3/num");
         Assert.Contains("label  rewards/reward1/num: 10蓝钻", s);

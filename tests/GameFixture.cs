@@ -78,6 +78,21 @@ public class StartedGame : IDisposable
         return FramesUntil("[window] " + ROLE.TrimEnd('/'));
     }
 
+    // a new role in the main city, its first guide done the user's way (open, then close the menu)
+    public string NewRoleGuideDone(string name)
+    {
+        const string BTNS = "UI/pre_ui_main/right/btnObjs2/btnTnObj/";
+        LogIn();
+        Type(ROLE + "roleName", name);
+        Click(ROLE + "okBtn");
+        if (FramesUntil("点这里展开菜单").Contains("点这里展开菜单"))
+        {
+            Click(BTNS + "btn11");
+            Click(BTNS + "btn15");
+        }
+        return Screen();
+    }
+
     // a logged in player with a role, in the main city
     public string ToMainCity(string name)
     {

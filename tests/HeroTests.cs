@@ -16,13 +16,7 @@ public class HeroTests
     [Fact]
     public void J11_TheHeroListShowsTheServersHeroesAndAHerosDetail()
     {
-        // a new role in the main city; its first guide done the user's way (open, then close the menu)
-        _game.LogIn();
-        _game.Type(StartedGame.ROLE + "roleName", "阿杰");
-        _game.Click(StartedGame.ROLE + "okBtn");
-        _game.FramesUntil("点这里展开菜单");
-        _game.Click(BTN + "11");
-        _game.Click(BTN + "15");
+        _game.NewRoleGuideDone("阿杰");
 
         // 武将列表: the fight places and the list hold the login's heroes 101 李察 and 102 艾琳, one star each
         _game.Click(BTN + "28");

@@ -19,15 +19,7 @@ public class WeaponStrengTests
     [Fact]
     public void J21_StrengthenTheMainGunShowsTheNewLevel()
     {
-        _game.LogIn();
-        _game.Type(StartedGame.ROLE + "roleName", "老兵");
-        _game.Click(StartedGame.ROLE + "okBtn");
-        string s = _game.FramesUntil("点这里展开菜单");
-        if (s.Contains("点这里展开菜单"))
-        {
-            _game.Click(BTNS + "btn11");
-            _game.Click(BTNS + "btn15");
-        }
+        string s = _game.NewRoleGuideDone("老兵");
         _game.Click(BTNS + "btn30");
         _game.FramesUntil("[window] " + WIN.TrimEnd('/'));
         _game.Click(WIN + "tabs/tab1");

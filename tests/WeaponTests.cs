@@ -18,16 +18,7 @@ public class WeaponTests
     [Fact]
     public void J20_TheWeaponWindowListsTheGunsAndShowsAGunsDetail()
     {
-        _game.LogIn();
-        _game.Type(StartedGame.ROLE + "roleName", "阿飞");
-        _game.Click(StartedGame.ROLE + "okBtn");
-        string s = _game.FramesUntil("点这里展开菜单");
-        // the new account's guide (open, then close the menu) done first, as a user would
-        if (s.Contains("点这里展开菜单"))
-        {
-            _game.Click(BTNS + "btn11");
-            _game.Click(BTNS + "btn15");
-        }
+        string s = _game.NewRoleGuideDone("阿飞");
         Assert.NotNull(GameData.instance.myPlayer.getWeaponDataByConfigID(1101));
         Assert.NotNull(GameData.instance.myPlayer.getWeaponDataByConfigID(1102));
 
