@@ -42,7 +42,7 @@ public class DungeonMapTests
 
         // the 6 stars box: the server gives 500 gold and marks the reward got
         _game.Click(BOX + "1");
-        screen = _game.FramesUntil("box1: box_01_01");
+        screen = _game.FramesUntil("label  itemMesIcon/itemNum: X500");
         Assert.Contains("label  itemMesIcon/itemNum: X500", screen);
         Assert.Contains("label  rightTop/gold: 1500", screen);
         Assert.Contains("sprite rewardPanel/detail/box1: box_01_01", screen);
