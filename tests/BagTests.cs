@@ -1,13 +1,15 @@
-using UnityEngine;
 using Xunit;
 
-// J33 the bag's goods from the login answer (402), an item's detail (BagItemDetail: where it drops) and selling,
-// answered by the server stand-in (431: goods update 403, gold 121, sell ok 432 / refused 433) on a new account.
-// The bag window itself (pre_ui_bag) has no class in src/: the test makes the calls it would make.
+// J33 the bag (背包, btn9: BagUI, pre_ui_bag) of a new account's goods from the login answer (402): an item's detail and
+// where it drops (BagItemDetail), using exp water (on a hero: the hero list), selling (431: goods update 403, gold 121,
+// sell ok 432), splitting (440: ok 441 / refused 442) and opening a box (443: its rewards in the reward window
+// pre_ui_goods_tips, the gain boxes off meanwhile)
 [Collection("Game")]
 public class BagTests
 {
+    const string BAG = "UI/pre_ui_bag(Clone)/";
     const string DETAIL = "UI/pre_ui_bag_item_detail(Clone)/";
+    const string TIPS = "UI/pre_ui_goods_tips(Clone)/";
     const string GAIN = "UI/pre_ui_com_gain_goods_box(Clone)/okBtn";
     private readonly StartedGame _game;
 
@@ -16,8 +18,8 @@ public class BagTests
         _game = game;
     }
 
-    [Fact]
-    public void J33_ItemDetailShowsWhereItDropsAndSellingUpdatesTheBag()
+    // a new account in the main city with its bag open
+    private string OpenBag()
     {
         _game.LogIn();
         _game.Type(StartedGame.ROLE + "roleName", "阿飞");
@@ -28,28 +30,73 @@ public class BagTests
         {
             _game.Click(GAIN);
         }
-        PlayerBag bag = GameData.instance.myPlayer.bag;
-        Assert.Equal(10, bag.getGoodsDataByID(30001).num);
-        Assert.Equal("枪械零件", bag.getGoodsDataByID(30001).config.name);
+        _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn9");
+        return _game.FramesUntil("[window] " + BAG.TrimEnd('/'));
+    }
 
-        // the detail of the gun parts: the two dungeons that drop them
-        UIManager.instance.loadWindow("pre_ui_bag_item_detail", bag.getGoodsDataByID(30001));
-        string s = _game.FramesUntil("[window] " + DETAIL.TrimEnd('/'));
+    [Fact]
+    public void J33_TheBagShowsAnItemsDetailSellsAndSplitsIt()
+    {
+        string s = OpenBag();
+        Assert.Contains("label  view/grid/30001/itemName: 枪械零件", s);
+        Assert.Contains("label  view/grid/30001/itemNum: 10", s);
+        Assert.Contains("label  view/grid/10001/itemName: 新兵头盔", s);
+        Assert.DoesNotContain(BAG + "detail", s);
+
+        // the gun parts: their detail, and where they drop: the two dungeons
+        _game.Click(BAG + "view/grid/30001");
+        s = _game.Screen();
+        Assert.Contains("label  detail/itemDes: 武器升星材料", s);
+        Assert.DoesNotContain(BAG + "detail/useBtn", s);
+        _game.Click(BAG + "detail/gotBtn");
+        s = _game.FramesUntil("[window] " + DETAIL.TrimEnd('/'));
         Assert.Contains("label  GotPath/fubenIcon/gotPre(Clone)#1/mes: 废弃小镇", s);
         Assert.Contains("label  GotPath/fubenIcon/gotPre(Clone)#2/mes: 地下通道", s);
         _game.Click(DETAIL + "closeBtn");
-        Assert.DoesNotContain("[window] " + DETAIL, _game.Screen());
 
-        // sell one: 9 left, 10 gold more
-        NetManager.instance.sendProtoParams(431, 30001, 1);
+        // sell one: 9 left, 10 gold more; a mistake: splitting them, the server refuses
+        _game.Click(BAG + "detail/sellBtn");
         s = _game.FramesUntil("出售成功！");
-        Assert.Contains("mes: 出售成功！", s);
         Assert.Contains("rightTop/gold: 1010", s);
-        Assert.Equal(9, bag.getGoodsDataByID(30001).num);
+        Assert.Contains("label  view/grid/30001/itemNum: 9", _game.FramesUntil("30001/itemNum: 9"));
+        _game.Click(BAG + "detail/splitBtn");
+        Assert.Contains("mes: 分解失败，请稍后再试", _game.FramesUntil("分解失败"));
 
-        // goods the player does not hold: refused, the bag unchanged
-        NetManager.instance.sendProtoParams(431, 99999, 1);
-        Assert.Contains("mes: 出售失败！", _game.FramesUntil("出售失败！"));
-        Assert.Equal(9, bag.getGoodsDataByID(30001).num);
+        // the helmet split: gone, 2 strengthening stones instead
+        _game.Click(BAG + "view/grid/10001");
+        _game.Click(BAG + "detail/splitBtn");
+        s = _game.FramesUntil("view/grid/30004/itemNum: 2");
+        Assert.Contains("label  view/grid/30004/itemName: 强化石", s);
+        Assert.DoesNotContain("view/grid/10001", s);
+        Assert.Null(GameData.instance.myPlayer.bag.getGoodsDataByID(10001));
+
+        // exp water is used on a hero: the bag gives way to the hero list
+        _game.Click(BAG + "view/grid/70001");
+        _game.Click(BAG + "detail/useBtn");
+        s = _game.FramesUntil("[window] UI/pre_ui_hero_main(Clone)");
+        Assert.DoesNotContain("[window] " + BAG, s);
+        UIManager.instance.closeAllWindow();
+    }
+
+    [Fact]
+    public void J33_OpeningABoxShowsItsRewardsInTheRewardWindow()
+    {
+        OpenBag();
+        _game.Click(BAG + "view/grid/80001");
+        Assert.Contains("label  detail/itemName: 新手礼包", _game.Screen());
+        _game.Click(BAG + "detail/useBtn");
+        string s = _game.FramesUntil("[window] " + TIPS.TrimEnd('/'));
+        Assert.Contains("label  grid/good(Clone)#1/awardsName: 金币", s);
+        Assert.Contains("label  grid/good(Clone)#1/awardsNumber: X1000", s);
+        Assert.Contains("label  grid/good(Clone)#2/awardsName: 经验药水", s);
+        Assert.Contains("label  view/grid/70001/itemNum: 7", s);
+        Assert.DoesNotContain("view/grid/80001", s);
+        Assert.DoesNotContain(GAIN, s);
+
+        // closed, the reward window turns the gain boxes on again
+        Assert.Equal(GainItemManager.MODE_DISABLE, GainItemManager.instance.mode);
+        _game.Click(TIPS + "closeBtn");
+        Assert.Equal(GainItemManager.MODE_SHOW_MES, GainItemManager.instance.mode);
+        UIManager.instance.closeAllWindow();
     }
 }

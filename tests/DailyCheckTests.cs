@@ -53,6 +53,7 @@ public class DailyCheckTests
         WaitFor(4, 1);
         s = _game.Screen();
         Assert.Contains("label  daysLabel: 4", s);
+        Assert.Contains("label  grid/good(Clone)/awardsName: 金币", s);
         Assert.Contains("sprite awardsPanel/goodsList/004/isCheck: sign_checked", s);
         Assert.DoesNotContain("004/isCurrent", s);
 

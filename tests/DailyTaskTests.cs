@@ -53,4 +53,42 @@ public class DailyTaskTests
         UIUtil.getGameMode().returnLogin(string.Empty);
         _game.FramesUntil(StartedGame.PRE + "startObj/startBtn");
     }
+
+    // strengthening the gun (304) raises task 102 to 1/1; its reward taken (624) brings vitality 10 -> 20: box 1 opens
+    // and is claimed (625): the reward window shows its 10 diamonds, the box shows it taken
+    [Fact]
+    public void J60_ProgressRewardAndTheVitalityBox()
+    {
+        int mode = GainItemManager.instance.mode;
+        _game.NewRoleGuideDone("老兵");
+        _game.Click(BTNS + "btn30");
+        // the strengthen page (its tab may be left on from an earlier visit: the window is kept; off, then on)
+        if (_game.FramesUntil("[window] UI/pre_ui_weapon_detail").Contains("tabs/tab1: on"))
+        {
+            _game.Click("UI/pre_ui_weapon_detail(Clone)/tabs/tab1");
+        }
+        _game.Click("UI/pre_ui_weapon_detail(Clone)/tabs/tab1");
+        _game.Click("UI/pre_ui_weapon_detail(Clone)/page/strengPage/strengBtn");
+        _game.FramesUntil("强化成功！");
+        UIManager.instance.closeAllWindow();
+        _game.Click(BTNS + "btn2");
+        string s = _game.FramesUntil("view/grid/2/progressNum: 1/1");
+        Assert.Contains("label  activeNum: 10", s);
+        Assert.DoesNotContain("reward1/getIt", s);
+        _game.Click(ACTIVE + "view/grid/2/getBtn");
+        s = _game.FramesUntil("label  activeNum: 20");
+        Assert.Contains("sprite rewards/reward1/getIt: box_open", s);
+        Assert.DoesNotContain("view/grid/2/", s);
+        Assert.Equal(12, GameData.instance.myPlayer.bag.getGoodsNumByConfigID(30001));
+        _game.Click(ACTIVE + "rewards/reward1/enter");
+        s = _game.FramesUntil("[window] UI/pre_ui_goods_tips");
+        Assert.Contains("sprite rewards/reward1/empty: box_empty", s);
+        Assert.Contains("label  grid/good(Clone)/awardsNumber: X10", s);
+        Assert.Equal(110, GameData.instance.myPlayer.diamond);
+
+        UIManager.instance.closeAllWindow();
+        GainItemManager.instance.mode = mode;
+        UIUtil.getGameMode().returnLogin(string.Empty);
+        _game.FramesUntil(StartedGame.PRE + "startObj/startBtn");
+    }
 }

@@ -2,13 +2,11 @@ using Xunit;
 
 // J13: strengthen a hero (HeroStrengUI, HeroStrengResult). The game decides it itself (no request): the gold of the
 // login answer pays the cost of the window's table _strengConfig (plain form), level 1 is sure, level 2 only by luck.
-// The way in is the game's debug panel (`openui pre_ui_hero_team`, HeroTeam), then a hero's detail (HeroDetail).
+// The way in: the main interface's hero league (btn0, HeroLeagueUI), its team (HeroTeam), a hero's detail.
 [Collection("Game")]
 public class HeroStrengTests
 {
     private const string BTN = "UI/pre_ui_main/right/btnObjs2/btnTnObj/btn";
-    private const string CHAT = "UI/pre_ui_chat(Clone)/springPanel/chatInfo/";
-    private const string DEBUG = "UI/DebugPanel/mes/";
     private const string STRENG = "UI/pre_ui_hero_streng(Clone)";
     private const string RESULT = "UI/pre_ui_hero_streng_result(Clone)";
     private readonly StartedGame _game;
@@ -37,13 +35,8 @@ public class HeroStrengTests
         _game.FramesUntil("点这里展开菜单");
         _game.Click(BTN + "11");
         _game.Click(BTN + "15");
-        _game.Click("UI/pre_ui_main/leftBottom/chat/showChat/showBtn");
-        _game.FramesUntil("[window] UI/pre_ui_chat(Clone)");
-        _game.Type(CHAT + "worldBtnPage/worldSendInput", "@zhaoxidebug");
-        _game.Click(CHAT + "sendBtn");
-        _game.Type(DEBUG + "input", "openui pre_ui_hero_team");
-        _game.Click(DEBUG + "send");
-        _game.Click(DEBUG + "close");
+        _game.Click(BTN + "0");
+        _game.Click("UI/pre_ui_hero_league(Clone)/heroManager");
         _game.Click("UI/pre_ui_hero_team(Clone)/heroView/Grid/gridPre(Clone)");
         _game.Click("UI/pre_ui_hero_detail(Clone)/strengBtn");
 

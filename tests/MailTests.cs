@@ -1,12 +1,12 @@
 using Xunit;
 
 // J52 mail: the main city's mail button opens the mail list from the server (664), the first mail's text and
-// attachment (666), taking it (668) with the gained goods box; a mail without attachment shows no take button
+// attachment (666), taking it (668) with the reward window (pre_ui_goods_tips); a mail without attachment shows no take button
 [Collection("Game")]
 public class MailTests
 {
     private const string MAIL = "UI/pre_ui_mail(Clone)/";
-    private const string GAIN = "UI/pre_ui_com_gain_goods_box(Clone)";
+    private const string GAIN = "UI/pre_ui_goods_tips(Clone)";
     private readonly StartedGame _game;
 
     public MailTests(StartedGame game)
@@ -18,8 +18,6 @@ public class MailTests
     public void J52_MailListReadAndTakeAttachment()
     {
         _game.ToMainCity("阿飞");
-        GainItemManager.instance.mode = GainItemManager.MODE_SHOW_MES;
-        int before = GameData.instance.myPlayer.bag.getGoodsNumByConfigID(30001);
         _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn12");
         // the list as the code sorts it (read ones first); the first mail is read at once: the notice has nothing to
         // take, so its take button is hidden (the mistake the code checks)
@@ -28,7 +26,7 @@ public class MailTests
         Assert.Contains("icon101/title: 新手礼包", s);
         Assert.DoesNotContain("getAwardsBtn", s);
 
-        // the gift mail: its text and its 5 of goods 30001, taken: the gain box shows them
+        // the gift mail: its text and its 5 of goods 30001, taken: the reward window shows them
         _game.Click(MAIL + "view/grid/icon101");
         s = _game.FramesUntil("content: 欢迎来到游戏");
         string name = GameData.instance.configData.getGoodsConfigByID(30001).name;
@@ -36,11 +34,10 @@ public class MailTests
         Assert.Contains("button " + MAIL + "detailLayer/getAwardsBtn", s);
         _game.Click(MAIL + "detailLayer/getAwardsBtn");
         s = _game.FramesUntil("[window] " + GAIN);
-        Assert.Contains("itemMesIcon/itemName: " + name, s);
-        Assert.Contains("itemMesIcon/itemNum: X" + (15 - before), s);
+        Assert.Contains("grid/good(Clone)/awardsName: " + name, s);
+        Assert.Contains("grid/good(Clone)/awardsNumber: X5", s);
+        for (int i = 0; i < 100 && GameData.instance.myPlayer.bag.getGoodsNumByConfigID(30001) != 15; i++) _game.player.Frames(1);
         Assert.Equal(15, GameData.instance.myPlayer.bag.getGoodsNumByConfigID(30001));
-        _game.Click(GAIN + "/okBtn");
         UIManager.instance.closeAllWindow();
-        GainItemManager.instance.mode = GainItemManager.MODE_SHOW_MES;
     }
 }

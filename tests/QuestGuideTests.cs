@@ -61,6 +61,8 @@ public class QuestGuideTests
         Assert.Contains("[主线]清理丧尸", s);
         Assert.DoesNotContain("[window] " + NPC, s);
         Assert.True(GameData.instance.myPlayer.currQuestData.isGotAwards);
+        Assert.Contains("label  grid/good(Clone)/awardsNumber: X100", s);
+        _game.Click("UI/pre_ui_goods_tips(Clone)/closeBtn");
     }
 
     [Fact]

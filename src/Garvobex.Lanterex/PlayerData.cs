@@ -117,6 +117,7 @@ public class PlayerData
         _pkData1 = new PlayerPKData(3);
         _pkData3 = new PlayerPKData(3);
         _teamData = new PlayerTeamData();
+        _flagTeamData = new PlayerTeamData();
         _pvpTime = new PlayerPvPTimeData();
         _rankData = new RankData();
         _otherRoleData = new List<PlayerRoleData>();

@@ -21,6 +21,15 @@ public class GameModeController : MonoBehaviour
         HandlerRegister.register();
         MvcEventDispatcher.instance.addEventListener("login_ok", loginOKHandler);
         MvcEventDispatcher.instance.addEventListener("enter_map_ok", enterMapHandler);
+        MvcEventDispatcher.instance.addEventListener("enter_dungeon", enterDungeonHandler);
+        MvcEventDispatcher.instance.addEventListener("dungeon_start", dungeonStartHandler);
+        MvcEventDispatcher.instance.addEventListener("fight_result", fightResultHandler);
+        MvcEventDispatcher.instance.addEventListener("fight_ready_end_finish", fightReadyEndHandler);
+        MvcEventDispatcher.instance.addEventListener("temple_rewards", fightReadyEndHandler);
+        MvcEventDispatcher.instance.addEventListener("fight_end_finish", fightEndHandler);
+        MvcEventDispatcher.instance.addEventListener("fight_stop", fightStopHandler);
+        MvcEventDispatcher.instance.addEventListener("fight_continue", fightContinueHandler);
+        MvcEventDispatcher.instance.addEventListener("fight_quit", fightQuitHandler);
         ResManager.instance.initConfigCallback = configInited;
         ResManager.instance.initConfig();
     }
@@ -31,6 +40,10 @@ public class GameModeController : MonoBehaviour
         NetManager.instance.update();
         TimerUtil.instance.update();
         _mapLoader.update();
+        if (curState == (int)GameMode.Dungeon && !isLoadingMap)
+        {
+            DungeonSceneMan.instance.update(Time.deltaTime);
+        }
     }
 
     //资产信息加载完：加载界面资产包
@@ -101,6 +114,142 @@ public class GameModeController : MonoBehaviour
         UIManager.instance.mainUI.updateUI();
         MainMapControl.instance.initMapAction();
         GuidControl.instance.checkGuid();
+    }
+
+    private void changeMode(GameMode mode)
+    {
+        int old = curState;
+        curState = (int)mode;
+        MvcEventDispatcher.instance.dispatch(new EventSimpleParam("game_mode_change", new string[] { "old", "new" }, (GameMode)old, mode));
+    }
+
+    //进入副本(dungeonID, type)：离开主城，载入副本场景
+    private void enterDungeonHandler(EventBase e)
+    {
+        DynamicObj param = (e as EventSimpleParam).dObjParams;
+        int type = System.Convert.ToInt32(param["type"]);
+        int id = param.ContainsKey("dungeonID") ? System.Convert.ToInt32(param["dungeonID"]) : 0;
+        DungeonSceneMan dm = DungeonSceneMan.instance;
+        dm.curType = type;
+        dm.curDungeon = GameData.instance.configData.getDungeonsByID(id);
+        string scene = null;
+        if (type == 0)
+        {
+            dm.dungeonControl.setControlMode(DungeonUtils.getDungeonControlModeByID(id));
+            dm.dungeonControl.reset();
+            dm.dungeonControl.setDungeonID(id);
+            scene = dm.dungeonControl.getFirstSceneName();
+        }
+        else if (type == 6 || type == 12)
+        {
+            scene = new PKBornPostionController(id).getSceneName();
+        }
+        else if (type == 8)
+        {
+            scene = dm.moneyDungeonController.getToLoadSceneName();
+        }
+        else if (type == 10)
+        {
+            scene = dm.templeControl.getToLoadSceneName();
+        }
+        else if (type == 13)
+        {
+            scene = dm.heroChallengeController.getToLoadSceneName();
+        }
+        else if (type == 14)
+        {
+            scene = TeamDungeonController.instance.getToLoadSceneName();
+        }
+        curState = (int)GameMode.Dungeon;
+        isLoadingMap = true;
+        UIManager.instance.closeAllWindow();
+        if (UIManager.instance.mainUI != null)
+        {
+            UIManager.instance.mainUI.gameObject.SetActive(false);
+        }
+        MainMapControl.instance.cleanMap();
+        ResManager.instance.loadAssetBoundle(ResManager.FIGHT_LEVEL, fightResLoaded, scene, false);
+    }
+
+    //战斗资产加载完
+    private void fightResLoaded(object res, object info)
+    {
+        _mapLoader.loadScene(info as string, dungeonLoaded);
+    }
+
+    //副本场景载入完：放上双方，开打
+    private void dungeonLoaded()
+    {
+        isLoadingMap = false;
+        DungeonSceneMan.instance.ready(DungeonSceneMan.instance.curType);
+        changeMode(GameMode.Dungeon);
+        DungeonSceneMan.instance.start();
+    }
+
+    private void dungeonStartHandler(EventBase e)
+    {
+        DungeonSceneMan.instance.start();
+    }
+
+    //战斗出结果：输了即显示失败，赢了等服务器的奖励(fight_ready_end_finish)
+    private FightResultData _fightResult;
+    private void fightResultHandler(EventBase e)
+    {
+        _fightResult = (e as EventSimpleParam).objParams as FightResultData;
+        if (_fightResult.result == (int)FightResultState.Lose)
+        {
+            UIManager.instance.loadWindow("pre_ui_fight_fail", _fightResult);
+        }
+        //竞技场：胜负报给服务器(732/733)，其结束(734)再出奖励
+        if (_fightResult.currentType == DungeonType.PvP)
+        {
+            NetManager.instance.sendProtoParams(_fightResult.result == (int)FightResultState.Win ? ProtoSendID.MSG_JJC_WIN : ProtoSendID.MSG_JJC_LOSE, DungeonSceneMan.instance.pkType);
+        }
+    }
+
+    private void fightReadyEndHandler(EventBase e)
+    {
+        if (_fightResult == null || _fightResult.result == (int)FightResultState.Lose)
+        {
+            return;
+        }
+        FightWinUIData data = new FightWinUIData();
+        data.result = _fightResult;
+        data.winState = (FightResultState)_fightResult.result;
+        _fightResult = null;
+        UIManager.instance.loadWindow(DungeonSceneMan.instance.curType == 0 ? "pre_ui_fight_win" : "pre_ui_fight_activity_win", data);
+    }
+
+    //战斗暂停、继续
+    private void fightStopHandler(EventBase e)
+    {
+        DungeonSceneMan.instance.pauseGame();
+    }
+
+    private void fightContinueHandler(EventBase e)
+    {
+        DungeonSceneMan.instance.resumeGame();
+    }
+
+    //中途退出(已发退出副本)：清理战场，回主城
+    private void fightQuitHandler(EventBase e)
+    {
+        FightUtil.cleanMap();
+        returnToMap();
+    }
+
+    //战斗结束：退出副本，回主城
+    private void fightEndHandler(EventBase e)
+    {
+        DungeonSceneMan.instance.exitMap();
+        returnToMap();
+    }
+
+    private void returnToMap()
+    {
+        NGUITools.SetActive(DungeonSceneMan.instance.fightUI.gameObject, false);
+        NGUITools.SetActive(DungeonSceneMan.instance.fightNum.gameObject, false);
+        MapProtoHandler.sendMapEnter();
     }
 
     //回到登录界面，重新登录sdk帐号

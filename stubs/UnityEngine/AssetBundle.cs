@@ -5,9 +5,11 @@
 //   NAME: @text PATH        a TextAsset whose text/bytes are the file PATH, relative to Application.streamingAssetsPath
 //   NAME/PATH: Comp1 ...    a child that the prefab NAME holds at PATH, with all its components listed (none after
 //                           the colon: it has none); the children not listed are filled in as blank placeholders
-// After a component, `field=value` sets one of its fields as Unity's inspector would: a string field to the text, any
-// other to the object at the child path value (a GameObject, or its component of the field's type); a value starting
-// with [ is JSON without spaces for a list of serializable objects (their public fields).
+//   NAME: = Comp1 ...       a prefab whose root components are all listed too (a model, not filled in as a window is)
+// After a component, `field=value` sets one of its fields as Unity's inspector would: a string field to the text, a
+// number or bool field to its value, any other to the object at the child path value (a GameObject, or its component
+// of the field's type); a value starting with [ is JSON without spaces for a list of serializable objects (their
+// public fields; a GameObject field: a child path).
 // Blank lines and lines starting with # are skipped; the first asset is mainAsset. The engine fills in the rest of a
 // prefab as a blank placeholder would (see GameObject.cs). Requests are done as soon as they are made.
 using System;
@@ -67,7 +69,7 @@ namespace UnityEngine
                 string path = Path.Combine(Application.streamingAssetsPath, line.Substring(5).Trim());
                 return new TextAsset(name, File.ReadAllBytes(path));
             }
-            return AddAll(GameObject.CreateAsset(name), line, false);
+            return AddAll(GameObject.CreateAsset(name), line.TrimStart('=').Trim(), line.StartsWith("="));
         }
         static GameObject AddAll(GameObject go, string line, bool listed)
         {
@@ -80,9 +82,11 @@ namespace UnityEngine
                 {
                     var f = last.GetType().GetField(typeName.Substring(0, eq), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
                     string v = typeName.Substring(eq + 1);
-                    if (v[0] == '[')
+                    if (v[0] == '[' || f.FieldType == typeof(int) || f.FieldType == typeof(float) || f.FieldType == typeof(bool))
                     {
-                        f.SetValue(last, System.Text.Json.JsonSerializer.Deserialize(v, f.FieldType, new System.Text.Json.JsonSerializerOptions { IncludeFields = true }));
+                        var options = new System.Text.Json.JsonSerializerOptions { IncludeFields = true };
+                        options.Converters.Add(new ChildPath(go));
+                        f.SetValue(last, System.Text.Json.JsonSerializer.Deserialize(v, f.FieldType, options));
                         continue;
                     }
                     GameObject g = f.FieldType == typeof(string) ? null : go.transform.Find(v).gameObject;
@@ -94,6 +98,14 @@ namespace UnityEngine
                 else Debug.LogWarning("asset " + go.name + ": no component type " + typeName);
             }
             return go;
+        }
+        // a GameObject field inside a JSON value: the child at that path
+        class ChildPath : System.Text.Json.Serialization.JsonConverter<GameObject>
+        {
+            readonly GameObject _root;
+            public ChildPath(GameObject root) { _root = root; }
+            public override GameObject Read(ref System.Text.Json.Utf8JsonReader reader, Type typeToConvert, System.Text.Json.JsonSerializerOptions options) { return _root.transform.Find(reader.GetString()).gameObject; }
+            public override void Write(System.Text.Json.Utf8JsonWriter writer, GameObject value, System.Text.Json.JsonSerializerOptions options) { }
         }
         static Type FindType(string name)
         {

@@ -26,6 +26,15 @@ public class TempleController
         MvcEventDispatcher.instance.dispatch(new EventSimpleParam("enter_dungeon", new string[] { "dungeonID", "type" }, new object[] { 1, 10 }));
     }
 
+    /// <summary>
+    /// 本层副本的场景
+    /// </summary>
+    public string getToLoadSceneName()
+    {
+        TempleConfig config = GameData.instance.configData.getTempleConfigByDifficultyAndLevel(_difficulty, Mathf.Max(1, GameData.instance.myPlayer.templeData.lvRoles.Count));
+        return GameData.instance.configData.getDungeonMapsConfigByID(config.dungeonID).maps[0].sceneName;
+    }
+
     public void ready()
     {
         //当前层数 = 收到的对手层数(706)

@@ -206,6 +206,7 @@ public class ActivityScrollViewContainer : UIScrollPageContainer {
 		}
 		_pageItems [_currentPage].transform.localScale = Vector3.one;
 		_pageItems [_currentPage].transform.GetComponentInChildren<UILabel>().color = activeColor;
+		MvcEventDispatcher.instance.dispatch(new EventBase("event_page_scrolled"));
 	}
 	int getPageTurnShouldChangePage(int pageChanged)
 	{

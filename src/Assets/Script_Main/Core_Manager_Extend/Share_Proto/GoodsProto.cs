@@ -149,7 +149,7 @@ public class GoodsProtoHandler
 		int equip6 = Convert.ToInt32(obj["equip6"]);
 
 		HeroConfig hconfig = GameData.instance.configData.getHeroConfigByConfigID(heroid);
-		HeroData hdata = GameData.instance.myPlayer.getHeroByID(hconfig.id);
+		HeroData hdata = GameData.instance.myPlayer.getHeroByConfigID(hconfig.id);
 		if (hdata != null) {
 			hdata.setMilitary(1, equip1 != 0);
 			hdata.setMilitary(2, equip2 != 0);

@@ -279,6 +279,7 @@ public class HeroIcon
 
     void weaponClickHandler(WeaponIcon icon)
     {
+        UIManager.instance.loadWindow("pre_ui_weapon_menu", new object[] { icon.data, _data });
     }
 
     public static void updateIcon(UISprite sp, HeroConfig config)

@@ -56,9 +56,9 @@ public class CreateTeamUI : WindowBase
     {
         int dtype = 0;
         if (_mainTabIndex == 0)
-            dtype = (int)Dungeon.DefDungeon;
-        if (_mainTabIndex == 1)
             dtype = (int)Dungeon.TeamBattle;
+        if (_mainTabIndex == 1)
+            dtype = (int)Dungeon.DefDungeon;
 
         int minlv = ConvertTry.toInt32(_lv.value);
 
@@ -68,6 +68,7 @@ public class CreateTeamUI : WindowBase
             return;
         }
 
+        TeamRoomUI.psd = _password.value;
         NetManager.instance.sendProtoParams((int)ProtoGC.GC_CREATE_TEAM, dtype, _subTabIndex + 1, minlv, _teamName.value, _password.value);
 
         closeWin();

@@ -153,7 +153,7 @@ public class PKUI : WindowBase {
     {
         base.updateByModle(initData);
         var objs = initData as object[];
-        _type = (int)objs[0];
+        _type = (int)initData;
         if (_type == 1)
         {
             _pkData = GameData.instance.myPlayer.pkData1;

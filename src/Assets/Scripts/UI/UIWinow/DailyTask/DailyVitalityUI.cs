@@ -66,6 +66,7 @@ public class DailyVitalityUI : WindowBase
     public override void updateByModle(object initData)
     {
         base.updateByModle(initData);
+        UpdateActivePage();
     }
 
 

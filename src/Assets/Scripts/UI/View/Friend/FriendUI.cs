@@ -238,8 +238,8 @@ public class FriendUI : WindowBase {
         else if (UIButton.current == _fsecretBtn) {
             _friendOperate.SetActive(false);
             ChatUI.secretUser = new PlayerChatData(_delFriendIcon.data.id, _delFriendIcon.data.name);
-            UIManager.instance.loadWindow("pre_ui_chat", 2, null, null, true, true, 0.5f, UIOpenAnim.SCALE_CENTER);
             closeWin();
+            UIManager.instance.loadWindow("pre_ui_chat", 2, null, null, true, true, 0.5f, UIOpenAnim.SCALE_CENTER);
         }
     }
 

@@ -400,7 +400,11 @@ public class MainUI : MonoBehaviour
             showMenus(-1, false);
         }
 
-        if (idx == 1) //礼包 
+        if (idx == 0) //武将招募 
+        {
+            UIUtil.openUI("pre_ui_hero_league");
+        }
+        else if (idx == 1) //礼包 
         {
             UIUtil.openUI("pre_ui_gift");
         }

@@ -153,7 +153,7 @@ public class PKMain: WindowBase
     {
         base.updateByModle(initData);
         object[] datas = initData as object[];
-        _type = (int)datas[0];
+        _type = Convert.ToInt32(initData);
         if (_type == 1)
         {
             _pkData = GameData.instance.myPlayer.pkData1;

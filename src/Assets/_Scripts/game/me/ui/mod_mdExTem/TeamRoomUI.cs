@@ -49,7 +49,7 @@ public class TeamRoomUI : WindowBase
 		if (UIButton.current == _createBtn)
 		{
 			psd = _psd.value;
-			NetManager.instance.sendProtoParams(1101,(int)_data.dunType,_data.difficulty);
+			NetManager.instance.sendProtoParams(1101,(int)_data.dunType,_data.difficulty,1,GameData.instance.myPlayer.name + "的队伍",psd);
 		} else if (UIButton.current == _quickEnter)
 		{
 			int id = getCanEnterRoom();

@@ -81,7 +81,7 @@ public class WeaponEquip : WindowBase
             WeaponIcon icon = _selectWeapon;
             if ( icon != null )
             {
-                NetManager.instance.sendProtoParams(307u, new object[] { icon.config.wMain, icon.config.id });
+                NetManager.instance.sendProtoParams(307u, icon.config.id);
             }
             closeWin();
         }

@@ -1,0 +1,51 @@
+using Xunit;
+
+// J62 the grow-up book (btn32, GrowUpUI): its two pages of GrowUpBookConfig rows, each with its way in
+// (GoodsGainWayConfig): one locked below its level, the elite dungeons' refused before they open, the offer tasks' opens
+// their window
+[Collection("Game")]
+public class GrowUpTests
+{
+    private const string WIN = "UI/pre_ui_grow_up_book(Clone)/";
+    private readonly StartedGame _game;
+
+    public GrowUpTests(StartedGame game)
+    {
+        _game = game;
+    }
+
+    [Fact]
+    public void J62_TheGrowUpBookPagesAndTheirWaysIn()
+    {
+        int mode = GainItemManager.instance.mode;
+        _game.NewRoleGuideDone("猎手");
+        _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn32");
+        string s = _game.FramesUntil("rightPage/grid/001#2/gName");
+        Assert.Contains("label  rightPage/grid/001#1/gName: 强化武器", s);
+        Assert.Contains("label  rightPage/grid/001#2/gName: 升级英雄", s);
+        Assert.DoesNotContain("完成悬赏任务", s);
+
+        // a mistake: the story dungeon's way while the elite dungeons are closed
+        _game.Click(WIN + "rightPage/grid/001#1/goToBtn");
+        s = _game.FramesUntil("精英副本未开启哦");
+        Assert.Contains("[window] " + WIN.TrimEnd('/'), s);
+
+        // the second page: the arena's way, the team dungeon's locked below level 18, the offer tasks' way opens them
+        _game.Click(WIN + "tab/tab1");
+        s = _game.Screen();
+        Assert.Contains("toggle " + WIN + "tab/tab0: off", s);
+        Assert.Contains("label  rightPage/grid/012/gName: 挑战竞技场", s);
+        Assert.Contains("label  rightPage/grid/018/lockDesc: 18级解锁", s);
+        Assert.DoesNotContain("grid/018/goToBtn", s);
+        Assert.Contains("label  rightPage/grid/008/gName: 完成悬赏任务", s);
+        _game.Click(WIN + "rightPage/grid/008/goToBtn");
+        s = _game.FramesUntil("offerGrid/5003/desc");
+        Assert.Contains("[window] UI/pre_ui_offer_reward(Clone)", s);
+        Assert.DoesNotContain("[window] " + WIN.TrimEnd('/'), s);
+
+        UIManager.instance.closeAllWindow();
+        GainItemManager.instance.mode = mode;
+        UIUtil.getGameMode().returnLogin(string.Empty);
+        _game.FramesUntil(StartedGame.PRE + "startObj/startBtn");
+    }
+}

@@ -1,0 +1,43 @@
+using Xunit;
+
+// J18 hero challenge (HeroChallengeUI, the daily window's box1 after the challenge info 217 -> 218): locked below level
+// 8; at level 10 it lists the server's challenges with their boss (HeroChallengeConfig), times left and power
+[Collection("Game")]
+public class HeroChallengeTests
+{
+    private const string BOX1 = "UI/pre_ui_daily_system(Clone)/Page1/boxes/box1";
+    private const string CHALLENGE = "UI/pre_ui_hero_challenge(Clone)";
+    private readonly StartedGame _game;
+
+    public HeroChallengeTests(StartedGame game)
+    {
+        _game = game;
+    }
+
+    [Fact]
+    public void J18_TheChallengeIsLockedAtLevel1AndListsTheServersChallengesAtLevel10()
+    {
+        // a mistake: at level 1 the box is locked and opens nothing
+        _game.NewRoleGuideDone("阿挑");
+        _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn5");
+        Assert.Contains("label  Page1/boxes/box1/lock/lv: 8级开放", _game.FramesUntil("box1/lock/lv"));
+        _game.Click(BOX1);
+        _game.player.Frames(5);
+        Assert.DoesNotContain(CHALLENGE, _game.Screen());
+        UIManager.instance.closeAllWindow();
+
+        _game.NewRoleGuideDone("教官");
+        _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn5");
+        _game.Click(BOX1);
+        string s = _game.FramesUntil("[window] " + CHALLENGE);
+        s = s.Substring(s.IndexOf("[window] " + CHALLENGE));
+        Assert.Contains("label  view/grid/item1/name: 丧尸王", s);
+        Assert.Contains("label  view/grid/item1/times: 3", s);
+        Assert.Contains("label  view/grid/item1/power: 1000", s);
+        Assert.Contains("label  view/grid/item2/times: 0", s);
+        Assert.Contains("button " + CHALLENGE + "/view/grid/item1/challengeBtn", s);
+        UIManager.instance.closeAllWindow();
+        // the tests after find an ordinary new role in the city
+        _game.NewRoleGuideDone("阿飞");
+    }
+}

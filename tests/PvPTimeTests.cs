@@ -1,0 +1,71 @@
+using Xunit;
+
+// J46 PvP time (PvPTImeUI, the daily system's box7, from level 20), for a role 斗士 at level 25: its rank (1251 -> 1252:
+// none yet) and points (1186 -> 1187), its two heroes (pre_ui_pvp_hero), the PvP rank list (pre_ui_pvp_rank), the match (1151 ->
+// 1188: an AI opponent) and its fight to its end
+[Collection("Game")]
+public class PvPTimeTests
+{
+    private const string PVP = "UI/pre_ui_pvp_ui(Clone)/";
+    private const string HERO = "UI/pre_ui_pvp_hero(Clone)/";
+    private readonly StartedGame _game;
+
+    public PvPTimeTests(StartedGame game)
+    {
+        _game = game;
+    }
+
+    [Fact]
+    public void J46_PvPTimeHeroesRankAndMatch()
+    {
+        _game.NewRoleGuideDone("斗士");
+        _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn5");
+        _game.FramesUntil("[window] UI/pre_ui_daily_system(Clone)");
+        _game.Click("UI/pre_ui_daily_system(Clone)/Page1/boxes/box7");
+        string s = _game.FramesUntil("label  pScore: 1200");
+        Assert.Contains("label  pRank: 未上榜", s);
+        Assert.Contains("label  rewardTime: 2", s);
+
+        // 李察 in the first place; the second place does not offer him again (the mistake the window guards)
+        _game.Click(PVP + "hAdd0");
+        _game.FramesUntil("button " + HERO + "view/grid/icon(Clone)#2/upBtn");
+        _game.Click(HERO + "view/grid/icon(Clone)#1/upBtn");
+        _game.Click(PVP + "hAdd1");
+        s = _game.FramesUntil("button " + HERO + "view/grid/icon(Clone)/upBtn");
+        Assert.Contains("label  view/grid/icon(Clone)/heroName: 艾琳", s);
+        Assert.DoesNotContain("icon(Clone)#2", s);
+        _game.Click(HERO + "view/grid/icon(Clone)/upBtn");
+        PlayerPvPTimeData pvp = GameData.instance.myPlayer.pvpTime;
+        Assert.Equal(101, pvp.curFightHeroID);
+        Assert.Equal(102, pvp.curFightHeroID2);
+        Assert.DoesNotContain("[window] " + HERO.TrimEnd('/'), _game.Screen());
+
+        // the rank list (the top list's ladder): none yet
+        _game.Click(PVP + "rankBtn");
+        s = _game.FramesUntil("[window] UI/pre_ui_pvp_rank(Clone)");
+        Assert.DoesNotContain("rankIconPre(Clone)", s);
+        Assert.Empty(pvp.rankData);
+        UIManager.instance.closeWindow("pre_ui_pvp_rank");
+
+        // the match: an AI opponent (the player's role and two heroes, at three times the power); both ready (1154), the
+        // fight runs to its end: lost, reported (1189), 10 points off (1165); the fail window, back to the city
+        _game.Click(PVP + "fitBtn");
+        s = _game.FramesUntil("pvp/top/pTime");
+        Assert.True(PvPTimeController.instance.isFightAI);
+        Assert.Equal(2, PvPTimeController.instance.enemyRoleData.otherPvPHeroListFromSvr.Count);
+        Assert.Equal(4, GameModeController.curState);
+        for (int i = 0; i < 300 && !s.Contains("[window] UI/pre_ui_fight_fail(Clone)"); i++)
+        {
+            _game.player.Frames(20);
+            s = _game.Screen();
+        }
+        Assert.Equal(1190, pvp.score);
+        Assert.Equal(-10, PvPTimeController.instance.scoreChange);
+        _game.Click("UI/pre_ui_fight_fail(Clone)/returnBtn");
+        _game.FramesUntil("[window] UI/pre_ui_main\n");
+        Assert.Equal(3, GameModeController.curState);
+        UIManager.instance.closeAllWindow();
+        // the PvP fight turned the camera south and nothing turns it back: the city's camera is restored for the next tests
+        DungeonSceneMan.instance.currentCameraDirection = DungeonSceneMan.DIRECTION_NORTH;
+    }
+}

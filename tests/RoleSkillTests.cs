@@ -1,0 +1,56 @@
+using Xunit;
+
+// J28 the role skills (技能, btn25: RoleSkillUI, pre_ui_role_skill): a level 2 role (老兵) learns 冲锋 (963: 100 gold)
+// and levels it up (958: 50 gold, UserLvConfig lv 1); the skill's level may not pass the role's, and a skill above the
+// role's level is not learnt (the mistakes the window checks, nothing sent)
+[Collection("Game")]
+public class RoleSkillTests
+{
+    const string WIN = "UI/pre_ui_role_skill(Clone)/";
+    private readonly StartedGame _game;
+
+    public RoleSkillTests(StartedGame game)
+    {
+        _game = game;
+    }
+
+    [Fact]
+    public void J28_LearnAndLevelUpASkill()
+    {
+        _game.NewRoleGuideDone("老兵");
+        _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn25");
+        string s = _game.FramesUntil("[window] " + WIN.TrimEnd('/'));
+        Assert.Contains("label  atView/atGrid/tree1/skill0/name: 冲锋", s);
+        Assert.Contains("label  atView/atGrid/tree2/gDes1: 5级可学", s);
+        Assert.Contains("label  curSkillName: 冲锋", s);
+        Assert.Contains("label  atObj/needGold: 100", s);
+
+        // learnt: the skill's damage row, the level up price
+        _game.Click(WIN + "atObj/learnBtn");
+        s = _game.FramesUntil("技能学习成功！");
+        Assert.Equal(1, GameData.instance.myPlayer.role.getSkill(20701).lv);
+        Assert.Contains("label  atObj/effDes0/cur: 10%", s);
+        Assert.Contains("label  atObj/needGold: 50", s);
+        Assert.Contains("label  atObj/curGold: 900", s);
+
+        // levelled up to the role's level 2; once more: refused by the window
+        _game.Click(WIN + "atObj/lvUpBtn");
+        s = _game.FramesUntil("升级技能成功！");
+        Assert.Contains("label  atObj/effDes0/cur: 11%", s);
+        Assert.Contains("label  atObj/curGold: 850", s);
+        _game.Click(WIN + "atObj/lvUpBtn");
+        Assert.Contains("技能等级不能超过玩家等级", _game.FramesUntil("技能等级不能超过玩家等级"));
+        Assert.Equal(2, GameData.instance.myPlayer.role.getSkill(20701).lv);
+
+        // 召唤 needs level 5
+        _game.Click(WIN + "atView/atGrid/tree2/skill2/clickArea");
+        Assert.Contains("label  curSkillName: 召唤", _game.Screen());
+        _game.Click(WIN + "atObj/learnBtn");
+        Assert.Contains("等级不足", _game.FramesUntil("等级不足"));
+        Assert.Null(GameData.instance.myPlayer.role.getSkill(20303));
+
+        UIManager.instance.closeAllWindow();
+        UIUtil.getGameMode().returnLogin(string.Empty);
+        _game.FramesUntil(StartedGame.PRE + "startObj/startBtn");
+    }
+}

@@ -1,0 +1,48 @@
+using Xunit;
+
+// J23 the weapon book (WeaponBookUI), from the weapon lottery's weapon store button: the guns of WeaponConfig by type
+// tab (all, one hand, two hands, double guns), the player's own first, then by id; a gun's detail
+[Collection("Game")]
+public class WeaponBookTests
+{
+    private const string WIN = "UI/pre_ui_weapon_book(Clone)";
+    private const string GRID = "itemView/Grid/itemGridPre(Clone)";
+    private readonly StartedGame _game;
+
+    public WeaponBookTests(StartedGame game)
+    {
+        _game = game;
+    }
+
+    [Fact]
+    public void J23_TheBookListsTheGunsByTypeAndShowsOnesDetail()
+    {
+        WeaponWays.OpenUI(_game, "图鉴", "pre_ui_weapon_lottery");
+        _game.Click("UI/pre_ui_weapon_lottery(Clone)/wuqiku");
+        string s = WeaponWays.Window(_game, WIN);
+        Assert.Contains("toggle " + WIN + "/tabs/tab0: on", s);
+        Assert.Contains("label  " + GRID + "#1/name: 沙漠之鹰", s);
+        Assert.Contains("label  " + GRID + "#2/name: M4突击步枪", s);
+        Assert.Contains("label  " + GRID + "#3/name: 双管霰弹", s);
+        Assert.Contains("label  " + GRID + "#4/name: 双持冲锋枪", s);
+        Assert.Contains("label  detail/weaponIcon/name: 沙漠之鹰", s);
+
+        // one hand guns: 1101 and 2101; the second one's detail
+        _game.Click(WIN + "/tabs/tab1");
+        s = WeaponWays.Window(_game, WIN);
+        Assert.Contains("toggle " + WIN + "/tabs/tab0: off", s);
+        Assert.Contains("label  " + GRID + "#2/name: 双管霰弹", s);
+        Assert.DoesNotContain(GRID + "#3", s);
+        _game.Click(WIN + "/" + GRID + "#2");
+        s = WeaponWays.Window(_game, WIN);
+        Assert.Contains("label  detail/weaponIcon/name: 双管霰弹", s);
+        Assert.Contains("label  detail/weaponIcon/mainName: 副枪", s);
+
+        // double guns: only 2102
+        _game.Click(WIN + "/tabs/tab3");
+        s = WeaponWays.Window(_game, WIN);
+        Assert.Contains("label  itemView/Grid/itemGridPre(Clone)/name: 双持冲锋枪", s);
+        Assert.Contains("label  detail/weaponIcon/effectName: 双枪", s);
+        WeaponWays.Done(_game);
+    }
+}

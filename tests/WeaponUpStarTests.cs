@@ -1,0 +1,49 @@
+using UnityEngine;
+using Xunit;
+
+// J22 a weapon's stars (WeaponUpStar), from the weapon list (WeaponUI, the weapon lottery's strengthen button): the
+// list by type tab, a gun picked, its star window with the bag's forge materials (GoodsConfig.addForgeExp > 0: 30001).
+// src/ puts no material in (WeaponUpStar.checkCanAdd answers false): the star button stays off
+[Collection("Game")]
+public class WeaponUpStarTests
+{
+    private const string LIST = "UI/pre_ui_weapon_ui(Clone)";
+    private const string STAR = "UI/pre_ui_weapon_up_star(Clone)";
+    private readonly StartedGame _game;
+
+    public WeaponUpStarTests(StartedGame game)
+    {
+        _game = game;
+    }
+
+    [Fact]
+    public void J22_AGunsStarWindowShowsItsMaterialsAndNeedsOne()
+    {
+        WeaponWays.OpenUI(_game, "升星", "pre_ui_weapon_lottery");
+        _game.Click("UI/pre_ui_weapon_lottery(Clone)/qianghua");
+        string s = WeaponWays.Window(_game, LIST);
+        Assert.Contains("label  view/Grid/preGrid(Clone)#4/name: 双持冲锋枪", s);
+
+        // two hands guns: only the M4; picked, it shows on the left
+        _game.Click(LIST + "/tab2");
+        s = WeaponWays.Window(_game, LIST);
+        Assert.Contains("label  view/Grid/preGrid(Clone)/name: M4突击步枪", s);
+        Assert.DoesNotContain("preGrid(Clone)#2", s);
+        _game.Click(LIST + "/view/Grid/preGrid(Clone)");
+        Assert.Contains("label  left/weaponIcon/name: M4突击步枪", WeaponWays.Window(_game, LIST));
+
+        // its star window: the gun, the 10 parts 30001 of the bag (none put in), the cost 0
+        _game.Click(LIST + "/left/starBtn");
+        s = WeaponWays.Window(_game, STAR);
+        Assert.Contains("label  weaponIcon/name: M4突击步枪", s);
+        Assert.Contains("sprite view/grid/preGrid(Clone)/icon: 30001", s);
+        Assert.Contains("label  view/grid/preGrid(Clone)/num: 0/10", s);
+        Assert.Contains("label  cost: 0", s);
+
+        // a mistake: stars with no material: the button is off
+        _game.Click(STAR + "/view/grid/preGrid(Clone)");
+        Assert.Contains("label  view/grid/preGrid(Clone)/num: 0/10", WeaponWays.Window(_game, STAR));
+        Assert.False(GameObject.Find(STAR + "/starBtn").GetComponent<UIButton>().isEnabled);
+        WeaponWays.Done(_game);
+    }
+}
