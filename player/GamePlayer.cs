@@ -104,6 +104,16 @@ public class GamePlayer
                 Frames(5);
             }
         }
+        else if (cmd == "press" && words.Length >= 2)
+        {
+            if ((go = Find(line.Substring(6).Trim())) != null)
+            {
+                // a touch on the object and its release, as NGUI sends them (a button held for an instant)
+                UICamera.Notify(go, "OnPress", true);
+                UICamera.Notify(go, "OnPress", false);
+                Frames(5);
+            }
+        }
         else if (cmd == "type" && words.Length >= 2)
         {
             if ((go = Find(words[1])) != null)
@@ -113,7 +123,7 @@ public class GamePlayer
                 else input.value = words.Length > 2 ? words[2] : "";
             }
         }
-        else Print("unknown command: " + line + " (click PATH, type PATH TEXT, frames N, screen, quit)");
+        else Print("unknown command: " + line + " (click PATH, press PATH, type PATH TEXT, frames N, screen, quit)");
         string s = _out.ToString();
         Console.Write(s);
         return s;

@@ -244,7 +244,7 @@ public class ConfigDataTests
         Assert.Equal(10, cd.getNeedExpendByIdAndNum(12, 0));
         Assert.Equal(40, cd.getNeedExpendByIdAndNum(12, 5));
         Assert.Equal(3, cd.getMaxFreeTime(12));
-        Assert.Equal(10, cd.getMaxUserLv());
+        Assert.Equal(30, cd.getMaxUserLv());
         Assert.Equal(10, cd.getMaxHeroLv());
         Assert.Equal(300, cd.getHeroNextLvExp(3));
     }

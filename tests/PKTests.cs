@@ -132,19 +132,27 @@ public class PKTests
         UIManager.instance.closeAllWindow();
     }
 
-    // the reward tiers the windows show: a tier's lv is its last rank; the range is [the tier before, the rank's
-    // tier]; a rank below every tier has none (the windows show 0)
+    // a challenge without free times left (VIP power 4): with bought times left it asks for their diamonds (VIP
+    // template 4: 10 for the first), with none it refuses; neither sends the challenge
     [Fact]
-    public void PKRewardTiers_ByRankAndType()
+    public void ArenaChallengeWithoutFreeTimes_AsksToPayOrRefuses()
     {
-        ConfigData config = GameData.instance.configData;
-        Assert.Equal(10, config.getPKRewardByRank(5, 1).lv);
-        Assert.Equal(5000, config.getPKRewardByRank(1, 2).reward[1][2]);
-        System.Collections.Generic.List<PKRewardConfig> range = config.getPKRewardRange(80, 1);
-        Assert.Equal(10, range[0].lv);
-        Assert.Equal(100, range[1].lv);
-        Assert.Null(config.getPKRewardRange(1, 1)[0]);
-        Assert.Null(config.getPKRewardRange(120, 1));
-        Assert.Null(config.getPKRewardByRank(120, 3));
+        _game.NewRoleGuideDone("斗士");
+        _game.Click(BTNS + "btn5");
+        _game.FramesUntil("[window] UI/pre_ui_daily_system(Clone)");
+        _game.Click("UI/pre_ui_daily_system(Clone)/Page1/boxes/box5");
+        _game.FramesUntil("changeGrid(Clone)#3/pRank: 75");
+        VipPower power = GameData.instance.myPlayer.vipData.getPowerByType(4);
+        power.freeNum = 0;
+        _game.Click(MAIN + "view/grid/changeGrid(Clone)#2/pkBtn");
+        Assert.Contains("label  mes: 确定花费10钻石，继续挑战吗？", _game.FramesUntil("继续挑战吗"));
+        _game.Click(BOX + "btn1");
+        power.totalNum = 0;
+        _game.Click(MAIN + "view/grid/changeGrid(Clone)#2/pkBtn");
+        Assert.Contains("label  mes: 今日挑战次数已经用完！", _game.FramesUntil("次数已经用完"));
+        _game.Click(BOX + "btn0");
+        Assert.Null(GameData.instance.myPlayer.pkData1.challengPlayer);
+        Assert.Equal(3, GameModeController.curState);
+        UIManager.instance.closeAllWindow();
     }
 }

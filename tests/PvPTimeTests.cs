@@ -64,8 +64,7 @@ public class PvPTimeTests
         _game.Click("UI/pre_ui_fight_fail(Clone)/returnBtn");
         _game.FramesUntil("[window] UI/pre_ui_main\n");
         Assert.Equal(3, GameModeController.curState);
+        Assert.Equal(DungeonSceneMan.DIRECTION_NORTH, DungeonSceneMan.instance.currentCameraDirection);
         UIManager.instance.closeAllWindow();
-        // the PvP fight turned the camera south and nothing turns it back: the city's camera is restored for the next tests
-        DungeonSceneMan.instance.currentCameraDirection = DungeonSceneMan.DIRECTION_NORTH;
     }
 }

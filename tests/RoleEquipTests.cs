@@ -44,4 +44,40 @@ public class RoleEquipTests
         UIUtil.getGameMode().returnLogin(string.Empty);
         _game.FramesUntil(StartedGame.PRE + "startObj/startBtn");
     }
+
+    // J30 a level 30 工匠's helmet: a star for one high up-star stone (1015: 1016; no low stones: nothing sent), then a
+    // life chip inset in its first socket (1006: 1007; no chip chosen: nothing sent)
+    [Fact]
+    public void J30_RaiseAPiecesStarsThenInsetAChip()
+    {
+        _game.NewRoleGuideDone("工匠");
+        _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn21");
+        _game.FramesUntil("strengPage/needGold");
+        _game.Click(WIN + "tabs/tab1");
+        Assert.Contains("label  upStarPage/upStar3/itemNum: 2", _game.Screen());
+        _game.player.Run("press " + WIN + "upStarPage/upStar1");
+        Assert.Contains("材料不足哦！", _game.FramesUntil("材料不足哦！"));
+        _game.player.Run("press " + WIN + "upStarPage/upStar3");
+        string s = _game.FramesUntil("升星成功");
+        Assert.Contains("label  upStarPage/progressValue: 0/300", s);
+        Assert.Contains("label  upStarPage/upStar3/itemNum: 1", s);
+        Assert.Equal(1, GameData.instance.myPlayer.role.equips[0].starLv);
+
+        _game.Click(WIN + "tabs/tab2");
+        _game.Click(WIN + "insetPage/left/1");
+        Assert.Contains("jewelItem(Clone)#2/itemName: 攻击芯片", _game.Screen());
+        _game.Click(WIN + "insetPage/right/insetJewel/insetBtn");
+        Assert.Contains("请选择要镶嵌的芯片", _game.FramesUntil("请选择要镶嵌的芯片"));
+        _game.Click(WIN + "insetPage/right/insetJewel/view/grid/jewelItem(Clone)#1");
+        _game.Click(WIN + "insetPage/right/insetJewel/insetBtn");
+        s = _game.FramesUntil("镶嵌成功");
+        Assert.Contains("label  insetPage/right/detail/insetName: 生命芯片", s);
+        Assert.Contains("label  insetPage/right/detail/insetAdd: 生命 + 100", s);
+        Assert.Equal(130001, GameData.instance.myPlayer.role.equips[0].socks[0]);
+        Assert.Equal(0, GameData.instance.myPlayer.bag.getGoodsNumByConfigID(130001));
+
+        UIManager.instance.closeAllWindow();
+        UIUtil.getGameMode().returnLogin(string.Empty);
+        _game.FramesUntil(StartedGame.PRE + "startObj/startBtn");
+    }
 }

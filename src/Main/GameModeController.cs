@@ -96,6 +96,8 @@ public class GameModeController : MonoBehaviour
     {
         curState = (int)GameMode.MAIN;
         isLoadingMap = true;
+        //主城镜头朝北(限时pvp把它转向了南)
+        DungeonSceneMan.instance.currentCameraDirection = DungeonSceneMan.DIRECTION_NORTH;
         MainMapControl.instance.initMainPlayer();
         _mapLoader.loadScene(MAIN_SCENE, mapLoaded);
     }

@@ -88,7 +88,12 @@ public static class TransformUtil
 
     public static T[] getChildComponentByPreName<T>(this Transform parent, string preName, bool includeInactive)
     {
-        return getComponents<T>(getChildsByPreName(parent, preName, includeInactive));
+        List<T> list = new List<T>();
+        foreach (Transform tf in getChildsByPreName(parent, preName, includeInactive))
+        {
+            list.AddRange(tf.GetComponents<T>());   //只取带有该组件的（如 upStarExpBar 不是升星材料按钮）
+        }
+        return list.ToArray();
     }
 
     //名为 前缀+序号+后缀 的子节点

@@ -158,8 +158,8 @@ public class ComposeEquipmentBox :WindowBase
         {
             if (i < l)
             {
-                int goodsConfigID = composeNeed[i][0];
-                int needNum = composeNeed[i][1];
+                int goodsConfigID = composeNeed[i][1];
+                int needNum = composeNeed[i][2];
                 NGUITools.SetActive(_composePartIconList[i].transform.gameObject, true);
                 _composePartIconList[i].updateByConfig(GameData.instance.configData.getGoodsConfigByID(goodsConfigID));
                 this._numOfEachPart[i].text = GameData.instance.myPlayer.bag.getGoodsNumByConfigID(goodsConfigID) + "/" + needNum;
@@ -257,8 +257,8 @@ public class ComposeEquipmentBox :WindowBase
         for (int i = 0; i < composeNeed.Length; i++)
         {
             num = 0;
-            num = GameData.instance.myPlayer.bag.getGoodsNumByConfigID(composeNeed[i][0]);
-            if (num < composeNeed[i][1])
+            num = GameData.instance.myPlayer.bag.getGoodsNumByConfigID(composeNeed[i][1]);
+            if (num < composeNeed[i][2])
             {
                 flag = false;
                 break;
@@ -281,8 +281,8 @@ public class ComposeEquipmentBox :WindowBase
         int[][] composeNeed = this._currentGoodIcon.itemConfig.composeNeed;
         for (int i = 0, l = composeNeed.Length; i < l; i++)
         {
-            int composeConfigID = composeNeed[i][0];
-            int needNum = composeNeed[i][1];
+            int composeConfigID = composeNeed[i][1];
+            int needNum = composeNeed[i][2];
             int hasNum = GameData.instance.myPlayer.bag.getGoodsNumByConfigID(composeConfigID);
             if (hasNum < needNum)
             {
