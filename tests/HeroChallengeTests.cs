@@ -40,4 +40,35 @@ public class HeroChallengeTests
         // the tests after find an ordinary new role in the city
         _game.NewRoleGuideDone("阿飞");
     }
+
+    // J18 the challenge's fight: 216 -> 220 enters the boss's scene (type 13); the boss 丧尸王 is a monster, not a hero
+    // (MonsterConfig isHero 0), so only the role's death or the time limit (HeroChallengeConfig 1: 120 s) ends it: it
+    // fails; the fail window's return goes back to the city
+    [Fact]
+    public void J18_AChallengesFightRunsToItsTimeLimitAndFails()
+    {
+        // the challenge info is asked once a run (a static flag that a new login keeps)
+        HeroChallengeProtoHandler.challengeInfoInited = false;
+        _game.NewRoleGuideDone("教练");
+        _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn5");
+        _game.Click(BOX1);
+        _game.FramesUntil("view/grid/item1/challengeBtn");
+        _game.Click(CHALLENGE + "/view/grid/item1/challengeBtn");
+        _game.FramesUntil("[window] UI/pre_ui_fight_ui(Clone)");
+        Assert.Equal(13, DungeonSceneMan.instance.curType);
+        // the role's shots kill the boss long before the limit, and the fight goes on
+        _game.player.Frames(3500);
+        Assert.Empty(DungeonSceneMan.instance.teams[1].mons);
+        Assert.DoesNotContain("pre_ui_fight_fail", _game.Screen());
+        string s = _game.FramesUntil("[window] UI/pre_ui_fight_fail(Clone)");
+        Assert.Contains("button UI/pre_ui_fight_fail(Clone)/returnBtn", s);
+        Assert.DoesNotContain("pre_ui_fight_activity_win", s);
+        _game.Click("UI/pre_ui_fight_fail(Clone)/returnBtn");
+        s = _game.FramesUntil("[window] UI/pre_ui_main\n");
+        Assert.Equal(3, GameModeController.curState);
+        Assert.DoesNotContain("pre_ui_fight_fail", s);
+        UIManager.instance.closeAllWindow();
+        HeroChallengeProtoHandler.challengeInfoInited = false;
+        _game.NewRoleGuideDone("阿飞");
+    }
 }

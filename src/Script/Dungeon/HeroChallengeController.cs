@@ -135,7 +135,7 @@ public class HeroChallengeController
     public void update(float t)
     {
         _countDown -= t;
-        if (_countDown <= 0)
+        if (_isRunning && _countDown <= 0)
         {
             t = 0f;
             fail();
