@@ -67,4 +67,32 @@ public class PvPTimeTests
         Assert.Equal(DungeonSceneMan.DIRECTION_NORTH, DungeonSceneMan.instance.currentCameraDirection);
         UIManager.instance.closeAllWindow();
     }
+
+    // J46 the fight won, for a role 拳手: the AI's team down (as the player's team would beat it; the stand-in's AI at three
+    // times the power wins on its own), the fight's result reported (1189 result=1) and won, 20 points
+    // (1166); the result window (pre_ui_fight_activity_win), back to the city
+    [Fact]
+    public void J46_PvPTimeFightWon()
+    {
+        _game.NewRoleGuideDone("拳手");
+        _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn5");
+        _game.FramesUntil("[window] UI/pre_ui_daily_system(Clone)");
+        _game.Click("UI/pre_ui_daily_system(Clone)/Page1/boxes/box7");
+        _game.FramesUntil("label  pScore: 1200");
+        _game.Click(PVP + "hAdd0");
+        _game.FramesUntil("button " + HERO + "view/grid/icon(Clone)#2/upBtn");
+        _game.Click(HERO + "view/grid/icon(Clone)#1/upBtn");
+        _game.Click(PVP + "fitBtn");
+        _game.FramesUntil("pvp/top/pTime");
+        DungeonSceneMan.instance.teams[1].heros.ForEach(h => h.setDieImmediately(0));
+        string s = _game.FramesUntil("[window] UI/pre_ui_fight_activity_win(Clone)");
+        Assert.DoesNotContain("pre_ui_fight_fail", s);
+        Assert.Contains("label  heros/hero4/name: 拳手", s);
+        Assert.Equal(1220, GameData.instance.myPlayer.pvpTime.score);
+        Assert.Equal(20, PvPTimeController.instance.scoreChange);
+        _game.Click("UI/pre_ui_fight_activity_win(Clone)/returnBtn");
+        _game.FramesUntil("[window] UI/pre_ui_main\n");
+        Assert.Equal(3, GameModeController.curState);
+        UIManager.instance.closeAllWindow();
+    }
 }

@@ -207,6 +207,12 @@ public class GameModeController : MonoBehaviour
         {
             NetManager.instance.sendProtoParams(_fightResult.result == (int)FightResultState.Win ? ProtoSendID.MSG_JJC_WIN : ProtoSendID.MSG_JJC_LOSE, DungeonSceneMan.instance.pkType);
         }
+        //限时pvp：胜负已是服务器的结算(1165/1166)，其奖励是战斗中得到的道具(FightWin.pvpTimeGoods)
+        if (_fightResult.currentType == DungeonType.ArenaDungeon)
+        {
+            DungeonSceneMan.instance.rewardData = new DungeonRewardData(new HeroData[0], FightWin.pvpTimeGoods);
+            fightReadyEndHandler(e);
+        }
     }
 
     private void fightReadyEndHandler(EventBase e)

@@ -261,7 +261,7 @@ public class FightActivityWin : WindowBase
         IList<GoodsChangeData> GoodsList = _uidata != null ? _uidata.dungeonReward.goodInfos : new List<GoodsChangeData>();
         if (_curType == 12)
         {
-            GoodsList = pvpTimeGoods;
+            GoodsList = FightWin.pvpTimeGoods;
         }
         for (int i = 0; i < _goods.Length; i++)
         {
