@@ -154,6 +154,10 @@ public class GameModeController : MonoBehaviour
         {
             scene = dm.templeControl.getToLoadSceneName();
         }
+        else if (type == 11)
+        {
+            scene = "scene_def_1";
+        }
         else if (type == 13)
         {
             scene = dm.heroChallengeController.getToLoadSceneName();
@@ -198,6 +202,12 @@ public class GameModeController : MonoBehaviour
     private void fightResultHandler(EventBase e)
     {
         _fightResult = (e as EventSimpleParam).objParams as FightResultData;
+        //守卫水晶：胜负与奖励都在其结算(1067)里
+        if (_fightResult.currentType == DungeonType.DefDungeon)
+        {
+            UIManager.instance.loadWindow("pre_ui_def_result", null);
+            return;
+        }
         if (_fightResult.result == (int)FightResultState.Lose)
         {
             UIManager.instance.loadWindow("pre_ui_fight_fail", _fightResult);

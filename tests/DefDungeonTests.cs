@@ -1,0 +1,47 @@
+using Xunit;
+
+// J41 the defend dungeon: a defend room created in the team hall (daily system btn5, box0; the create window's tab 1) by
+// 卫士, whom 小明 joins ready (1101: 1102, 1107), is started (1115: 1116); the defend scene is entered (1051: 卫士 and
+// 小明 placed, the crystal, wave 1, its monster), the player's damage reported (1058) kills it on the server's word (1063)
+// and ends it (1067): the result window shows the ranks and the reward, then back to the city
+[Collection("Game")]
+public class DefDungeonTests
+{
+    private const string CREATE = "UI/pre_ui_create_team(Clone)/";
+    private const string RESULT = "UI/pre_ui_def_result(Clone)/";
+    private readonly StartedGame _game;
+
+    public DefDungeonTests(StartedGame game)
+    {
+        _game = game;
+    }
+
+    [Fact]
+    public void J41_ADefendRoomIsStartedFoughtAndEnded()
+    {
+        _game.NewRoleGuideDone("卫士");
+        _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn5");
+        _game.FramesUntil("Page1/boxes/box7");
+        _game.Click("UI/pre_ui_daily_system(Clone)/Page1/boxes/box0");
+        _game.FramesUntil("teamList/item1/teamName");
+        _game.Click("UI/pre_ui_team_hall(Clone)/createBtn");
+        _game.FramesUntil("[window] " + CREATE.TrimEnd('/'));
+        _game.Click(CREATE + "view/table/main1");
+        _game.Click(CREATE + "view/table/main1/sub0");
+        _game.Click(CREATE + "confirmBtn");
+        _game.FramesUntil("view/grid/icon1/rName: 小明");
+
+        _game.Click("UI/pre_ui_team_detail(Clone)/starBtn");
+        string s = _game.FramesUntil("[window] " + RESULT.TrimEnd('/'));
+        Assert.Equal(11, DungeonSceneMan.instance.curType);
+        Assert.Contains("sprite winIcon: win", s);
+        Assert.Contains("label  wave: 1", s);
+        Assert.Contains("label  rank0/pName: 卫士", s);
+        Assert.Contains("label  rank1/pName: 小明", s);
+        Assert.Contains("label  good1/num: X2", s);
+        _game.Click(RESULT + "okBtn");
+        _game.FramesUntil("[window] UI/pre_ui_main\n");
+        Assert.Equal(3, GameModeController.curState);
+        UIManager.instance.closeAllWindow();
+    }
+}
