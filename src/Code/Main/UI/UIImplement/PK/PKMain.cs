@@ -152,7 +152,6 @@ public class PKMain: WindowBase
     public override void updateByModle(object initData)
     {
         base.updateByModle(initData);
-        object[] datas = initData as object[];
         _type = Convert.ToInt32(initData);
         if (_type == 1)
         {
