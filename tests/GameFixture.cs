@@ -20,6 +20,9 @@ public class StartedGame : IDisposable
 
     public StartedGame()
     {
+        // the socket's callbacks run on the thread pool, beside the test's own thread: with one or two cores a pool of
+        // that size would hold the server's answers back for seconds, past the game's request timeout
+        System.Threading.ThreadPool.SetMinThreads(8, 8);
         string root = GamePlayer.FindRoot();
         notice = File.ReadAllText(root + "/Assets/StreamingAssets/notice.txt").Trim();
         _server = new server::GameServer(root + "/stubs/GameServer/replies.json", 6543);
