@@ -2,8 +2,8 @@ using UnityEngine;
 using Xunit;
 
 // J22 a weapon's stars (WeaponUpStar), from the weapon list (WeaponUI, the weapon lottery's strengthen button): the
-// list by type tab, a gun picked, its star window with the bag's forge materials (GoodsConfig.addForgeExp > 0: 30001).
-// src/ puts no material in (WeaponUpStar.checkCanAdd answers false): the star button stays off
+// list by type tab, a gun picked, its star window with the bag's forge materials (GoodsConfig.addForgeExp > 0: 30001)
+// put into its places and taken out again, then used up by the star button, which shows the result box
 [Collection("Game")]
 public class WeaponUpStarTests
 {
@@ -40,10 +40,33 @@ public class WeaponUpStarTests
         Assert.Contains("label  view/grid/preGrid(Clone)/num: 0/10", s);
         Assert.Contains("label  cost: 0", s);
 
-        // a mistake: stars with no material: the button is off
-        _game.Click(STAR + "/view/grid/preGrid(Clone)");
+        // mistakes: an empty place clicked, the star button with no material: off
+        _game.Click(STAR + "/starGoods1");
         Assert.Contains("label  view/grid/preGrid(Clone)/num: 0/10", WeaponWays.Window(_game, STAR));
         Assert.False(GameObject.Find(STAR + "/starBtn").GetComponent<UIButton>().isEnabled);
+
+        // three parts put in, one taken out: two in the first place, the cost of their exp
+        for (int i = 0; i < 3; i++)
+        {
+            _game.Click(STAR + "/view/grid/preGrid(Clone)");
+        }
+        _game.Click(STAR + "/starGoods0");
+        s = WeaponWays.Window(_game, STAR);
+        Assert.Contains("label  view/grid/preGrid(Clone)/num: 2/10", s);
+        Assert.Contains("label  starGoods0/num: 2", s);
+        Assert.Contains("label  cost: 20000", s);
+
+        // a mistake: more parts than the bag holds: the place stays at ten
+        for (int i = 0; i < 9; i++)
+        {
+            _game.Click(STAR + "/view/grid/preGrid(Clone)");
+        }
+        Assert.Contains("label  starGoods0/num: 10", WeaponWays.Window(_game, STAR));
+
+        // the stars: the parts leave the bag, the result box shows the gun
+        _game.Click(STAR + "/starBtn");
+        Assert.Equal(0, GameData.instance.myPlayer.bag.getGoodsNumByConfigID(30001));
+        Assert.Contains("label  right/name: M4突击步枪", WeaponWays.Window(_game, "UI/pre_ui_weapon_up_star_ok(Clone)"));
         WeaponWays.Done(_game);
     }
 }

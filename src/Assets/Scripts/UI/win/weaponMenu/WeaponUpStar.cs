@@ -257,6 +257,15 @@ public class WeaponUpStar : WindowBase {
 	private bool checkCanAdd(GoodsData data,int num){
 
 		bool can = false;
+		//放入：包里还有没放入的，且有同种材料的格子或空格子；取出：有放着这种材料的格子
+		if(num > 0 && getEquipNum(data.serverId) >= data.num){
+			return can;
+		}
+		foreach(GoodsStarGrid star in _starGoods){
+			if(star.getConfigID() == data.config.goodsId || (num > 0 && star.getConfigID() <= 0)){
+				can = true;
+			}
+		}
 		return can;
 	}
 
