@@ -7,7 +7,6 @@ using Xunit;
 [Collection("Game")]
 public class DefDungeonTests
 {
-    private const string CREATE = "UI/pre_ui_create_team(Clone)/";
     private const string RESULT = "UI/pre_ui_def_result(Clone)/";
     private readonly StartedGame _game;
 
@@ -19,17 +18,7 @@ public class DefDungeonTests
     [Fact]
     public void J41_ADefendRoomIsStartedFoughtAndEnded()
     {
-        _game.NewRoleGuideDone("卫士");
-        _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn5");
-        _game.FramesUntil("Page1/boxes/box7");
-        _game.Click("UI/pre_ui_daily_system(Clone)/Page1/boxes/box0");
-        _game.FramesUntil("teamList/item1/teamName");
-        _game.Click("UI/pre_ui_team_hall(Clone)/createBtn");
-        _game.FramesUntil("[window] " + CREATE.TrimEnd('/'));
-        _game.Click(CREATE + "view/table/main1");
-        _game.Click(CREATE + "view/table/main1/sub0");
-        _game.Click(CREATE + "confirmBtn");
-        _game.FramesUntil("view/grid/icon1/rName: 小明");
+        TeamDungeonTests.CreateRoom(_game, "卫士", "main1");
 
         _game.Click("UI/pre_ui_team_detail(Clone)/starBtn");
         string s = _game.FramesUntil("[window] " + RESULT.TrimEnd('/'));

@@ -17,20 +17,27 @@ public class TeamDungeonTests
         _game = game;
     }
 
+    // a new role's room created in the team hall (daily system btn5, box0) on the create window's tab TAB (main0 the
+    // team dungeons, main1 the defend ones), once 小明 has joined it; returns the screen
+    public static string CreateRoom(StartedGame game, string role, string tab)
+    {
+        game.NewRoleGuideDone(role);
+        game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn5");
+        game.FramesUntil("Page1/boxes/box7");
+        game.Click("UI/pre_ui_daily_system(Clone)/Page1/boxes/box0");
+        game.FramesUntil("teamList/item1/teamName");
+        game.Click("UI/pre_ui_team_hall(Clone)/createBtn");
+        game.FramesUntil("[window] " + CREATE.TrimEnd('/'));
+        game.Click(CREATE + "view/table/" + tab);
+        game.Click(CREATE + "view/table/" + tab + "/sub0");
+        game.Click(CREATE + "confirmBtn");
+        return game.FramesUntil("view/grid/icon1/rName: 小明");
+    }
+
     [Fact]
     public void J43_ATeamDungeonIsStartedFoughtWithATeammateAndWon()
     {
-        _game.NewRoleGuideDone("勇者");
-        _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn5");
-        _game.FramesUntil("Page1/boxes/box7");
-        _game.Click("UI/pre_ui_daily_system(Clone)/Page1/boxes/box0");
-        _game.FramesUntil("teamList/item1/teamName");
-        _game.Click("UI/pre_ui_team_hall(Clone)/createBtn");
-        _game.FramesUntil("[window] " + CREATE.TrimEnd('/'));
-        _game.Click(CREATE + "view/table/main0");
-        _game.Click(CREATE + "view/table/main0/sub0");
-        _game.Click(CREATE + "confirmBtn");
-        string s = _game.FramesUntil("view/grid/icon1/rName: 小明");
+        string s = CreateRoom(_game, "勇者", "main0");
         Assert.Contains("sprite view/grid/icon1/ready: ready", s);
 
         _game.Click(ROOM + "starBtn");
