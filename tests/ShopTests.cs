@@ -77,6 +77,7 @@ public class ShopTests
         Assert.Contains("label  view/grid/1/name: 经验药水", s);
         Assert.Contains("label  vip/currVip: VIP0", s);
         Assert.Contains("label  vip/proBarValue: 0/100", s);
+        Assert.DoesNotContain("requestBox", s);
 
         // one exp water for 100 gold: the server's gold (900) and bag (6)
         _game.Click(VIP + "view/grid/1");
@@ -99,13 +100,17 @@ public class ShopTests
         // the VIP page: one row a VIP level, the reward of the player's level claimed: 10 diamonds in the reward window
         _game.Click(VIP + "vip/vipBtn");
         s = See("vipGrid/vip3/vipLv: VIP 3");
-        Assert.Contains("label  VipPage/view/vipGrid/vip1/power: 权限1次数1", s);
+        Assert.Contains("label  VipPage/view/vipGrid/vip1/power: 金币副本次数+1 | 精英副本次数+1", s);
         Assert.DoesNotContain("vip1/okBtn", s);
         _game.Click(VIP + "VipPage/view/vipGrid/vip0/okBtn");
         s = See("[window] UI/pre_ui_goods_tips(Clone)");
         Assert.Contains("label  grid/good(Clone)/awardsNumber: X10", s);
         Assert.Contains("label  rightTop/diamand: 110", s);
         Assert.DoesNotContain("vip0/okBtn", s);
+        // the VIP page closed and opened again: claimed today
+        _game.Click(VIP + "VipPage/closeBtn");
+        _game.Click(VIP + "vip/vipBtn");
+        Assert.DoesNotContain("vip0/okBtn", See("vipGrid/vip3/vipLv: VIP 3"));
         Done();
     }
 

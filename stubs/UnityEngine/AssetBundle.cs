@@ -9,7 +9,7 @@
 // After a component, `field=value` sets one of its fields as Unity's inspector would: a string field to the text, a
 // number or bool field to its value, any other to the object at the child path value (a GameObject, or its component
 // of the field's type); a value starting with [ is JSON without spaces for a list of serializable objects (their
-// public fields; a GameObject field: a child path).
+// public fields; a GameObject field: a child path). `active=false` in place of a component saves the object inactive.
 // Blank lines and lines starting with # are skipped; the first asset is mainAsset. The engine fills in the rest of a
 // prefab as a blank placeholder would (see GameObject.cs). Requests are done as soon as they are made.
 using System;
@@ -78,6 +78,7 @@ namespace UnityEngine
             foreach (string typeName in line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))
             {
                 int eq = typeName.IndexOf('=');
+                if (typeName == "active=false") { go.SetActive(false); continue; }
                 if (eq > 0 && last != null)
                 {
                     var f = last.GetType().GetField(typeName.Substring(0, eq), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);

@@ -44,6 +44,7 @@ public class VipProtoHandler : MonoBehaviour {
 			rewardArr[i] = arr;
 		}
 		UIManager.instance.loadWindow("pre_ui_goods_tips",rewardArr);
+		GameData.instance.myPlayer.vipData.isGot=1;
 		
 		MvcEventDispatcher.instance.dispatch(new EventBase("vip_reward_ok"));
 	}
