@@ -17,13 +17,15 @@ public class DailySystemTests
     [Fact]
     public void J61_TheActivityListAndItsWaysIn()
     {
-        _game.NewRoleGuideDone("猎手");
+        _game.NewRoleGuideDone("教官");
         _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn5");
         string s = _game.FramesUntil("[window] " + WIN.TrimEnd('/'));
-        // level 12: the temple (15), guard dungeon (22), PvP (20) locked; the team dungeon (10) open
+        // level 10: the arena (12), temple (15), guard dungeon (22), PvP (20) locked; the team and money dungeons (10) open
+        Assert.Contains("label  Page1/boxes/box5/lock/lv: 12级开放", s);
         Assert.Contains("label  Page1/boxes/box4/lock/lv: 15级开放", s);
         Assert.Contains("label  Page1/boxes/box6/lock/lv: 22级开放", s);
         Assert.DoesNotContain("box0/lock", s);
+        Assert.DoesNotContain("box2/lock", s);
 
         // a mistake: a locked entry clicked opens nothing
         _game.Click(WIN + "Page1/boxes/box4");

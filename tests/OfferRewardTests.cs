@@ -20,7 +20,7 @@ public class OfferRewardTests
         _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn32");
         _game.FramesUntil("[window] UI/pre_ui_grow_up_book");
         _game.Click("UI/pre_ui_grow_up_book(Clone)/tab/tab1");
-        _game.Click("UI/pre_ui_grow_up_book(Clone)/rightPage/grid/008/goToBtn");
+        _game.Click("UI/pre_ui_grow_up_book(Clone)/rightPage/grid/012#2/goToBtn");
         // the server's list (5002 open; the window first shows the list it last had)
         return _game.FramesUntil("button " + WIN + "offerGrid/5002/acceptBtn");
     }
