@@ -45,9 +45,9 @@ public class OfferRewardTests
         s = _game.FramesUntil("钻石不足");
         Assert.DoesNotContain("[window] UI/pre_ui_message_box", s);
 
-        // 5003 (chapter 2) refused; 5002 taken: the refresh page gives way to the fast finish button
+        // 5003 (chapter 2) refused: still to accept; 5002 taken: the refresh page gives way to the fast finish button
         _game.Click(WIN + "offerGrid/5003/acceptBtn");
-        _game.FramesUntil("请先通关副本");
+        Assert.Contains("button " + WIN + "offerGrid/5003/acceptBtn", _game.FramesUntil("请先通关副本"));
         _game.Click(WIN + "offerGrid/5002/acceptBtn");
         s = _game.FramesUntil("button " + WIN + "fastFinishBtn");
         Assert.Contains("button " + WIN + "offerGrid/5002/goOfferBtn", s);

@@ -92,6 +92,7 @@ public class OfferRewardUI : WindowBase
     private void acceptRrror(EventBase e)
     {
         ToolTipManager.instance.showNormalMes("请先通关副本");
+        initOfferData(e);
     }
 
     private void TaskInfoHandler(EventBase e)
