@@ -39,12 +39,13 @@ public class PKTests
         Assert.Contains("label  view/grid/rankGrid(Clone)#2/pName: 小红", s);
         Assert.DoesNotContain("changeGrid", s);
 
-        // the honour shop: the hero piece (300) is too dear (the mistake), the stones (100) leave 50
+        // the honour shop: the hero piece (300) is too dear (the mistake), the stones (100) leave 50 (no honour gained)
         _game.Click(MAIN + "tab2");
         _game.Click(MAIN + "view/grid/itemGrid(Clone)#2/exBtn");
         Assert.Contains("mes: 荣誉币不足", _game.FramesUntil("荣誉币不足"));
         _game.Click(MAIN + "view/grid/itemGrid(Clone)#1/exBtn");
         Assert.Contains("label  curObj/curHonor: 50", _game.FramesUntil("curHonor: 50"));
+        Assert.DoesNotContain("itemName: 荣誉", _game.FramesUntil("itemName: 强化石"));
         Assert.Equal(2, GameData.instance.myPlayer.bag.getGoodsNumByConfigID(30004));
 
         // the cool-down cleared for 20 diamonds
@@ -54,11 +55,16 @@ public class PKTests
         _game.Click(BOX + "btn0");
         Assert.Contains("label  rightTop/diamand: 80", _game.FramesUntil("diamand: 80"));
 
-        // a challenge of 小明 (his data from 23..29): the fight runs to its end, reported won (732), the server's end
-        // (734) and new rank (725: 60); the win window shows the honour; back to the city
+        // a challenge of 小明 (his data from 23..29) with the arena team (艾琳 alone, as PKSelectUI sets it): the fight
+        // runs to its end, reported won (732), the server's end (734) and new rank (725: 60); the win window shows the
+        // honour and the role; back to the city
+        GameData.instance.myPlayer.pkData1.fightHero[0] = GameData.instance.myPlayer.getHeroByID(102);
         _game.Click(MAIN + "view/grid/changeGrid(Clone)#1/pkBtn");
+        _game.FramesUntil("pvp/top/pTime");
+        Assert.Equal("艾琳", Assert.Single(DungeonSceneMan.instance.teams[0].heros, h => h.heroData != null).heroData.config.name);
         s = fightUntil("[window] UI/pre_ui_fight_activity_win(Clone)");
         Assert.Contains("label  pvpObj/value: +10", s);
+        Assert.Contains("label  heros/hero4/name: 斗士", s);
         Assert.Equal(60, GameData.instance.myPlayer.pkData1.rank);
         _game.Click("UI/pre_ui_fight_activity_win(Clone)/returnBtn");
         _game.FramesUntil("[window] UI/pre_ui_main\n");
@@ -104,6 +110,7 @@ public class PKTests
         _game.Click(PK + "changePKBtn");
         string s = _game.FramesUntil("pkPlayer2/pRank: 75");
         Assert.Contains("label  pkPlayer0/pName: 小明", s);
+        Assert.Contains("label  rank: 80", s);
         _game.Click(PK + "pkHistoryBtn");
         s = _game.FramesUntil("hlPre(Clone)#2/changeNum");
         Assert.Contains("label  historyList/hlView/hlGrid/hlPre(Clone)#1/pName: 小明", s);

@@ -212,9 +212,10 @@ public class GameModeController : MonoBehaviour
         {
             UIManager.instance.loadWindow("pre_ui_fight_fail", _fightResult);
         }
-        //竞技场：胜负报给服务器(732/733)，其结束(734)再出奖励
+        //竞技场：胜负报给服务器(732/733)，其结束(734)再出奖励(竞技场没有英雄经验和道具)
         if (_fightResult.currentType == DungeonType.PvP)
         {
+            DungeonSceneMan.instance.rewardData = new DungeonRewardData(new HeroData[0], new System.Collections.Generic.List<GoodsChangeData>());
             NetManager.instance.sendProtoParams(_fightResult.result == (int)FightResultState.Win ? ProtoSendID.MSG_JJC_WIN : ProtoSendID.MSG_JJC_LOSE, DungeonSceneMan.instance.pkType);
         }
         //限时pvp：胜负已是服务器的结算(1165/1166)，其奖励是战斗中得到的道具(FightWin.pvpTimeGoods)

@@ -261,7 +261,7 @@ public class DungeonSceneMan {
         _pvpRole1 = GameData.instance.myPlayer.role;
         _pvpRole2 = pkd.challengPlayer.roleData;
 
-        _pvpData1 = GameData.instance.myPlayer.getCurFightHeros();
+        _pvpData1 = new List<HeroData>(heros);
         _pvpData2 = new List<HeroData>(pkd.challengPlayer.heros);
 
         _pvpHp1 = 0;

@@ -136,6 +136,7 @@ public class PKUI : WindowBase {
     private void pkPlayerChangeHandler(EventBase e)
     {
         updatePKPlayer();
+        updateRank();
     }
 
     private void pkRankChangeHandler(EventBase e)
