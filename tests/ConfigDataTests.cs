@@ -58,10 +58,12 @@ public class ConfigDataTests
         {
             Assert.NotNull(cd.getWeaponConfigByID(h.main_weapon));
             Assert.NotNull(cd.getWeaponConfigByID(h.assist_weapon));
-            Assert.All(h.activeSkill, id => Assert.NotNull(cd.getActiveSkill(id)));
+            // [skill, military level] pairs; the AI's hp skills are places among those of the first level (0: none)
+            int[] skills = HeroData.calASkillByMili(h.activeSkill, 1);
+            Assert.All(HeroData.calASkillByMili(h.activeSkill, 99), id => Assert.NotNull(cd.getActiveSkill(id)));
             Assert.All(h.passiveSkill, id => Assert.NotNull(cd.getPassiveSkill(id)));
             Assert.NotNull(cd.getGoodsConfigByID(h.fragmentId));
-            Assert.NotNull(cd.getAIConfig(h.jAi));
+            Assert.All(cd.getAIConfig(h.jAi).skillCastHp, hp => Assert.InRange(hp[1], 0, skills.Length));
             Assert.True(h.gayID == 0 || cd.getHeroConfigByConfigID(h.gayID) != null);
             Assert.True(h.heroNext == 0 || cd.getHeroConfigByConfigID(h.heroNext).heroID == h.heroID);
             Assert.NotNull(cd.getInitMilitaryConfigByType(h.type));
