@@ -1,8 +1,8 @@
 using Xunit;
 
 // J46 PvP time (PvPTImeUI, the daily system's box7, from level 20), for a role 斗士 at level 25: its rank (1251 -> 1252:
-// none yet) and points (1186 -> 1187), its two heroes (pre_ui_pvp_hero), the PvP rank list (pre_ui_pvp_rank), the match (1151 ->
-// 1188: an AI opponent) and its fight to its end
+// third) and points (1186 -> 1187), its two heroes (pre_ui_pvp_hero), the PvP rank list (pre_ui_pvp_rank), a match
+// cancelled (1184 -> 1185), the match (1151 -> 1188: an AI opponent) and its fight to its end
 [Collection("Game")]
 public class PvPTimeTests
 {
@@ -23,7 +23,7 @@ public class PvPTimeTests
         _game.FramesUntil("[window] UI/pre_ui_daily_system(Clone)");
         _game.Click("UI/pre_ui_daily_system(Clone)/Page1/boxes/box7");
         string s = _game.FramesUntil("label  pScore: 1200");
-        Assert.Contains("label  pRank: 未上榜", s);
+        Assert.Contains("label  pRank: 3", s);
         Assert.Contains("label  rewardTime: 2", s);
 
         // 李察 in the first place; the second place does not offer him again (the mistake the window guards)
@@ -40,12 +40,17 @@ public class PvPTimeTests
         Assert.Equal(102, pvp.curFightHeroID2);
         Assert.DoesNotContain("[window] " + HERO.TrimEnd('/'), _game.Screen());
 
-        // the rank list (the top list's ladder): none yet
+        // the rank list (the top list's ladder): 小明 first, 斗士 third
         _game.Click(PVP + "rankBtn");
-        s = _game.FramesUntil("[window] UI/pre_ui_pvp_rank(Clone)");
-        Assert.DoesNotContain("rankIconPre(Clone)", s);
-        Assert.Empty(pvp.rankData);
+        s = _game.FramesUntil("rankIconPre(Clone)#3/pName: 斗士");
+        Assert.Contains("label  view/grid/rankIconPre(Clone)#1/pScore: 1500", s);
+        Assert.Contains("sprite view/grid/rankIconPre(Clone)#1/rankIcon: rc_1", s);
         UIManager.instance.closeWindow("pre_ui_pvp_rank");
+
+        // while the server looks for a match, it is cancelled: the match button again
+        ((PvPTImeUI)UIManager.instance.getWiondowBase("pre_ui_pvp_ui")).setWait(true);
+        _game.Click(PVP + "unFitBtn");
+        Assert.Contains("button " + PVP + "fitBtn", _game.FramesUntil("button " + PVP + "fitBtn"));
 
         // the match: an AI opponent (the player's role and two heroes, at three times the power); both ready (1154), the
         // fight runs to its end: lost, reported (1189), 10 points off (1165); the fail window, back to the city

@@ -34,8 +34,8 @@ public class TopListTests
         Assert.DoesNotContain("view/grid/003", s);
         Assert.Equal(TopListUI.HONORTOPTYPE, GameData.instance.myPlayer.rankData.type);
 
-        // the ladder list: none yet
-        _game.Click(WIN + "tab/tab2");
+        // the trial list (type 5): none yet
+        _game.Click(WIN + "tab/tab3");
         s = _game.FramesUntil("isNull/desc: 暂无排名");
         Assert.DoesNotContain("view/grid/", s);
         Assert.Contains("toggle " + WIN + "tab/tab1: off", s);

@@ -124,6 +124,6 @@ public enum PVPMatchResult
 {
     OK = 1,
     FAIL = 2,
-    NOT_ENOUGH = 5,     // PvPTImeUI 没有处理，排在 4 后面
-    TIMES_LIMIT = 6
+    NOT_ENOUGH = 3,     // 1183 匹配中(人数还不够)
+    TIMES_LIMIT = 4     // 1185 取消匹配成功
 }
