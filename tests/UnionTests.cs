@@ -2,8 +2,8 @@ using Xunit;
 
 // J49 union: the main interface's union button (MainUI idx 18) opens the union list when the player has none
 // (JoinUnionUI, 1441/1442), where applying (1443) and creating (1462) are checked; a created union (1463, its info
-// 1447/1448 and members 1450/1451) opens the union's main window (its notice edited, 1472), which the same button opens
-// from then on
+// 1447/1448 and members 1450/1451) opens the union's main window (its notice edited, 1472; its applications 1455, one
+// refused 1456, one accepted 1452), which the same button opens from then on
 [Collection("Game")]
 public class UnionTests
 {
@@ -99,6 +99,15 @@ public class UnionTests
         _game.Click(MAIN + "/Pages/noticePage/okBtn");
         Assert.Contains("mes: 修改成功", Tip("修改成功"));
         Assert.Contains("GuildInfo/unionNotice: 周末打团", _game.Screen());
+
+        // the applications: 大刘 refused, 阿花 accepted joins the members
+        _game.Click(MAIN + "/requestListBtn");
+        _game.FramesUntil("requestPage/view/grid/1/PlayerName: 大刘");
+        _game.Click(MAIN + "/Pages/requestPage/view/grid/1/delBtn");
+        _game.Click(MAIN + "/Pages/requestPage/view/grid/2/okBtn");
+        s = _game.FramesUntil("basePage/view/grid/2#2/PlayerName: 阿花");
+        Assert.Contains("GuildInfo/unionCount: 3/15", s);
+        Assert.DoesNotContain("requestPage/view/grid/", s);
 
         // the union button now opens the main window
         UIManager.instance.closeAllWindow();
