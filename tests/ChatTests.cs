@@ -27,11 +27,13 @@ public class ChatTests
     [Fact]
     public void J50_ChatOnTheWorldUnionPrivateAndTeamChannels()
     {
-        // 阿紫 is in union 1; the world has 小明's question from before (644)
+        // 阿紫 is in union 1; the world has 小明's question from before (644), once
         _game.NewRoleGuideDone("阿紫");
         _game.Click("UI/pre_ui_main/leftBottom/chat/showChat/showBtn");
-        string s = _game.FramesUntil(TEXT + "[B3EE3A][世界] [-][87CEFA]小明：[-][ffffff]有人组队打副本吗");
-        Assert.Contains(TEXT + "[B3EE3A][世界] [-][87CEFA]小明：[-][ffffff]有人组队打副本吗", s);
+        _game.FramesUntil(TEXT + "[B3EE3A][世界] [-][87CEFA]小明：[-][ffffff]有人组队打副本吗");
+        _game.player.Frames(5);
+        string s = _game.Screen();
+        Assert.Contains("chatsTable/0000_20001/" + TEXT + "[B3EE3A][世界] [-][87CEFA]小明：[-][ffffff]有人组队打副本吗", s);
 
         // an empty message is not sent; a message comes back from the server in the chat and in the main chat box
         Assert.Contains("mes: 请输入内容！", Send("worldBtnPage/worldSendInput", "", "请输入内容！"));
@@ -54,6 +56,7 @@ public class ChatTests
         _game.Click(INFO + "top/tab3");
         s = Send("worldBtnPage/worldSendInput", "出发", "阿紫：[-][ffffff]出发");
         Assert.Contains(TEXT + "[87CEFA]阿紫：[-][ffffff]出发", s);
+        Assert.DoesNotContain("worldSendInput: 出发", s);
         Assert.DoesNotContain(TEXT + "[AB82FF][公会]", s);
         UIManager.instance.closeAllWindow();
     }

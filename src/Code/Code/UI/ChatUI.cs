@@ -367,6 +367,7 @@ public class ChatUI : WindowBase
 		_chatRecordList.Clear();
 		yield return 0;
 		orderByCount = 0;
+		TransformUtil.destroyAllChild(_chatsTable.gameObject.transform);
 		CreateChatByData(data, isSecretChat);
 	}
 
@@ -483,6 +484,7 @@ public class ChatUI : WindowBase
 				else if (checkTextLength(_worldSendInput.value))
 				{
 					NetManager.instance.sendProtoParamsByLoading(653u, isLoading: false, _worldSendInput.value);
+					_worldSendInput.value = string.Empty;
 				}
 			}
 		}
