@@ -3,7 +3,8 @@ using Xunit;
 
 // J22 a weapon's stars (WeaponUpStar), from the weapon list (WeaponUI, the weapon lottery's strengthen button): the
 // list by type tab, a gun picked, its star window with the bag's forge materials (GoodsConfig.addForgeExp > 0: 30001)
-// put into its places and taken out again, then used up by the star button, which shows the result box
+// put into its places and taken out again, then used up by the star button (1000 gold an exp, from the 30000 of the
+// role 会长), which gives the gun their exp and shows the result box
 [Collection("Game")]
 public class WeaponUpStarTests
 {
@@ -19,7 +20,7 @@ public class WeaponUpStarTests
     [Fact]
     public void J22_AGunsStarWindowShowsItsMaterialsAndNeedsOne()
     {
-        WeaponWays.OpenUI(_game, "升星", "pre_ui_weapon_lottery");
+        WeaponWays.OpenUI(_game, "会长", "pre_ui_weapon_lottery");
         _game.Click("UI/pre_ui_weapon_lottery(Clone)/qianghua");
         string s = WeaponWays.Window(_game, LIST);
         Assert.Contains("label  view/Grid/preGrid(Clone)#4/name: 双持冲锋枪", s);
@@ -56,17 +57,27 @@ public class WeaponUpStarTests
         Assert.Contains("label  starGoods0/num: 2", s);
         Assert.Contains("label  cost: 20000", s);
 
-        // a mistake: more parts than the bag holds: the place stays at ten
+        // mistakes: more parts than the bag holds: the place stays at ten; their 100000 gold: the star button is off
         for (int i = 0; i < 9; i++)
         {
             _game.Click(STAR + "/view/grid/preGrid(Clone)");
         }
         Assert.Contains("label  starGoods0/num: 10", WeaponWays.Window(_game, STAR));
+        Assert.False(GameObject.Find(STAR + "/starBtn").GetComponent<UIButton>().isEnabled);
 
-        // the stars: the parts leave the bag, the result box shows the gun
+        // the stars with three parts: they leave the bag, the gold goes, the gun has their exp before and after
+        for (int i = 0; i < 7; i++)
+        {
+            _game.Click(STAR + "/starGoods0");
+        }
         _game.Click(STAR + "/starBtn");
-        Assert.Equal(0, GameData.instance.myPlayer.bag.getGoodsNumByConfigID(30001));
-        Assert.Contains("label  right/name: M4突击步枪", WeaponWays.Window(_game, "UI/pre_ui_weapon_up_star_ok(Clone)"));
+        Assert.Equal(7, GameData.instance.myPlayer.bag.getGoodsNumByConfigID(30001));
+        Assert.Equal(0, GameData.instance.myPlayer.gold);
+        Assert.Equal(30, GameData.instance.myPlayer.getWeaponDataByConfigID(1102).starExp);
+        s = WeaponWays.Window(_game, "UI/pre_ui_weapon_up_star_ok(Clone)");
+        Assert.Contains("label  left/starExpText: 0", s);
+        Assert.Contains("label  right/name: M4突击步枪", s);
+        Assert.Contains("label  right/starExpText: 30", s);
         WeaponWays.Done(_game);
     }
 }

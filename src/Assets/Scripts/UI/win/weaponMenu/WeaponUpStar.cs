@@ -79,7 +79,7 @@ public class WeaponUpStar : WindowBase {
 	}
 
 	private void updateStrengBtn(){
-		_starBtn.isEnabled = getTotalAddExp() > 0;
+		_starBtn.isEnabled = getTotalAddExp() > 0 && _goldCost <= GameData.instance.myPlayer.gold;
 	}
 
 	private int getTotalAddExp(){
@@ -110,6 +110,7 @@ public class WeaponUpStar : WindowBase {
 	}
 
 	private void updateWeaponIcon(){
+		_newWeaponData.starExp = _weaponData.starExp + getTotalAddExp();
 		_newWeaponIcon.updateByData(_newWeaponData,0);
 	}
 
@@ -128,6 +129,7 @@ public class WeaponUpStar : WindowBase {
 
 	private void starHandler(){
 		_weaponData = _weaponData.clone();
+		GameData.instance.myPlayer.getWeaponDataByID(_weaponData.serverID).starExp = _newWeaponData.starExp;
 		GameData.instance.myPlayer.gold -= _goldCost;
 		foreach(GoodsStarGrid star in _starGoods){
 			if(star._datas.Count <= 0)

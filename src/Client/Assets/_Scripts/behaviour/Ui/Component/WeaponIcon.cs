@@ -155,6 +155,10 @@ public class WeaponIcon
         {
             _att.text = "" + (data.attack + gunLv * data.config.strengGrow);
         }
+        if (_starExpText)
+        {
+            _starExpText.text = data.starExp.ToString();
+        }
 
         WeaponUnlockConfig wuConfig = null;
 
