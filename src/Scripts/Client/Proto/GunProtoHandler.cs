@@ -137,7 +137,7 @@ public class GunProtoHandler
     {
         int heroLevel = Convert.ToInt32(obj["lv"]);
         GameData.instance.myPlayer.role.gun1Lv = heroLevel;
-        MvcEventDispatcher.instance.dispatch(new EventSimpleParam("weapon_data_change", heroLevel));
+        MvcEventDispatcher.instance.dispatch(new EventSimpleParam("weapon_data_change", new string[] { "oldData", "newData" }, new object[] { GameData.instance.myPlayer.role.weapons[0], GameData.instance.myPlayer.role.weapons[0] }));
         ToolTipManager.instance.showNormalMes("强化成功！");
         UIUtil.showFightChange();
         SoundController.instance.playUI("sound_up");
