@@ -2,8 +2,8 @@ using Xunit;
 
 // J25 equip a weapon (WeaponMenu, WeaponEquip), from a hero's detail of the team (`openui pre_ui_hero_team`, HeroDetail):
 // the hero's weapon icon opens its menu; taking the side gun off empties the hero's slot (the team list shows its add
-// button), which opens the free guns of that kind; equipping one sends 307 {gun_id} and the server's 308 makes it the
-// role's gun (GunProtoHandler.gunEquipOk)
+// button), which opens the free guns of that kind; equipping one gives it to the hero (HeroData.setEqipID, as
+// WeaponEquipSelect does): 307 {gun_id} would change the role's gun
 [Collection("Game")]
 public class WeaponEquipTests
 {
@@ -39,12 +39,14 @@ public class WeaponEquipTests
         Assert.DoesNotContain("[window] " + EQUIP, _game.Screen());
         Assert.Equal(1101, GameData.instance.myPlayer.role.weapons[0].config.id);
 
-        // the free side gun picked and equipped: the server's answer
+        // the free side gun picked and equipped: 艾琳 holds it again, with her power; the role's gun stays
         _game.Click(DETAIL + "heroWeaponAdd1");
         _game.Click(EQUIP + "/weaponPanel/myGuns/weaponIcon(Clone)");
         _game.Click(EQUIP + "/equipBtn");
-        Assert.Contains("mes: 战斗力+", _game.FramesUntil("战斗力+"));
-        Assert.Equal(2102, GameData.instance.myPlayer.role.weapons[0].config.id);
+        s = _game.Screen();
+        Assert.Contains("label  heroMes/weapon1/name: 双持冲锋枪", s);
+        Assert.Contains("label  heroMes/fightPower: 436", s);
+        Assert.Equal(1101, GameData.instance.myPlayer.role.weapons[0].config.id);
         WeaponWays.Done(_game);
     }
 

@@ -81,7 +81,8 @@ public class WeaponEquip : WindowBase
             WeaponIcon icon = _selectWeapon;
             if ( icon != null )
             {
-                NetManager.instance.sendProtoParams(307u, icon.config.id);
+                _data.setEqipID(icon.config.wMain, icon.data.serverID);   //英雄的枪（如 WeaponEquipSelect、WeaponMenu）；307 是主角的枪
+                MvcEventDispatcher.instance.dispatch(new EventSimpleParam("hero_data_change", new string[] { "oldData", "newData" }, new object[] { _data, _data }));
             }
             closeWin();
         }
