@@ -41,8 +41,8 @@ public static class WeaponWays
 }
 
 // J24 the weapon lottery (WeaponLotteryUI, `openui pre_ui_weapon_lottery`): the game draws itself (HeroDrawUI.sendDraw,
-// draw types 3..5 of GoodsDrawConfig) and shows the draw result; the gold box's one draw is free at first, then costs
-// 1000 gold (the window's table cost); ten draws cost 9000
+// draw types 3..5 of GoodsDrawConfig: gun parts 30001 and gun chips 40001..40003) and shows the draw result; the gold
+// box's one draw is free at first, then costs 1000 gold (the window's table cost); ten draws cost 9000
 [Collection("Game")]
 public class WeaponLotteryTests
 {
@@ -63,6 +63,13 @@ public class WeaponLotteryTests
         return n;
     }
 
+    private int WeaponGoodsCount()
+    {
+        int n = 0;
+        foreach (int id in new[] { 30001, 40001, 40002, 40003 }) n += GameData.instance.myPlayer.bag.getGoodsNumByConfigID(id);
+        return n;
+    }
+
     [Fact]
     public void J24_DrawOnceFreeThenForGoldButNotTenWithoutTheGold()
     {
@@ -73,11 +80,13 @@ public class WeaponLotteryTests
         Assert.Contains("label  Panel/box0/lotterypage/money1/price: 1000", s);
         Assert.Contains("label  Panel/box0/lotterypage/money10/price: 9000", s);
         int goods = GoodsCount();
+        int weaponGoods = WeaponGoodsCount();
 
-        // the free draw: one item, no gold; the box then counts down to the next free one
+        // the free draw: one weapon item, no gold; the box then counts down to the next free one
         _game.Click(BOX + "buy1btn");
         Assert.Contains("Grid/item0/itemName: ", WeaponWays.Window(_game, RESULT));
         Assert.Equal(goods + 1, GoodsCount());
+        Assert.Equal(weaponGoods + 1, WeaponGoodsCount());
         Assert.Equal(1000, GameData.instance.myPlayer.gold);
         Assert.Contains("后免费", _game.FramesUntil("lotterypage/Label: 0"));
         _game.Click(RESULT + "/closeBtn");
