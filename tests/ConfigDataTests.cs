@@ -168,12 +168,12 @@ public class ConfigDataTests
     {
         ConfigData cd = load();
         WeaponConfig[] all = cd.getWeaponConfigByTypeAndStar(GunType.All);
-        Assert.Equal(4, all.Length);
+        Assert.Equal(5, all.Length);
         for (int i = 1; i < all.Length; i++)
         {
             Assert.True(all[i - 1].quality <= all[i].quality);
         }
-        Assert.Equal(new int[] { 1102 }, Array.ConvertAll(cd.getWeaponConfigByTypeAndStar(GunType.TwoHand), w => w.id));
+        Assert.Equal(new int[] { 1102, 1103 }, Array.ConvertAll(cd.getWeaponConfigByTypeAndStar(GunType.TwoHand), w => w.id));
         Assert.Equal(new int[] { 2102 }, cd.getGunsByWMainAndLockLv(2, 2).ConvertAll(w => w.id).ToArray());
         Assert.Equal(3, cd.getWeaponSuccessMax());
         Assert.Equal(1.5f, cd.getWeaponStrengPriceRate(2));

@@ -39,6 +39,12 @@ public class WeaponBookUI : WindowBase
             EventDelegate.Add(item.onChange, tabChangeHandler);
         }
         addUpdateEvent("weapon_data_add", weaponAddHandler);
+        EventDelegate.Add(_composeBtn.onClick, composeHandler);
+    }
+    //合成（激活）详情里的枪：315，回 303 或 316
+    private void composeHandler()
+    {
+        NetManager.instance.sendProtoParams(315u, _detail.config.id);
     }
     private void tabChangeHandler()
     {

@@ -106,6 +106,7 @@ public class WeaponMapUI : WindowBase
     public override void updateByModle(object initData)
     {
         base.updateByModle(initData);
+        setAllWeaponsData(false);
         setWindowsPosition();
         selectPage(0);
         setChipNumber();
@@ -151,11 +152,13 @@ public class WeaponMapUI : WindowBase
     {
         if (UIButton.current == _exchangeBtn)
         {
+            if (!_left.gameObject.activeSelf) return;   //未选枪
             _tips.SetActive(true);
             _tname.text = _details.config.name;
         }
         else if (UIButton.current == _getBtn)
         {
+            NetManager.instance.sendProtoParams(315u, _details.config.id);
             _tips.SetActive(false);
         }
         else if (UIButton.current == _cancelBtn)
@@ -299,6 +302,7 @@ public class WeaponMapUI : WindowBase
                     isGot = false;
                 }
             }
+            if (!isGot) _allWeapons.Add(new WeaponData(configs[i].id, 0, configs[i], 0));
         }
     }
 
