@@ -75,6 +75,9 @@ public class RoleInfoTests
         s = _game.FramesUntil("funnelPage/center/paoName");
         Assert.Contains("猎鹰浮游炮", s);
         Assert.Contains("label  funnelPage/center/paoLv: Lv 1", s);
+        // one click brings the first tab back (one tab of the group is on)
+        _game.Click(LOOK + "top/tab0");
+        Assert.Contains("label  rolePage/playerName: 小明", _game.FramesUntil("rolePage/playerName: 小明"));
         _game.Click(LOOK + "closeBtn");
         Assert.DoesNotContain("[window] " + LOOK, _game.Screen());
     }

@@ -35,6 +35,7 @@ public class WeaponTests
         Assert.Contains("主角达到25级后开放", s);
         Assert.Contains("label  " + GRID + "1101/name: 沙漠之鹰", s);
         Assert.DoesNotContain("promotePage", s);
+        Assert.Contains("toggle " + WIN + "tabs/tab2: off", s);
 
         // the equipped gun (1101): its detail (attack 50 + level 1 x grow 5, 0.3 s a shot)
         _game.Click(WIN + GRID + "1101");
