@@ -25,7 +25,8 @@ public class RoleSkillTests
         Assert.Contains("label  curSkillName: 冲锋", s);
         Assert.Contains("label  atObj/needGold: 100", s);
 
-        // learnt: the skill's damage row, the level up price
+        // not learnt yet: no level up; learnt: the skill's damage row, the level up price
+        _game.Click(WIN + "atObj/lvUpBtn");
         _game.Click(WIN + "atObj/learnBtn");
         s = _game.FramesUntil("技能学习成功！");
         Assert.Equal(1, GameData.instance.myPlayer.role.getSkill(20701).lv);
@@ -48,6 +49,13 @@ public class RoleSkillTests
         _game.Click(WIN + "atObj/learnBtn");
         Assert.Contains("等级不足", _game.FramesUntil("等级不足"));
         Assert.Null(GameData.instance.myPlayer.role.getSkill(20303));
+
+        // 冲锋 placed in the first slot, for the fight's skill buttons: sent on closing (953), answered (956) in time
+        _game.Click(WIN + "atView/atGrid/tree1/skill0/upBtn");
+        _game.Click(WIN + "closeBtn");
+        _game.player.Frames(480);
+        Assert.DoesNotContain("请求超时", _game.Screen());
+        Assert.Equal(20701, GameData.instance.myPlayer.role.curSkill[0].skill.id);
 
         UIManager.instance.closeAllWindow();
         UIUtil.getGameMode().returnLogin(string.Empty);

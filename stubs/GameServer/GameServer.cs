@@ -150,7 +150,7 @@ public class GameServer
         }
     }
 
-    // the fields of one message: written out in the table, "$field" from the request, "$now" the clock
+    // the fields of one message: written out in the table, "$field" from the request (a list too), "$now" the clock
     private static DynamicObj build(JsonElement e, ProtoStructArr.PPA[] arr, DynamicObj request)
     {
         DynamicObj obj = new DynamicObj();
@@ -158,7 +158,7 @@ public class GameServer
         {
             JsonElement v;
             bool has = e.TryGetProperty(p.name, out v);
-            if (p.list != null)
+            if (p.list != null && !(has && v.ValueKind == JsonValueKind.String))
             {
                 List<DynamicObj> list = new List<DynamicObj>();
                 if (has)

@@ -807,6 +807,8 @@ public class RoleSkillUI : WindowBase
                 return;
             int id = ss != null ? ss.id : ps.id;
             RoleSkill rs = GameData.instance.myPlayer.role.getSkill(id);
+            if (rs == null)
+                return;
             UserLvConfig conf = GameData.instance.configData.getUserLv(rs.lv);
             _needGold.text = conf.skillLvGold.ToString();
             if (GameData.instance.myPlayer.gold >= conf.skillLvGold &&
