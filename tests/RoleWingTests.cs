@@ -2,8 +2,8 @@ using Xunit;
 
 // J29 the wings (翅膀, btn10: RoleWingUI, pre_ui_role_wing): the wings of WingConfig, 天使之翼 activated for the login's 5
 // feathers (1353: answer 1354, the gained wing box), then its star exp raised with an up-star stone 90000 (1356: 1357);
-// the mistakes the window checks (nothing sent): 恶魔之翼 needs 10 feathers, ten times need ten stones, the imprints
-// open at level 39
+// and worn (1359: 1360); the mistakes the window checks (nothing sent): 恶魔之翼 needs 10 feathers, ten times need ten
+// stones, the imprints open at level 39, where 翼王 makes one (1362: 1363)
 [Collection("Game")]
 public class RoleWingTests
 {
@@ -49,8 +49,24 @@ public class RoleWingTests
         Assert.Equal(10, GameData.instance.myPlayer.role.getWingDataById(201).exp);
         _game.Click(WIN + "Page/upStarPage/upTenBtn");
         Assert.Contains("升星石不足哦", _game.FramesUntil("升星石不足哦"));
+        // worn (1359: 1360)
+        _game.Click(WIN + "Page/view/grid/201/equipBtn");
+        _game.FramesUntil("button " + WIN + "Page/view/grid/201/unEquipBtn");
+        Assert.Equal(201, GameData.instance.myPlayer.role.currWingId);
         _game.Click(WIN + "top/tab1");
         Assert.Contains("主角达39级时开放刻印功能", _game.FramesUntil("主角达39级时开放刻印功能"));
+        UIManager.instance.closeAllWindow();
+
+        // 翼王 (level 40, imprint 10 at 30) makes imprint 11 (1362: 1363) for 10 diamonds
+        _game.NewRoleGuideDone("翼王");
+        _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn10");
+        _game.FramesUntil("[window] " + WIN.TrimEnd('/'));
+        _game.Click(WIN + "top/tab1");
+        Assert.Contains("label  Page2/attrInfo/attr1: +30", _game.FramesUntil("Page2/attrInfo/attr1"));
+        _game.Click(WIN + "Page2/makeItems/make2");
+        _game.Click(WIN + "Page2/make/makeBtn");
+        Assert.Contains("label  Page2/attrInfo/attr2: +20", _game.FramesUntil("attr2: +20"));
+        Assert.Equal(90, GameData.instance.myPlayer.diamond);
         UIManager.instance.closeAllWindow();
     }
 }
