@@ -1,8 +1,8 @@
 using Xunit;
 
 // J30 the equipment (装备强化, btn21: RoleEquipOption, pre_ui_role_equip_options): a level 2 role's five pieces from the
-// server (1001: 1002), the helmet strengthened (1003: 1004) from level 1 to 2; the mistakes the window checks (nothing
-// sent): a piece may not pass the role's level, the stars open at level 20
+// server (1001: 1002), the helmet strengthened (1003: 1004) from level 1 to 2, the armour by the one-key strengthen
+// (1018); the mistakes the window checks (nothing sent): a piece may not pass the role's level, the stars open at level 20
 [Collection("Game")]
 public class RoleEquipTests
 {
@@ -34,9 +34,12 @@ public class RoleEquipTests
         Assert.Contains("主角升到3级才能继续强化", _game.FramesUntil("主角升到3级才能继续强化"));
         Assert.Equal(2, GameData.instance.myPlayer.role.equips[0].eLv);
 
-        // another piece, then the stars' page
+        // another piece, strengthened by the one-key strengthen (1018: 1004), then the stars' page
         _game.Click(WIN + "leftView/grid/2");
         Assert.Contains("sprite strengPage/left/icon: 10002", _game.Screen());
+        _game.Click(WIN + "strengPage/one");
+        _game.Click(WIN + "strengPage/strengBtn");
+        Assert.Contains("label  leftView/grid/2/StrengLv: 强化等级2", _game.FramesUntil("grid/2/StrengLv: 强化等级2"));
         _game.Click(WIN + "tabs/tab1");
         Assert.Contains("主角达到20级开启升星功能", _game.FramesUntil("主角达到20级开启升星功能"));
 
@@ -75,6 +78,12 @@ public class RoleEquipTests
         Assert.Contains("label  insetPage/right/detail/insetAdd: 生命 + 100", s);
         Assert.Equal(130001, GameData.instance.myPlayer.role.equips[0].socks[0]);
         Assert.Equal(0, GameData.instance.myPlayer.bag.getGoodsNumByConfigID(130001));
+        // taken down again (1009: 1010): back in the bag
+        _game.Click(WIN + "insetPage/left/1");
+        _game.Click(WIN + "insetPage/right/detail/setDownBtn");
+        _game.FramesUntil("insetJewel/view/grid/jewelItem(Clone)#2/itemName");
+        Assert.Equal(0, GameData.instance.myPlayer.role.equips[0].socks[0]);
+        Assert.Equal(1, GameData.instance.myPlayer.bag.getGoodsNumByConfigID(130001));
 
         UIManager.instance.closeAllWindow();
         UIUtil.getGameMode().returnLogin(string.Empty);
