@@ -1,8 +1,8 @@
 using Xunit;
 
 // J32 the gold mintage (MintageUI; nothing in the game names it: the debug panel's `openui pre_ui_mintage`): its times
-// from the server (425: 426, none minted today) and the gold a mint gives (20000 + 100 a level); its VIP times
-// (_vipMaxTime) are set by no line, so no time is left and both mint buttons stay off (nothing sent)
+// from the server (425: 426, none minted today) of its VIP times (power type 9: 20) and the gold a mint gives (20000 +
+// 100 a level); a mint (427: 428) for 10 diamonds; ten mints want 250 diamonds, more than the role has (nothing sent)
 [Collection("Game")]
 public class MintageTests
 {
@@ -17,7 +17,7 @@ public class MintageTests
     }
 
     [Fact]
-    public void J32_TheMintageShowsItsTimesAndItsButtonsStayOff()
+    public void J32_TheMintageShowsItsTimesAndMints()
     {
         _game.NewRoleGuideDone("阿飞");
         _game.Click("UI/pre_ui_main/leftBottom/chat/showChat/showBtn");
@@ -30,12 +30,18 @@ public class MintageTests
         UIManager.instance.closeWindow("pre_ui_chat");
 
         string s = _game.FramesUntil("label  getLabel: 20100");
-        Assert.Contains("label  maxLabel: 0", s);
-        Assert.Contains("label  currentLabel: 0", s);
+        Assert.Contains("label  maxLabel: 20", s);
+        Assert.Contains("label  currentLabel: 20", s);
         Assert.Contains("label  expendLabel: 10", s);
-        Assert.Contains("sprite makeBtn: btn_black", s);
-        Assert.Contains("sprite makeMoreBtn: btn_black10", s);
-        Assert.False(_game.player.Find(WIN + "makeBtn").GetComponent<UIButton>().enabled);
+        Assert.Contains("sprite makeMoreBtn: btn_blue10", s);
+
+        _game.Click(WIN + "makeBtn");
+        s = _game.FramesUntil("label  currentLabel: 19");
+        Assert.Contains("label  mintageMessage/tips/item9999/getCoins: 20100", s);
+        Assert.Equal(21100, GameData.instance.myPlayer.gold);
+        _game.Click(WIN + "makeMoreBtn");
+        _game.Click("UI/pre_ui_message_box(Clone)/btn0");
+        Assert.Contains("钻石不足250哦！", _game.FramesUntil("钻石不足250哦！"));
         UIManager.instance.closeAllWindow();
     }
 }

@@ -32,6 +32,11 @@ public class EventSimpleParam : EventParam
         dObjParams = param as DynamicObj;
     }
 
+    // 一个字符串数组就是参数本身（如铸币结果），不是没有值的键
+    public EventSimpleParam(string type, string[] param) : this(type, (object)param)
+    {
+    }
+
     public EventSimpleParam(string type, string[] keys, params object[] values) : base(type)
     {
         if (keys != null)

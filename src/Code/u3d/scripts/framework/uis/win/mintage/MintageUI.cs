@@ -78,6 +78,7 @@ public class MintageUI: WindowBase
 
     private void serverCall(EventBase e)//返回铸告信息,先计算,再初始化面板;
     {
+        _vipMaxTime = GameData.instance.myPlayer.vipData.getTotalTime(9);
         _curTimes = _vipMaxTime - GameData.instance.myPlayer.mintageCount ;
         InitialData();
         useCountChange(_curTimes);
