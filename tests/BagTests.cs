@@ -1,9 +1,9 @@
 using Xunit;
 
 // J33 the bag (背包, btn9: BagUI, pre_ui_bag) of a new account's goods from the login answer (402): an item's detail and
-// where it drops (BagItemDetail), using exp water (on a hero: the hero list), selling (431: goods update 403, gold 121,
-// sell ok 432), splitting (440: ok 441 / refused 442) and opening a box (443: its rewards in the reward window
-// pre_ui_goods_tips, the gain boxes off meanwhile)
+// where it drops (BagItemDetail), using exp water (on a hero: the hero list, whose detail uses an exp potion), selling
+// (431: goods update 403, gold 121, sell ok 432), splitting (440: ok 441 / refused 442) and opening a box (443: its
+// rewards in the reward window pre_ui_goods_tips, the gain boxes off meanwhile)
 [Collection("Game")]
 public class BagTests
 {
@@ -75,6 +75,14 @@ public class BagTests
         _game.Click(BAG + "detail/useBtn");
         s = _game.FramesUntil("[window] UI/pre_ui_hero_main(Clone)");
         Assert.DoesNotContain("[window] " + BAG, s);
+        // a hero's detail offers the exp potions 60101..60104: one of the login's five 60101 used (404: 403, 405)
+        _game.Click("UI/pre_ui_hero_main(Clone)/fObj/heroView/grid/icon1000");
+        _game.Click("UI/pre_ui_hero_detail2(Clone)/upLvBtn");
+        Assert.Contains("label  yaoshuiObj/itemNum0: 5", _game.Screen());
+        _game.Click("UI/pre_ui_hero_detail2(Clone)/yaoshuiObj/item0");
+        Assert.Contains("label  heroLv: 2", _game.FramesUntil("yaoshuiObj/itemNum0: 4"));
+        for (int i = 0; i < 600 && GameData.instance.myPlayer.getHeroByID(101).level != 2; i++) _game.player.Frames(1);
+        Assert.Equal(4, GameData.instance.myPlayer.bag.getGoodsNumByConfigID(60101));
         UIManager.instance.closeAllWindow();
     }
 
