@@ -39,6 +39,8 @@ public class MintageTests
         s = _game.FramesUntil("label  currentLabel: 19");
         Assert.Contains("label  mintageMessage/tips/item9999/getCoins: 20100", s);
         Assert.Equal(21100, GameData.instance.myPlayer.gold);
+        // ten mints want 250 diamonds (once the mint's show has ended)
+        _game.player.Frames(10);
         _game.Click(WIN + "makeMoreBtn");
         _game.Click("UI/pre_ui_message_box(Clone)/btn0");
         Assert.Contains("钻石不足250哦！", _game.FramesUntil("钻石不足250哦！"));

@@ -78,10 +78,11 @@ public class RoleEquipTests
         Assert.Contains("label  insetPage/right/detail/insetAdd: 生命 + 100", s);
         Assert.Equal(130001, GameData.instance.myPlayer.role.equips[0].socks[0]);
         Assert.Equal(0, GameData.instance.myPlayer.bag.getGoodsNumByConfigID(130001));
-        // taken down again (1009: 1010): back in the bag
+        // taken down again (1009: 1010): back in the bag (its gain box closed)
         _game.Click(WIN + "insetPage/left/1");
         _game.Click(WIN + "insetPage/right/detail/setDownBtn");
         _game.FramesUntil("insetJewel/view/grid/jewelItem(Clone)#2/itemName");
+        _game.Click("UI/pre_ui_com_gain_goods_box(Clone)/okBtn");
         Assert.Equal(0, GameData.instance.myPlayer.role.equips[0].socks[0]);
         Assert.Equal(1, GameData.instance.myPlayer.bag.getGoodsNumByConfigID(130001));
 
