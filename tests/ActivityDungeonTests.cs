@@ -3,7 +3,8 @@ using Xunit;
 // J39 J40 J42 the activity dungeons from the daily system (btn5) and the main city (btn22): the prepare window
 // (ActivityPrepareUI) shows each difficulty, its opening level and the times left (VIP counts of 801), refuses a
 // difficulty above the role's level, and enters: the money dungeon (its coins counted, won on its boss, the server's
-// 508 reward in the activity win window), the iron dungeon (a fight against the clock, its score sent)
+// 508 reward in the activity win window), the iron dungeon (a fight against the clock, its score sent, its reward and
+// time in the activity win window)
 [Collection("Game")]
 public class ActivityDungeonTests
 {
@@ -77,21 +78,26 @@ public class ActivityDungeonTests
         string s = _game.FramesUntil("[window] " + PREPARE.TrimEnd('/'));
         Assert.Contains("label  title: 钢铁副本", s);
         Assert.Contains("label  leftCount: 3/3", s);
+        Assert.Contains("label  openObj/lv: 15", s);
         _game.Click(PREPARE + "enterBtn");
         s = _game.FramesUntil("label  top/fightName: 钢铁副本");
         Assert.True(DungeonSceneMan.instance.dungeonControl.isInIronMode);
-        // its waves beaten within its 60 seconds: the score (the damage done) is sent, the win window shows the time
-        s = _game.FramesUntil("[window] UI/pre_ui_fight_win(Clone)");
-        Assert.Contains("[window] UI/pre_ui_fight_win(Clone)", s);
+        // its waves beaten within its 60 seconds: the score (the damage done) is sent (508), the activity win window
+        // shows the time and the server's reward (5 of goods 30001)
+        s = _game.FramesUntil("[window] UI/pre_ui_fight_activity_win(Clone)");
         Assert.Contains("label  time/value: 00:", s);
+        Assert.Contains("label  goodGrids/goods0/itemNum: 5", _game.FramesUntil("goods0/itemNum: 5"));
         Assert.True(DungeonSceneMan.instance.dungeonControl.ironDungeonController.getScore() > 0);
-        // then the draw box of an ordinary dungeon: its free box opened, back to the city
-        _game.Click("UI/pre_ui_fight_win(Clone)/returnBtn");
-        _game.Click("UI/pre_ui_fight_end_draw(Clone)/boxes/box1/btn");
-        _game.FramesUntil("boxes/box1/goods/itemNum");
-        _game.Click("UI/pre_ui_fight_end_draw(Clone)/returnBtn");
+        _game.Click("UI/pre_ui_fight_activity_win(Clone)/returnBtn");
         _game.FramesUntil("[window] UI/pre_ui_main\n");
         Assert.Equal(3, GameModeController.curState);
+        // the prepare window again, now the money dungeon's: its own reward icon, none of the iron one's labels
+        _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn5");
+        _game.FramesUntil("Page1/boxes/box7");
+        _game.Click("UI/pre_ui_daily_system(Clone)/Page1/boxes/box2");
+        s = _game.FramesUntil("label  title: 金币副本");
+        Assert.Contains("label  gic0/itemName: 金币", s);
+        Assert.DoesNotContain("gic0/itemDes", s);
         UIManager.instance.closeAllWindow();
     }
 }

@@ -235,7 +235,8 @@ public class GameModeController : MonoBehaviour
         data.result = _fightResult;
         data.winState = (FightResultState)_fightResult.result;
         _fightResult = null;
-        UIManager.instance.loadWindow(DungeonSceneMan.instance.curType == 0 ? "pre_ui_fight_win" : "pre_ui_fight_activity_win", data);
+        //钢铁副本在剧情副本的控制里打(类型0)，也出活动的结算
+        UIManager.instance.loadWindow(DungeonSceneMan.instance.curType == 0 && !DungeonSceneMan.instance.dungeonControl.isInIronMode ? "pre_ui_fight_win" : "pre_ui_fight_activity_win", data);
     }
 
     //战斗暂停、继续

@@ -24,5 +24,12 @@ public class RewardUtil
         {
             AwardsIcon.updateIcon((int)type, icon._itemIcon, config);
         }
+        //名字是奖励的名字, 没有道具的价格和说明(图标复用时不留上一个道具的)
+        AwardsIcon.updateIconAll(new int[] { (int)type, id, 0 }, null, icon._itemName, null);
+        foreach (string label in new string[] { "itemPrice", "itemDes" })
+        {
+            UILabel text = icon.transform.tryGetCompoent<UILabel>(label);
+            if (text) text.text = string.Empty;
+        }
     }
 }

@@ -656,13 +656,13 @@ public class ConfigData
 
     public int[][] getIronDunAwardByDiff(int lv)
     {
-        IronDungeonSettingConfig c = irons.Find(s => s.lv == lv);
+        IronDungeonSettingConfig c = irons.Find(s => s.id == lv);
         return c == null ? new int[0][] : c.rewards;
     }
 
     public int getIronDungeonMaxLv()
     {
-        return maxOf(irons, c => c.lv);
+        return maxOf(irons, c => c.id);
     }
 
     public int getIronDungeonMinEnterLv()

@@ -8,7 +8,7 @@ using System.Reflection;
 public class IronDungeonSettingConfig
 {
     public int id;  //ID
-    public int lv;  //难度
+    public int lv;  //开放等级(准备界面读它), 难度即ID
     public string difficultyName;  //难度名称
     public string subName;  //副标题
     public int enterLevel;  //进入等级
