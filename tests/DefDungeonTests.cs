@@ -1,9 +1,10 @@
 using Xunit;
 
 // J41 the defend dungeon: a defend room created in the team hall (daily system btn5, box0; the create window's tab 1) by
-// 卫士, whom 小明 joins ready (1101: 1102, 1107), is started (1115: 1116); the defend scene is entered (1051: 卫士 and
-// 小明 placed, the crystal, wave 1, its monster), the player's damage reported (1058) kills it on the server's word (1063)
-// and ends it (1067): the result window shows the ranks and the reward, then back to the city
+// 勇者, whom 小明 joins ready (1101: 1102, 1107), is started (1115: 1116); the defend scene is entered (1051: the player
+// at the place 1052 names (the stand-in's 1053 gives that place 卫士's uid) and 小明 placed, the crystal, wave 1, its
+// monster), the player's damage reported (1058) kills it on the server's word (1063) and ends it (1067): the result
+// window shows the ranks and the reward, then back to the city
 [Collection("Game")]
 public class DefDungeonTests
 {
@@ -18,14 +19,14 @@ public class DefDungeonTests
     [Fact]
     public void J41_ADefendRoomIsStartedFoughtAndEnded()
     {
-        TeamDungeonTests.CreateRoom(_game, "卫士", "main1");
+        TeamDungeonTests.CreateRoom(_game, "勇者", "main1");
 
         _game.Click("UI/pre_ui_team_detail(Clone)/starBtn");
         string s = _game.FramesUntil("[window] " + RESULT.TrimEnd('/'));
         Assert.Equal(11, DungeonSceneMan.instance.curType);
         Assert.Contains("sprite winIcon: win", s);
         Assert.Contains("label  wave: 1", s);
-        Assert.Contains("label  rank0/pName: 卫士", s);
+        Assert.Contains("label  rank0/pName: 勇者", s);
         Assert.Contains("label  rank1/pName: 小明", s);
         Assert.Contains("label  good1/num: X2", s);
         _game.Click(RESULT + "okBtn");

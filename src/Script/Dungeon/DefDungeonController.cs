@@ -58,6 +58,7 @@ public class DefDungeonController
     private Transform[] _monPoints;
     private Dictionary<int, HeroAction> _players = new Dictionary<int, HeroAction>();
     private bool _isRunning;
+    private int _myPos;
 
     /// <summary>
     /// 进副本前：找场景中的刷怪点，清空上一场的数据
@@ -72,6 +73,7 @@ public class DefDungeonController
         _wave = 0;
         _crystalHp = 0;
         _crystalMaxHp = 0;
+        _myPos = 0;
         _protoQueue.reset();
         _protoQueue.start();
         _isRunning = true;
@@ -156,6 +158,9 @@ public class DefDungeonController
         }
         switch (System.Convert.ToUInt32(msg["protoid"]))
         {
+            case 1052://进入结果：自己的位置
+                _myPos = ConvertTry.toInt32(msg["pos"]);
+                break;
             case 1053://玩家进入
                 addPlayer(ConvertTry.toInt32(msg["posid"]), ConvertTry.toInt32(msg["uid"]), ConvertTry.toInt32(msg["hp"]), toClientPos(msg));
                 break;
@@ -215,6 +220,10 @@ public class DefDungeonController
                 rewardObj = msg;
                 end();
                 break;
+            case 1057://你失败了，结束
+                setCrystalHp(0);
+                end();
+                break;
             case 1072://玩家阵亡
                 HeroAction died = getPlayer(ConvertTry.toInt32(msg["pos_id"]));
                 if (died != null)
@@ -246,7 +255,7 @@ public class DefDungeonController
 
     void addPlayer(int pos, int uid, int hp, Vector3 p)
     {
-        bool isMe = uid == GameData.instance.myPlayer.id;
+        bool isMe = uid == GameData.instance.myPlayer.id || pos == _myPos;
         PlayerRoleData role = isMe ? GameData.instance.myPlayer.role : GameData.instance.myPlayer.getOtherRole(uid);
         _roleDatas[pos - 1] = role;
         HeroAction hero = DungeonSceneMan.instance.AddHero(0, p, null, role);
