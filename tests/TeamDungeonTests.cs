@@ -1,9 +1,9 @@
 using Xunit;
 
-// J43 the team dungeon: a team created in the team hall (daily system btn5, box0) by 勇者, whom 小明 joins ready
-// (1101: 1102, 1107), is started (1115: 1116); the dungeon is entered (1401: begun, 小明's role info and place, its
-// monster), the player's shots reported (1410) kill it on the server's word (1422) and win it (1421): the activity win
-// window shows the reward
+// J43 the team dungeon: from the team battle window (the debug panel's openui; the login's 509 reward times) the rooms of
+// 简单, where a team created by 勇者, whom 小明 joins ready (1101: 1102, 1107), is started (1115: 1116); the dungeon is
+// entered (1401: begun, 小明's role info and place, its monster), the player's shots reported (1410) kill it on the
+// server's word (1422) and win it (1421): the activity win window shows the reward
 [Collection("Game")]
 public class TeamDungeonTests
 {
@@ -37,7 +37,21 @@ public class TeamDungeonTests
     [Fact]
     public void J43_ATeamDungeonIsStartedFoughtWithATeammateAndWon()
     {
-        string s = CreateRoom(_game, "勇者", "main0");
+        const string DEBUG = "UI/DebugPanel/mes/";
+        _game.NewRoleGuideDone("勇者");
+        _game.Click("UI/pre_ui_main/leftBottom/chat/showChat/showBtn");
+        _game.FramesUntil("[window] UI/pre_ui_chat(Clone)");
+        _game.Type("UI/pre_ui_chat(Clone)/springPanel/chatInfo/worldBtnPage/worldSendInput", "@zhaoxidebug");
+        _game.Click("UI/pre_ui_chat(Clone)/springPanel/chatInfo/sendBtn");
+        _game.Type(DEBUG + "input", "openui pre_ui_team_battle");
+        _game.Click(DEBUG + "send");
+        _game.Click(DEBUG + "close");
+        UIManager.instance.closeWindow("pre_ui_chat");
+        Assert.Contains("label  leftCount: 3/3", _game.FramesUntil("label  leftCount: 3/3"));
+        _game.Click("UI/pre_ui_team_battle(Clone)/enterBtn");
+        _game.FramesUntil("[window] UI/pre_ui_team_room(Clone)");
+        _game.Click("UI/pre_ui_team_room(Clone)/createBtn");
+        string s = _game.FramesUntil("view/grid/icon1/rName: 小明");
         Assert.Contains("sprite view/grid/icon1/ready: ready", s);
 
         _game.Click(ROOM + "starBtn");

@@ -199,6 +199,9 @@ public class TeamDungeonProtoHandler
 
 	public static void exitHandler(DynamicObj msg)
 	{
+		//玩家退出副本：同阵亡，离开战场
+		int rid = Convert.ToInt32(msg["uid"]);
+		TeamDungeonController.instance.diePlayer(rid);
 	}
 
 	public static void resultHandler(DynamicObj msg)
