@@ -71,8 +71,10 @@ public class TempleTests
         Assert.DoesNotContain(TEMPLE + "startBtn", s);
         Assert.DoesNotContain("[window] UI/pre_ui_grow_up_book", s);
 
-        // a floor's reward box is taken once; the rules; the exchange window
+        // a floor's reward box is taken once (708: the reward, 709, in the goods tips); the rules; the exchange window
         _game.Click(TEMPLE + "view/lvBtn1/reward");
+        Assert.Contains("grid/good(Clone)#3/awardsNumber: X2", _game.FramesUntil("[window] UI/pre_ui_goods_tips(Clone)"));
+        _game.Click("UI/pre_ui_goods_tips(Clone)/closeBtn");
         _game.Click(TEMPLE + "ruleBtn");
         s = _game.Screen();
         Assert.Contains("sprite view/lvBtn1/reward: icon_baoxiag03", s);

@@ -76,11 +76,13 @@ public class TempleProtoHandler
         List<GoodsChangeData> goodsList = new List<GoodsChangeData>();
         int lilian = 0;
         int coin = 0;
+        int[][] items = new int[rds.Length][];
         for (int i = 0; i < rds.Length; i++)
         {
             int rtype = Convert.ToInt32(rds[i]["type"]);
             int rid = Convert.ToInt32(rds[i]["id"]);
             int rnum = Convert.ToInt32(rds[i]["num"]);
+            items[i] = new int[] { rtype, rid, rnum };
             if (rtype == 5)
             {
                 GoodsData gd = GameData.instance.myPlayer.bag.getGoodsDataByID(rid);
@@ -107,7 +109,7 @@ public class TempleProtoHandler
         DungeonSceneMan.instance.rewardData.lilian = lilian;
         DungeonSceneMan.instance.rewardData.goldReward = coin;
 
-        MvcEventDispatcher.instance.dispatch(new EventBase("temple_rewards"));
+        MvcEventDispatcher.instance.dispatch(new EventSimpleParam("temple_rewards", items));
     }
 
     private static void strikeError(DynamicObj obj)

@@ -81,6 +81,7 @@ public class TempleUI : WindowBase
 		int rewardLv = ConvertTry.toInt32(UIButton.current.transform.parent.name.Substring(_lvBtnName.Length));
 		UIButton.current.normalSprite = "icon_baoxiag03";
 		UIButton.current.isEnabled = false;
+		NetManager.instance.sendProtoParams(ProtoSendID.MSG_TEMPLE_END);
 	}
 	
 	private void enterClick(GameObject go)
