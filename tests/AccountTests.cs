@@ -139,5 +139,9 @@ public class AccountTests
         _game.Click(StartedGame.PRE + "startObj/startBtn");
         Assert.Contains("[window] " + StartedGame.ROLE.TrimEnd('/'), _game.FramesUntil("[window] " + StartedGame.ROLE.TrimEnd('/')));
         Assert.True(SysProtoHandler.isLogined);
+        // the login's heroes come with the login: no change of power is told
+        _game.Type(StartedGame.ROLE + "roleName", "阿飞");
+        _game.Click(StartedGame.ROLE + "okBtn");
+        Assert.DoesNotContain("战斗力", _game.FramesUntil("[window] UI/pre_ui_main"));
     }
 }

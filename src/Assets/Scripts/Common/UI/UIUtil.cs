@@ -71,12 +71,12 @@ public class UIUtil
         }
     }
 
-    //战斗力变化提示
+    //战斗力变化提示（登录中到来的数据只记下战斗力）
     public static void showFightChange()
     {
         int fight = GameData.instance.myPlayer.role.fightPow;
         int change = fight - _lastFight;
-        bool first = _lastFight == 0;
+        bool first = _lastFight == 0 || !SysProtoHandler.isLogined;
         _lastFight = fight;
         if (first || change == 0)
         {
