@@ -2,7 +2,8 @@ using Xunit;
 
 // J12 the hero book (HeroBookUI, from the main interface's hero league btn0): a role 书生 holds the 10 fragments that
 // call 莫克 (103); the book lists him first, calls him (210 -> 203) and the gain box shows him; the book's button on a
-// hero already held opens the detail of his fragment instead (BagItemDetail)
+// hero already held opens the detail of his fragment instead (BagItemDetail); the hero list's book page (HeroMainSubBook)
+// shows all three held, 莫克's fragments used up
 [Collection("Game")]
 public class HeroBookTests
 {
@@ -45,7 +46,14 @@ public class HeroBookTests
         s = _game.FramesUntil("[window] UI/pre_ui_com_gain_hero_box(Clone)");
         Assert.Contains("label  heroMes/heroName: 莫克", s.Substring(s.IndexOf("gain_hero_box")));
         Assert.NotNull(GameData.instance.myPlayer.getHeroByHeroID(103));
+        Assert.Equal(0, GameData.instance.myPlayer.bag.getGoodsNumByConfigID(40103));
         _game.Click("UI/pre_ui_com_gain_hero_box(Clone)/okBtn");
+        UIManager.instance.closeAllWindow();
+        _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn28");
+        _game.Click("UI/pre_ui_hero_main(Clone)/tabPanel/bookBtn");
+        s = _game.Screen();
+        Assert.Contains("label  bObj/heroView/grid/iconPre(Clone)#3/heroChipNum: 0", s);
+        Assert.DoesNotContain("bObj/heroView/grid/iconPre(Clone)#2/heroChipText", s);
         UIManager.instance.closeAllWindow();
         GainItemManager.instance.mode = GainItemManager.MODE_SHOW_MES;
         // the tests after find an ordinary new role in the city

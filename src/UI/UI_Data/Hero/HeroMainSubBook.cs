@@ -91,7 +91,7 @@ public class HeroMainSubBook : WindowBase {
   }
 
   private void selectHero(HeroConfig config) {
-    HeroData hd = GameData.instance.myPlayer.getHeroByID(config.id);
+    HeroData hd = GameData.instance.myPlayer.getHeroByHeroID(config.heroID);
     if (hd == null) {
       hd = new HeroData(config.heroID, 1, 1, config.id);
     }
@@ -130,7 +130,7 @@ public class HeroMainSubBook : WindowBase {
 
   private int calHeroSort(HeroConfig h) {
     int sort = h.id;
-    bool has = GameData.instance.myPlayer.getHeroByID(h.id) != null;
+    bool has = GameData.instance.myPlayer.getHeroByHeroID(h.heroID) != null;
     if (has) {
       sort = sort + 100000;
     } else {
@@ -160,7 +160,7 @@ public class HeroMainSubBook : WindowBase {
   }
 
   private void updateHic(HeroIcon hic, HeroConfig cfg) {
-    HeroData hd = GameData.instance.myPlayer.getHeroByID(cfg.id);
+    HeroData hd = GameData.instance.myPlayer.getHeroByHeroID(cfg.heroID);
     bool has = hd != null;
     int chipNum = GameData.instance.myPlayer.bag.getGoodsNumByConfigID(cfg.fragmentId);
     Transform nogetT = hic.transform.Find("notGot");
