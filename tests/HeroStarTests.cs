@@ -1,7 +1,8 @@
 using Xunit;
 
 // J14 raise a hero's stars (the hero detail HeroDetailT, its result HeroUpStarResult): a role 星星 holds 李察's 20
-// fragments and 10000 gold; 艾琳 without fragments is refused, 李察 is raised to 2 stars by the server (207 -> 209)
+// fragments and 10000 gold; 艾琳 without fragments is refused, 李察 is raised to 2 stars by the server (207 -> 209); the
+// league team's stars window (HeroUI) shows the hero it is opened on
 [Collection("Game")]
 public class HeroStarTests
 {
@@ -25,6 +26,12 @@ public class HeroStarTests
             _game.Click("UI/pre_ui_com_gain_goods_box(Clone)/okBtn");
             _game.player.Frames(2);
         }
+        _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn0");
+        _game.Click("UI/pre_ui_hero_league(Clone)/heroManager");
+        _game.Click("UI/pre_ui_hero_team(Clone)/heroView/Grid/gridPre(Clone)#2");
+        _game.Click("UI/pre_ui_hero_detail(Clone)/starBtn");
+        Assert.Contains("label  curHeroIcon1/heroName: 艾琳", _game.Screen());
+        UIManager.instance.closeAllWindow();
         _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn28");
 
         // a mistake: 艾琳 has no fragments

@@ -96,7 +96,7 @@ public class HeroUI : WindowBase
         NGUITools.SetActive(_curHeroIcon2.transform.gameObject, false);
         if (datas.Count > 0)
         {
-            updateCurHeroData(datas[0].clone());
+            updateCurHeroData((initData as HeroData ?? datas[0]).clone());
         }
         updateStrengthenWeaponButtonTips();
     }
