@@ -114,6 +114,24 @@ public class GamePlayer
                 Frames(5);
             }
         }
+        else if (cmd == "drag" && words.Length == 3)
+        {
+            GameObject to;
+            if ((go = Find(words[1])) != null && (to = Find(words[2])) != null)
+            {
+                // a touch that drags the object and lets it go over another, as NGUI sends it: OnDragStart to the
+                // object, OnDrop to the one under the touch, OnDragEnd to what is dragged
+                UICamera.currentTouch = new UICamera.MouseOrTouch();
+                UICamera.Notify(go, "OnDragStart", null);
+                GameObject dragged = UICamera.currentTouch.dragged != null ? UICamera.currentTouch.dragged : go;
+                UICamera.hoveredObject = to;
+                UICamera.Notify(to, "OnDrop", dragged);
+                UICamera.Notify(dragged, "OnDragEnd", null);
+                UICamera.currentTouch = null;
+                UICamera.hoveredObject = null;
+                Frames(5);
+            }
+        }
         else if (cmd == "type" && words.Length >= 2)
         {
             if ((go = Find(words[1])) != null)
@@ -123,7 +141,7 @@ public class GamePlayer
                 else input.value = words.Length > 2 ? words[2] : "";
             }
         }
-        else Print("unknown command: " + line + " (click PATH, press PATH, type PATH TEXT, frames N, screen, quit)");
+        else Print("unknown command: " + line + " (click PATH, press PATH, drag PATH TO, type PATH TEXT, frames N, screen, quit)");
         string s = _out.ToString();
         Console.Write(s);
         return s;

@@ -1,7 +1,8 @@
 using Xunit;
 
 // J15 set the fight team (the hero list HeroMainSubReadyUI): a hero's down and up buttons empty and fill the fight
-// places, closing the list sends them (137 -> 138); a place opens at player level 0, 10, 15, 20
+// places, closing the list sends them (137 -> 138); a place opens at player level 0, 10, 15, 20. The league's team
+// (HeroTeam) shows the places; a hero dragged into one is set there and sent
 [Collection("Game")]
 public class HeroTeamTests
 {
@@ -41,6 +42,20 @@ public class HeroTeamTests
         Assert.Contains("label  fObj/heroReadyFight0/heroMes/heroName: 艾琳", s);
         Assert.Contains("label  fObj/heroView/grid/icon1000/heroName: 艾琳", s);
         Assert.Contains("button " + LIST + "heroView/grid/icon1001/upBtn", s);
+        UIManager.instance.closeAllWindow();
+
+        const string TEAM = "UI/pre_ui_hero_team(Clone)/";
+        _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn0");
+        _game.Click("UI/pre_ui_hero_league(Clone)/heroManager");
+        Assert.Contains("label  heroReadyFight0/heroMes/heroName: 艾琳", _game.Screen());
+        _game.player.Run("drag " + TEAM + "heroView/Grid/gridPre(Clone)#1 " + TEAM + "heroReadyFight1");
+        Assert.Contains("label  heroReadyFight1/heroMes/heroName: 李察", _game.Screen());
+        Assert.Equal(101, GameData.instance.myPlayer.curFightHeroID2);
+        // a mistake: the first place emptied
+        _game.player.Run("drag " + TEAM + "heroReadyFight0 " + TEAM + "heroReadyFight2");
+        Assert.Contains("mes: 首位英雄不能为空", _game.FramesUntil("首位英雄不能为空"));
+        Assert.Equal(102, GameData.instance.myPlayer.curFightHeroID);
+        _game.Click("UI/pre_ui_message_box(Clone)/btn0");
         UIManager.instance.closeAllWindow();
         // the tests after find an ordinary new role in the city
         _game.NewRoleGuideDone("阿飞");

@@ -41,6 +41,7 @@ private float _viewBtnOffset = 0.085f;
         EventDelegate.Add(_leftBtn.onClick, leftHandler);
         EventDelegate.Add(_rightBtn.onClick, rightHandler);
         addUpdateEvent("hero_data_change", heroChangeHandler);
+        addUpdateEvent("hero_fight_idx_change", fightIdxChangeHandler);
     }
 
     public override void updateByModle(object initData)
@@ -53,6 +54,7 @@ private float _viewBtnOffset = 0.085f;
         {
             addHeroIcon(data);
         }
+        updateList();
         resetView();
     }
 
@@ -112,10 +114,25 @@ private float _viewBtnOffset = 0.085f;
         {
             icon.updateByData(icon.data);
         }
+        _readyFight0.updateUI(GameData.instance.myPlayer.curFightHero);
+        _readyFight1.updateUI(GameData.instance.myPlayer.curFightHero2);
+        _readyFight2.updateUI(GameData.instance.myPlayer.curFightHero3);
     }
 
     private void readyFightClick(GameObject obj)
     {
+        HeroReadyFightObj fightObj = getFightObjByObj(obj);
+        if (fightObj != null && fightObj.heroIcon.data != null)
+        {
+            UIManager.instance.loadWindow("pre_ui_hero_detail", fightObj.heroIcon.data);
+        }
+    }
+
+    //出战位变化：发给服务器(137)
+    private void fightIdxChangeHandler(EventBase e)
+    {
+        PlayerData player = GameData.instance.myPlayer;
+        NetManager.instance.sendProtoParams(137u, player.curFightHeroID, player.curFightHeroID2, player.curFightHeroID3, player.curFightHeroID4);
     }
 
     private HeroReadyFightObj getFightObjByObj(GameObject obj)
@@ -203,6 +220,13 @@ private float _viewBtnOffset = 0.085f;
                 return;
             }
         }
+        //拖出的位置换上放下处的英雄(或空)，放下处换上拖出的英雄
+        HeroData repHero = repFightObj == null ? null : repFightObj.heroIcon.data;
+        GameData.instance.myPlayer.setCurFightHero(fightObj.idx + 1, repHero == null ? 0 : repHero.id);
+        if (repFightObj != null)
+        {
+            GameData.instance.myPlayer.setCurFightHero(repFightObj.idx + 1, HeroTeamGrid.current.data.id);
+        }
         updateList();
         MvcEventDispatcher.instance.dispatch(new EventBase("hero_fight_idx_change"));
     }
@@ -218,11 +242,12 @@ private float _viewBtnOffset = 0.085f;
         if (fightObj != null)
         {
             HeroData draggerData = HeroTeamGrid.current.data;
-            if(fightObj.idx != 0 && draggerData != null && draggerData.fightIdx == 0)
+            if(fightObj.idx != 0 && draggerData != null && draggerData.id == GameData.instance.myPlayer.curFightHeroID)
             {
                 showError();
                 return;
             }
+            GameData.instance.myPlayer.setCurFightHero(fightObj.idx + 1, draggerData.id);
         }
         updateList();
         MvcEventDispatcher.instance.dispatch(new EventBase("hero_fight_idx_change"));
