@@ -1,7 +1,8 @@
 using Xunit;
 
-// J16 draws: the wishing pool (DrawUI, MainUI btn6) draws on the server (420 -> 421, DrawResultUI); the hero league's
-// draws (HeroDrawUI, HeroDrawResultUI) draw in the game from GoodsDrawConfig and pay gold, diamonds or hearts
+// J16 draws: the wishing pool (DrawUI, MainUI btn6) draws on the server (420, ten: 423 -> 421, DrawResultUI), ten of them
+// give the hero 莫克; the hero league's draws (HeroDrawUI, HeroDrawResultUI) draw in the game from GoodsDrawConfig and
+// pay gold, diamonds or hearts
 [Collection("Game")]
 public class HeroDrawTests
 {
@@ -19,10 +20,19 @@ public class HeroDrawTests
     [Fact]
     public void J16_ThePoolDrawsOnTheServerAndTheLeagueDrawsTenForDiamondsButNotWithoutHearts()
     {
-        _game.NewRoleGuideDone("阿抽");
-        // the pool: once for 1000 gold, the server's goods in the result; the second pool's 2000 gold are missing
+        // 星星 has 10000 gold: ten draws of the pool for 9000, the third the hero 莫克 (his gain box as it is shown)
+        _game.NewRoleGuideDone("星星");
+        _game.Click("UI/pre_ui_com_gain_goods_box(Clone)/okBtn");
         _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn6");
         Assert.Contains("label  p1/draw1/dCost1: 1000", _game.FramesUntil("p1/draw1/dCost1"));
+        _game.Click(POOL + "draw1/buyBtn2");
+        _game.FramesUntil("[window] UI/pre_ui_com_gain_hero_box(Clone)");
+        _game.Click("UI/pre_ui_com_gain_hero_box(Clone)/okBtn");
+        string s = _game.FramesUntil("contain/ten/gd9/good/itemName");
+        Assert.Contains("label  contain/ten/gd2/hero/heroName: 莫克", s);
+        Assert.NotNull(GameData.instance.myPlayer.getHeroByHeroID(103));
+        Assert.Equal(1000, GameData.instance.myPlayer.gold);
+        // the pool: once for 1000 gold, the server's goods in the result; the second pool's 2000 gold are missing
         _game.Click(POOL + "draw1/buyBtn1");
         Assert.Contains("label  contain/one/gd0/good/itemName: 红宝石", _game.FramesUntil("gd0/good/itemName"));
         Assert.Equal(0, GameData.instance.myPlayer.gold);
@@ -33,7 +43,7 @@ public class HeroDrawTests
         // the league: ten diamond draws (90 of 100): ten goods, one of them at least of level 1 (GoodsDrawConfig)
         _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn0");
         _game.Click(LEAGUE + "diamandDraw");
-        string s = _game.Screen();
+        s = _game.Screen();
         Assert.Contains("label  goldCount0: 10", s);
         Assert.Contains("label  goldCount1: 90", s);
         _game.Click(DRAW + "tenDraw");
