@@ -1,7 +1,7 @@
 using Xunit;
 
 // J17 hero training (HeroTrainingUI; nothing in the game names it: the debug panel's `openui pre_ui_hero_training`):
-// a role 教官 at level 10 has three places; train (783 -> 785, 782), leave (786 -> 787, 782)
+// a role 教官 at level 10 has three places; train (783 -> 785, 782), leave (786 -> 787, 782); the server refuses place 3 (784)
 [Collection("Game")]
 public class HeroTrainingTests
 {
@@ -44,6 +44,9 @@ public class HeroTrainingTests
         s = _game.FramesUntil("button " + TRAIN + "pos1/trainBtn");
         Assert.DoesNotContain("pos1/name: 李察", s);
         Assert.Contains("label  pos2/name: 艾琳", s);
+        // a mistake the server refuses: 李察 in place 3
+        _game.Click(TRAIN + "pos3/trainBtn");
+        Assert.Contains("mes: 训练失败", _game.FramesUntil("训练失败"));
         UIManager.instance.closeAllWindow();
         // the tests after find an ordinary new role in the city
         _game.NewRoleGuideDone("阿飞");

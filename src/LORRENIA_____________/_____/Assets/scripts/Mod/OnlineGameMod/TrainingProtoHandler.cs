@@ -29,6 +29,7 @@ public class TrainingProtoHandler
 	}
 	private static void failHandler(DynamicObj obj) 
 	{
+		ToolTipManager.instance.showNormalMes("训练失败");
 	}
 	private static void trainOKHandler(DynamicObj obj)
 	{ 
