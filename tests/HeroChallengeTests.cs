@@ -1,7 +1,8 @@
 using Xunit;
 
 // J18 hero challenge (HeroChallengeUI, the daily window's box1 after the challenge info 217 -> 218): locked below level
-// 8; at level 10 it lists the server's challenges with their boss (HeroChallengeConfig), times left and power
+// 8; at level 10 it lists the server's challenges with their boss (HeroChallengeConfig), times left and power; one with
+// no times left is refused (216 -> 221)
 [Collection("Game")]
 public class HeroChallengeTests
 {
@@ -36,16 +37,18 @@ public class HeroChallengeTests
         Assert.Contains("label  view/grid/item1/power: 1000", s);
         Assert.Contains("label  view/grid/item2/times: 0", s);
         Assert.Contains("button " + CHALLENGE + "/view/grid/item1/challengeBtn", s);
+        _game.Click(CHALLENGE + "/view/grid/item2/challengeBtn");
+        Assert.Contains("mes: 今日挑战次数已经用完！", _game.FramesUntil("今日挑战次数已经用完！"));
+        _game.Click("UI/pre_ui_message_box(Clone)/btn0");
         UIManager.instance.closeAllWindow();
         // the tests after find an ordinary new role in the city
         _game.NewRoleGuideDone("阿飞");
     }
 
-    // J18 the challenge's fight: 216 -> 220 enters the boss's scene (type 13); the boss 丧尸王 is a monster, not a hero
-    // (MonsterConfig isHero 0), so only the role's death or the time limit (HeroChallengeConfig 1: 120 s) ends it: it
-    // fails; the fail window's return goes back to the city
+    // J18 the challenge's fight: 216 -> 220 enters the boss's scene (type 13); the boss 丧尸王 is a hero (MonsterConfig
+    // 5004): his death wins it, its end (219) brings the reward (222) in the win window, whose return goes to the city
     [Fact]
-    public void J18_AChallengesFightRunsToItsTimeLimitAndFails()
+    public void J18_AChallengesFightIsWonOnTheBosssDeathAndBringsItsReward()
     {
         // the challenge info is asked once a run (a static flag that a new login keeps)
         HeroChallengeProtoHandler.challengeInfoInited = false;
@@ -56,17 +59,16 @@ public class HeroChallengeTests
         _game.Click(CHALLENGE + "/view/grid/item1/challengeBtn");
         _game.FramesUntil("[window] UI/pre_ui_fight_ui(Clone)");
         Assert.Equal(13, DungeonSceneMan.instance.curType);
-        // the role's shots kill the boss long before the limit, and the fight goes on
-        _game.player.Frames(3500);
-        Assert.Empty(DungeonSceneMan.instance.teams[1].mons);
-        Assert.DoesNotContain("pre_ui_fight_fail", _game.Screen());
-        string s = _game.FramesUntil("[window] UI/pre_ui_fight_fail(Clone)");
-        Assert.Contains("button UI/pre_ui_fight_fail(Clone)/returnBtn", s);
-        Assert.DoesNotContain("pre_ui_fight_activity_win", s);
-        _game.Click("UI/pre_ui_fight_fail(Clone)/returnBtn");
+        // the role's shots kill the boss before the limit
+        _game.player.Frames(3000);
+        string s = _game.FramesUntil("[window] UI/pre_ui_fight_activity_win(Clone)");
+        Assert.Contains("label  gold/value: +200", s);
+        Assert.Contains("label  goodGrids/goods0/itemNum: 2", s);
+        Assert.DoesNotContain("pre_ui_fight_fail", s);
+        _game.Click("UI/pre_ui_fight_activity_win(Clone)/returnBtn");
         s = _game.FramesUntil("[window] UI/pre_ui_main\n");
         Assert.Equal(3, GameModeController.curState);
-        Assert.DoesNotContain("pre_ui_fight_fail", s);
+        Assert.DoesNotContain("pre_ui_fight_activity_win", s);
         UIManager.instance.closeAllWindow();
         HeroChallengeProtoHandler.challengeInfoInited = false;
         _game.NewRoleGuideDone("阿飞");

@@ -120,6 +120,7 @@ public class HeroChallengeController
 
     private void win()
     {
+        NetManager.instance.sendProtoParams(ProtoSendID.MSG_HERO_CHALLENGE_END, _config.id, 1);
         MvcEventDispatcher.instance.dispatch(new EventSimpleParam("fight_result",
             new FightResultData(13, 1)));
         stop();
@@ -127,6 +128,7 @@ public class HeroChallengeController
 
     public void fail()
     {
+        NetManager.instance.sendProtoParams(ProtoSendID.MSG_HERO_CHALLENGE_END, _config.id, 0);
         MvcEventDispatcher.instance.dispatch(new EventSimpleParam("fight_result",
             new FightResultData(13, 0)));
         stop();

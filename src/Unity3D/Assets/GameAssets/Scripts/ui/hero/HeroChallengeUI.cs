@@ -17,6 +17,7 @@ public class HeroChallengeUI : WindowBase
         NGUITools.SetActive(_itemPre, false);
 
         addUpdateEvent("refresh_challenge_ok", refreshHandler);
+        addUpdateEvent("fight_reward_result", refusedHandler);
     }
 
     public override void updateByModle(object initData)
@@ -47,6 +48,15 @@ public class HeroChallengeUI : WindowBase
             EventDelegate.Add(go.transform.Find("challengeBtn").GetComponent<UIButton>().onClick, challengeHandler);
         }
         _grid.Reposition();
+    }
+
+    //挑战被拒(221)：没有奖励
+    private void refusedHandler(EventBase e)
+    {
+        if (DungeonSceneMan.instance.rewardData == null)
+        {
+            MessageBoxManager.instance.addMes("今日挑战次数已经用完！");
+        }
     }
 
     private void challengeHandler()
