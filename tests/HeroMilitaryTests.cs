@@ -1,7 +1,8 @@
 using Xunit;
 
 // J19 military equipment: a role 老将 holds 李察's cap (51101) and shirt (51102); the hero detail's empty slots open
-// HeroEquipMain, wearing goes to the server (412 -> 414) and the detail shows the piece worn; the trousers are missing
+// HeroEquipMain, wearing goes to the server (412 -> 414) and the detail shows the piece worn; the trousers are missing;
+// the league team's military window (EquipMilitary) shows the pieces worn, its rank-up wants all six, it closes
 [Collection("Game")]
 public class HeroMilitaryTests
 {
@@ -46,6 +47,19 @@ public class HeroMilitaryTests
         _game.Click(EQUIP + "p1/equipButton");
         Assert.Contains("mes: 装备数量不足", _game.FramesUntil("装备数量不足"));
         Assert.DoesNotContain("sprite military2:", _game.Screen());
+        UIManager.instance.closeAllWindow();
+        _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn0");
+        _game.Click("UI/pre_ui_hero_league(Clone)/heroManager");
+        _game.Click("UI/pre_ui_hero_team(Clone)/heroView/Grid/gridPre(Clone)#1");
+        _game.Click("UI/pre_ui_hero_detail(Clone)/tizhiBtn");
+        s = _game.Screen();
+        Assert.Contains("label  icons/capIcon/itemName: 军备头盔", s);
+        Assert.Contains("label  icons/shirtIcon/itemName: 军备护甲", s);
+        _game.Click("UI/pre_ui_military_ui(Clone)/Button");
+        Assert.Contains("mes: 材料不足", _game.FramesUntil("材料不足"));
+        _game.Click("UI/pre_ui_message_box(Clone)/btn0");
+        _game.Click("UI/pre_ui_military_ui(Clone)/closeBtn");
+        Assert.DoesNotContain("pre_ui_military_ui", _game.Screen());
         UIManager.instance.closeAllWindow();
         GainItemManager.instance.mode = GainItemManager.MODE_SHOW_MES;
         // the tests after find an ordinary new role in the city

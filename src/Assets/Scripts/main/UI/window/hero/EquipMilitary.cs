@@ -13,6 +13,7 @@ public class EquipMilitary : WindowBase {
 	public EquipMilitary() : base() { }
 	
 	public override void initComponent() {
+		base.initComponent();
 		_militaryName = transform.Find ("infos/rank").GetComponent<UILabel> ();
 		_lifeAdd = transform.Find ("infos/lifeAdd").GetComponent<UILabel> ();
 		_defAdd = transform.Find ("infos/defAdd").GetComponent<UILabel> ();
@@ -40,6 +41,14 @@ public class EquipMilitary : WindowBase {
 
 		_updateMilitaryButton = transform.Find("Button").GetComponent<UIButton>();
 		EventDelegate.Add (_updateMilitaryButton.onClick, upgradeMilitaryHandler);
+		addUpdateEvent("hero_Equip_change", heroEquipHandler);
+	}
+
+	private void heroEquipHandler(EventBase e) {
+		HeroData hero = (e as EventSimpleParam).objParams as HeroData;
+		if (hero != null) {
+			updateByModle (hero);
+		}
 	}
 	
 	public override void updateByModle(object initData) {
@@ -68,6 +77,11 @@ public class EquipMilitary : WindowBase {
 		_selectedHero.updateByData (_pickHeroBox.currentPickHero);
 		foreach (AddGoodIcon icon in _icons) {
 			icon.clear ();
+		}
+		foreach (System.Collections.Generic.KeyValuePair<int, GoodsConfig> pair in _pickHeroBox.currentPickHero.militarys) {
+			if (pair.Value != null) {
+				setIcon ((MilitaryEquipmentType)pair.Key, pair.Value);
+			}
 		}
 		setHeroInfo ();
 	}
