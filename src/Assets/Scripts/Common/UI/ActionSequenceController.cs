@@ -1,6 +1,6 @@
 using UnityEngine;
 
-//怪物按配置的动作序列行动: 0待机 1攻击 2闪避, 每个动作持续 STEP_TIME 秒
+//怪物按配置的动作序列行动: 0待机 1攻击 2闪避, 每个动作持续 STEP_TIME 秒; 暂停时或还没有目标时(出生待机, 不仇恨的怪)不行动
 public class ActionSequenceController : MonoBehaviour
 {
     public const float STEP_TIME = 2f;
@@ -20,7 +20,7 @@ public class ActionSequenceController : MonoBehaviour
 
     void Update()
     {
-        if (_actions == null || _actions.Length == 0 || Time.time < _nextTime)
+        if (_actions == null || _actions.Length == 0 || Time.time < _nextTime || !_action.isRunning || _action.getTargetEnemy() == null)
         {
             return;
         }
