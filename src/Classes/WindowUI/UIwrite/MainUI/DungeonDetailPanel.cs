@@ -124,6 +124,10 @@ public class DungeonMapDetailPanel
                 _wipeDungeonObj.setData(_currentDungeon);
                 _wipeDungeonObj.onOpen();
             }
+            else
+            {
+                _wipeDungeonObj.onClose();
+            }
         }
         else {
             _wipeDungeonObj.onClose();

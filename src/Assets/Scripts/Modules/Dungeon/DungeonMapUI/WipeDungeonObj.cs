@@ -120,5 +120,6 @@ class WipeDungeonObj
     private void sendProtoToWipe()
     {
         NetManager.instance.sendProtoParams(521, new object[] { _dunConfig.id, (int)DungeonSceneMan.instance.currentMode, 1 });
+        WipeDungeonController.instance.start(1, _dunConfig.id);
     }
 }
