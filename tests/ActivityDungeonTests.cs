@@ -1,7 +1,7 @@
 using Xunit;
 
 // J39 J40 J42 the activity dungeons from the daily system (btn5) and the main city (btn22): the prepare window
-// (ActivityPrepareUI) shows each difficulty, its opening level and the times left (VIP counts of 801), refuses a
+// (ActivityPrepareUI) shows each difficulty, its opening level and the times left (VIP counts of the login), refuses a
 // difficulty above the role's level, and enters: the money dungeon (its coins counted, won on its boss, the server's
 // 508 reward in the activity win window), the iron dungeon (a fight against the clock, its score sent)
 [Collection("Game")]
@@ -54,14 +54,18 @@ public class ActivityDungeonTests
         s = _game.FramesUntil("label  gold/value: +1000");
         Assert.Contains("label  heros/hero0/addExp:  +30", _game.FramesUntil("addExp:  +30"));
         Assert.Contains("label  gold/value: +1000", s);
+        // ended on its boss, not on a big monster (5004): 10 x 10, 2 x 50 and the boss's 500
+        Assert.Contains("label  top/moneyCollectNum: 700", s);
         _game.Click("UI/pre_ui_fight_activity_win(Clone)/returnBtn");
-        _game.FramesUntil("[window] UI/pre_ui_main\n");
+        Assert.Contains("label  rightTop/gold: 2000", _game.FramesUntil("[window] UI/pre_ui_main\n"));
+        _game.CloseGainBoxes();
         Assert.Equal(3, GameModeController.curState);
 
         // a mistake: 精英 is above the role's level
         _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn5");
         _game.FramesUntil("Page1/boxes/box7");
         _game.Click("UI/pre_ui_daily_system(Clone)/Page1/boxes/box2");
+        Assert.Contains("label  leftCount: 2/3", _game.Screen());
         _game.Click(PREPARE + "pages/scroll/next");
         Assert.Contains("label  openObj/lv: 20", _game.Screen());
         _game.Click(PREPARE + "enterBtn");

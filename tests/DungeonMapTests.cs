@@ -17,7 +17,8 @@ public class DungeonMapTests
     [Fact]
     public void J34_TheMapShowsTheChapterStarsAndItsRewardIsClaimed()
     {
-        _game.ToMainCity("阿豹");
+        // a new account: a dungeon won earlier in the same login is recorded (502)
+        _game.NewRoleGuideDone("阿豹");
         // the reward windows that turn the gain boxes off (npc_dialog_ui, DailyTaskIcon: mode 3) turn them on again when closed
         GainItemManager.instance.mode = GainItemManager.MODE_SHOW_MES;
         // the hang-up button walks the hero to the dungeon gate; the map opens on the server's answers (524, 525):

@@ -55,6 +55,13 @@ public class FightTests
         screen = _game.FramesUntil("[window] UI/pre_ui_main\n");
         Assert.Equal(3, GameModeController.curState);
         Assert.DoesNotContain("pre_ui_fight_ui", screen);
+        // the server's gold and goods (121, 403: the win's 100 gold and one 30001, the box's two) and the won dungeon (502:
+        // the stand-in's is 1003, the last of chapter 1, so the elite chapter 1 opens)
+        Assert.Contains("label  rightTop/gold: 1100", screen);
+        Assert.Equal(13, GameData.instance.myPlayer.bag.getGoodsNumByConfigID(30001));
+        Assert.Contains("mes: 已解锁精英本第1章", _game.FramesUntil("已解锁精英本第1章"));
+        _game.Click("UI/pre_ui_message_box(Clone)/btn0");
+        _game.CloseGainBoxes();
         UIManager.instance.closeAllWindow();
     }
 }
@@ -161,7 +168,13 @@ public class SweepTests
         Assert.Contains("label  goodsView/goodsGrid/30001/itemName: 枪械零件", screen);
         Assert.Contains("label  exp: 50", screen);
         Assert.Contains("label  money: 100", screen);
+        Assert.Contains("label  rightTop/gold: 1100", screen);
+        // swept again with the detail still open: its result again
         _game.Click("UI/pre_ui_fight_sweep_result(Clone)/closeBtn");
+        _game.Click(MAP + "detail/wipeObj/wipeBtn");
+        Assert.Contains("label  money: 100", _game.FramesUntil("[window] UI/pre_ui_fight_sweep_result(Clone)"));
+        _game.Click("UI/pre_ui_fight_sweep_result(Clone)/closeBtn");
+        _game.CloseGainBoxes();
         UIManager.instance.closeAllWindow();
         GainItemManager.instance.mode = GainItemManager.MODE_SHOW_MES;
     }

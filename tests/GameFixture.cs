@@ -96,6 +96,19 @@ public class StartedGame : IDisposable
         return Screen();
     }
 
+    // the gain boxes that the server's gold and goods open one after another, each closed on its button as the user does
+    public string CloseGainBoxes()
+    {
+        const string OK = "UI/pre_ui_com_gain_goods_box(Clone)/okBtn";
+        string s = Screen();
+        for (int i = 0; i < 10 && s.Contains("button " + OK); i++)
+        {
+            Click(OK);
+            s = Screen();
+        }
+        return s;
+    }
+
     // a logged in player with a role, in the main city
     public string ToMainCity(string name)
     {

@@ -65,6 +65,7 @@ public class GameServerTests
                 Assert.Equal(101u, (uint)((DynamicObj[])recv(s, 202)["count"])[0]["id"]);
                 recv(s, 1272);
                 recv(s, 622);
+                recv(s, 1610);
                 recv(s, 2);
 
                 send(s, 10, new DynamicObj("roleid", 2, "name", "阿强"));

@@ -104,13 +104,17 @@ public class WinResultProcessor
     }
 
     /// <summary>
-    /// 副本结束：剧情副本发505(星级,出战英雄)，活动副本发508(类型,结果,波数,杀怪统计)
+    /// 副本结束：剧情副本赢了发505(星级,出战英雄)、没赢发506，活动副本发508(类型,结果,波数,杀怪统计)
     /// </summary>
     public void dungeonFinishHandler(FightResultState state)
     {
         stop();
         int star = state == FightResultState.Win ? getStar() : 0;
-        if (_type == 0)
+        if (_type == 0 && state != FightResultState.Win)
+        {
+            NetManager.instance.sendProtoParams(506u);
+        }
+        else if (_type == 0)
         {
             NetManager.instance.sendProtoParams(505u, star, DungeonSceneMan.instance.fightHeroManager.getResultProtoSendObj());
         }

@@ -30,7 +30,7 @@ public class DungeonProtoHandler
         NetManager.instance.registProtoCallback(525u, updateDungeonStarRewardInfo);
         NetManager.instance.registProtoCallback(527u, getStarRewardFailHandler);
         NetManager.instance.registProtoCallback(530u, getDunRewardOk);
-        NetManager.instance.registProtoCallback(527u, getDunRewardFail);
+        NetManager.instance.registProtoCallback(531u, getDunRewardFail);
     }
 
 
@@ -230,6 +230,7 @@ public class DungeonProtoHandler
 
     public static void getStarRewardFailHandler(DynamicObj obj)
     {
+        ToolTipManager.instance.showNormalMes("领取失败！");
     }
 
     public static void getDunRewardOk(DynamicObj obj)
@@ -238,6 +239,7 @@ public class DungeonProtoHandler
     }
     public static void getDunRewardFail(DynamicObj obj)
     {
+        ToolTipManager.instance.showNormalMes("领取失败！");
     }
 }
 
