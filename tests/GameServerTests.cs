@@ -66,6 +66,7 @@ public class GameServerTests
                 recv(s, 1272);
                 recv(s, 622);
                 recv(s, 509);
+                recv(s, 1610);
                 recv(s, 2);
 
                 send(s, 10, new DynamicObj("roleid", 2, "name", "阿强"));

@@ -46,7 +46,7 @@ public class HeroChallengeTests
     }
 
     // J18 the challenge's fight: 216 -> 220 enters the boss's scene (type 13); the boss 丧尸王 is a hero (MonsterConfig
-    // 5004): his death wins it, its end (219) brings the reward (222) in the win window, whose return goes to the city
+    // 5005): his death wins it, its end (219) brings the reward (222) in the win window, whose return goes to the city
     [Fact]
     public void J18_AChallengesFightIsWonOnTheBosssDeathAndBringsItsReward()
     {
