@@ -94,7 +94,12 @@ public class ActivityDungeonTests
         Assert.True(DungeonSceneMan.instance.dungeonControl.ironDungeonController.getScore() > 0);
         _game.Click("UI/pre_ui_fight_activity_win(Clone)/returnBtn");
         _game.FramesUntil("[window] UI/pre_ui_main\n");
+        _game.CloseGainBoxes();
         Assert.Equal(3, GameModeController.curState);
+        Assert.Equal(15, GameData.instance.myPlayer.bag.getGoodsNumByConfigID(30001));
+        _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn22");
+        Assert.Contains("label  leftCount: 2/3", _game.FramesUntil("[window] " + PREPARE.TrimEnd('/')));
+        UIManager.instance.closeAllWindow();
         // the prepare window again, now the money dungeon's: its own reward icon, none of the iron one's labels
         _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn5");
         _game.FramesUntil("Page1/boxes/box7");
