@@ -37,15 +37,7 @@ public class TeamDungeonTests
     [Fact]
     public void J43_ATeamDungeonIsStartedFoughtWithATeammateAndWon()
     {
-        const string DEBUG = "UI/DebugPanel/mes/";
-        _game.NewRoleGuideDone("勇者");
-        _game.Click("UI/pre_ui_main/leftBottom/chat/showChat/showBtn");
-        _game.FramesUntil("[window] UI/pre_ui_chat(Clone)");
-        _game.Type("UI/pre_ui_chat(Clone)/springPanel/chatInfo/worldBtnPage/worldSendInput", "@zhaoxidebug");
-        _game.Click("UI/pre_ui_chat(Clone)/springPanel/chatInfo/sendBtn");
-        _game.Type(DEBUG + "input", "openui pre_ui_team_battle");
-        _game.Click(DEBUG + "send");
-        _game.Click(DEBUG + "close");
+        WeaponWays.OpenUI(_game, "勇者", "pre_ui_team_battle");
         UIManager.instance.closeWindow("pre_ui_chat");
         Assert.Contains("label  leftCount: 3/3", _game.FramesUntil("label  leftCount: 3/3"));
         _game.Click("UI/pre_ui_team_battle(Clone)/enterBtn");
