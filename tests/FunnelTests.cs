@@ -2,7 +2,8 @@ using Xunit;
 
 // J31 the funnels (浮游炮, btn19: FunnelUI, pre_ui_funnel_ui): a level 2 role's funnel 1005 from the login (1272) is
 // levelled up (1282: 1283) and sent to fight (1273: 1274); the mistakes the window checks (nothing sent): a funnel
-// may not pass the role's level, a funnel in the fight is not split; a level 35 role's funnel washed (1276: 1278)
+// may not pass the role's level, a funnel in the fight is not split; a level 35 role's level 30 funnel levelled up and
+// washed (1276: 1278)
 [Collection("Game")]
 public class FunnelTests
 {
@@ -43,10 +44,13 @@ public class FunnelTests
         Assert.NotNull(GameData.instance.myPlayer.role.getFunnelDataById(1005));
         UIManager.instance.closeAllWindow();
 
-        // 炮手 (level 35) washes 1005 (1276: 1278) for one of his three wash stones: attack 20 -> 35
+        // 炮手 (level 35) levels his level 30 funnel 1005 up, and washes it (1276: 1278) for one of his three wash
+        // stones: attack 20 -> 35
         _game.NewRoleGuideDone("炮手");
         _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn19");
         _game.FramesUntil("[window] " + WIN.TrimEnd('/'));
+        _game.Click(WIN + "upLvPage/lvUpBtn");
+        Assert.Contains("label  commonPage/center/paoLv: Lv 31", _game.FramesUntil("升级成功！"));
         _game.Click(WIN + "top/tab1");
         Assert.Contains("label  washPage/myStone: 3", _game.Screen());
         _game.Click(WIN + "washPage/washBtn");
