@@ -2,7 +2,8 @@ using Xunit;
 
 // J28 the role skills (技能, btn25: RoleSkillUI, pre_ui_role_skill): a level 2 role (老兵) learns 冲锋 (963: 100 gold)
 // and levels it up (958: 50 gold, UserLvConfig lv 1); the skill's level may not pass the role's, and a skill above the
-// role's level is not learnt (the mistakes the window checks, nothing sent)
+// role's level is not learnt (the mistakes the window checks, nothing sent); a second skill learnt; a level 30 role
+// relearns its first tree with the skill reset medal (966: 967)
 [Collection("Game")]
 public class RoleSkillTests
 {
@@ -43,6 +44,13 @@ public class RoleSkillTests
         Assert.Contains("技能等级不能超过玩家等级", _game.FramesUntil("技能等级不能超过玩家等级"));
         Assert.Equal(2, GameData.instance.myPlayer.role.getSkill(20701).lv);
 
+        // 狙击 (tree 2) learnt second: its 100 gold paid, no gain box
+        _game.Click(WIN + "atView/atGrid/tree2/skill0/clickArea");
+        _game.Click(WIN + "atObj/learnBtn");
+        s = _game.FramesUntil("label  atView/atGrid/tree2/skill0/lv: 1");
+        Assert.Contains("label  atObj/curGold: 750", s);
+        Assert.DoesNotContain("pre_ui_com_gain_goods_box", s);
+
         // 召唤 needs level 5
         _game.Click(WIN + "atView/atGrid/tree2/skill2/clickArea");
         Assert.Contains("label  curSkillName: 召唤", _game.Screen());
@@ -56,6 +64,19 @@ public class RoleSkillTests
         _game.player.Frames(480);
         Assert.DoesNotContain("请求超时", _game.Screen());
         Assert.Equal(20701, GameData.instance.myPlayer.role.curSkill[0].skill.id);
+
+        // 勇者 (level 30, one skill reset medal 60201) learns 冲锋, then 旋风斩 in its place for the medal (966: 967)
+        _game.NewRoleGuideDone("勇者");
+        _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn25");
+        _game.FramesUntil("[window] " + WIN.TrimEnd('/'));
+        _game.Click(WIN + "atObj/learnBtn");
+        _game.FramesUntil("label  atView/atGrid/tree1/skill0/lv: 1");
+        _game.Click(WIN + "atView/atGrid/tree1/skill1/clickArea");
+        _game.Click(WIN + "atObj/learnBtn");
+        _game.Click("UI/pre_ui_message_box(Clone)/btn0");
+        s = _game.FramesUntil("label  atView/atGrid/tree1/skill1/lv: 1");
+        Assert.DoesNotContain("label  atView/atGrid/tree1/skill0/lv: 1", s);
+        Assert.Equal(0, GameData.instance.myPlayer.bag.getGoodsNumByConfigID(60201));
 
         UIManager.instance.closeAllWindow();
         UIUtil.getGameMode().returnLogin(string.Empty);
