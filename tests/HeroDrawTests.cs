@@ -61,6 +61,9 @@ public class HeroDrawTests
         Assert.Contains("mes: 爱心不足", _game.FramesUntil("爱心不足"));
         Assert.DoesNotContain("[window] " + RESULT, _game.Screen());
         _game.Click("UI/pre_ui_message_box(Clone)/btn0");
+        // the league closes on its close button
+        _game.Click(LEAGUE + "closeBtn");
+        Assert.DoesNotContain("[window] UI/pre_ui_hero_league(Clone)", _game.Screen());
         UIManager.instance.closeAllWindow();
         GainItemManager.instance.mode = GainItemManager.MODE_SHOW_MES;
         // the tests after find an ordinary new role in the city

@@ -9,6 +9,7 @@ public class HeroLeagueUI : WindowBase
 	UIButton _heroManager;
 	public override void  initComponent ()
 	{
+		base.initComponent ();
 		_diamandDraw = base.transform.Find ("diamandDraw").GetComponent<UIButton> ();
 		_goldDraw = base.transform.Find ("goldDraw").GetComponent<UIButton> ();
 		_heartDraw = base.transform.Find("heartDraw").GetComponent<UIButton> ();
