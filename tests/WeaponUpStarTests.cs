@@ -4,7 +4,7 @@ using Xunit;
 // J22 a weapon's stars (WeaponUpStar), from the weapon list (WeaponUI, the weapon lottery's strengthen button): the
 // list by type tab, a gun picked, its star window with the bag's forge materials (GoodsConfig.addForgeExp > 0: 30001)
 // put into its places and taken out again, then used up by the star button (1000 gold an exp, from the 30000 of the
-// role 会长), which gives the gun their exp and shows the result box
+// role 会长), which gives the gun their exp and shows the result box; a hero's weapon menu stars the player's gun he holds
 [Collection("Game")]
 public class WeaponUpStarTests
 {
@@ -65,18 +65,32 @@ public class WeaponUpStarTests
         Assert.Contains("label  starGoods0/num: 10", WeaponWays.Window(_game, STAR));
         Assert.False(GameObject.Find(STAR + "/starBtn").GetComponent<UIButton>().isEnabled);
 
-        // the stars with three parts: they leave the bag, the gold goes, the gun has their exp before and after
-        for (int i = 0; i < 7; i++)
+        // the stars with two parts: they leave the bag, the gold goes, the gun has their exp before and after
+        for (int i = 0; i < 8; i++)
         {
             _game.Click(STAR + "/starGoods0");
         }
         _game.Click(STAR + "/starBtn");
-        Assert.Equal(7, GameData.instance.myPlayer.bag.getGoodsNumByConfigID(30001));
-        Assert.Equal(0, GameData.instance.myPlayer.gold);
-        Assert.Equal(30, GameData.instance.myPlayer.getWeaponDataByConfigID(1102).starExp);
+        Assert.Equal(8, GameData.instance.myPlayer.bag.getGoodsNumByConfigID(30001));
+        Assert.Equal(10000, GameData.instance.myPlayer.gold);
+        Assert.Equal(20, GameData.instance.myPlayer.getWeaponDataByConfigID(1102).starExp);
         s = WeaponWays.Window(_game, "UI/pre_ui_weapon_up_star_ok(Clone)");
         Assert.Contains("label  left/starExpText: 0", s);
         Assert.Contains("label  right/name: M4突击步枪", s);
+        Assert.Contains("label  right/starExpText: 20", s);
+
+        // the same gun held by 艾琳, starred from her weapon menu (the league's team): one part more, on its 20 exp
+        UIManager.instance.closeAllWindow();
+        _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn0");
+        _game.Click("UI/pre_ui_hero_league(Clone)/heroManager");
+        _game.Click("UI/pre_ui_hero_team(Clone)/heroView/Grid/gridPre(Clone)#2");
+        _game.Click("UI/pre_ui_hero_detail(Clone)/heroMes/weapon0");
+        _game.Click("UI/pre_ui_weapon_menu(Clone)/starBtn");
+        _game.Click(STAR + "/view/grid/preGrid(Clone)");
+        _game.Click(STAR + "/starBtn");
+        Assert.Equal(30, GameData.instance.myPlayer.getWeaponDataByConfigID(1102).starExp);
+        s = WeaponWays.Window(_game, "UI/pre_ui_weapon_up_star_ok(Clone)");
+        Assert.Contains("label  left/starExpText: 20", s);
         Assert.Contains("label  right/starExpText: 30", s);
         WeaponWays.Done(_game);
     }

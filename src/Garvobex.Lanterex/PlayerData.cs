@@ -356,6 +356,8 @@ public class PlayerData
         if (heroConfig.main_weapon != 0)
         {
             WeaponData weaponData = new WeaponData(heroConfig.main_weapon, 0, heroConfig.main_weapon, 0);
+            // the hero holds the player's gun of that id where the player has it, as HeroData.setEqipID gives it
+            weaponData = getWeaponDataByID(heroConfig.main_weapon) ?? weaponData;
             data.setEquip((int)GunType.Main, weaponData);
         }
 
@@ -363,6 +365,7 @@ public class PlayerData
         if (heroConfig.assist_weapon != 0)
         {
             WeaponData weaponData = new WeaponData(heroConfig.assist_weapon, 0, heroConfig.assist_weapon, 0);
+            weaponData = getWeaponDataByID(heroConfig.assist_weapon) ?? weaponData;
             data.setEquip((int)GunType.Assist, weaponData);
         }
         _heros.Add(data);
