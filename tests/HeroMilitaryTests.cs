@@ -55,6 +55,12 @@ public class HeroMilitaryTests
         s = _game.Screen();
         Assert.Contains("label  icons/capIcon/itemName: 军备头盔", s);
         Assert.Contains("label  icons/shirtIcon/itemName: 军备护甲", s);
+        Assert.Contains("sprite icons/capIcon/itemIcon: 51101", s);
+        // 艾琳 picked: she wears nothing, none of 李察's pieces stays shown
+        _game.Click("UI/pre_ui_military_ui(Clone)/heroselect/heroGrid/heroPre(Clone)#2");
+        s = _game.Screen();
+        Assert.DoesNotContain("icons/capIcon/item", s);
+        Assert.DoesNotContain("icons/shirtIcon/item", s);
         _game.Click("UI/pre_ui_military_ui(Clone)/Button");
         Assert.Contains("mes: 材料不足", _game.FramesUntil("材料不足"));
         _game.Click("UI/pre_ui_message_box(Clone)/btn0");

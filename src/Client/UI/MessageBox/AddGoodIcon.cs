@@ -27,5 +27,6 @@ using UnityEngine;
         public void refreshIcon()
         {
             NGUITools.SetActive(_addIcon.gameObject, itemConfig== null);
+            isNull = itemConfig == null;
         }
     }

@@ -257,5 +257,10 @@ public class GoodsIcon
 			isNull = true;
 			this._itemConfig = null;
 			this._itemData = null;
+			// an emptied place shows no goods' name, price, description or level
+			if (_itemName) { _itemName.text = string.Empty; }
+			if (_itemPrice) { _itemPrice.text = string.Empty; }
+			if (_itemDes) { _itemDes.text = string.Empty; }
+			if (_equipLv) { NGUITools.SetActive (_equipLv.gameObject, false); }
 		}
 }
