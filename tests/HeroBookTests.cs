@@ -48,6 +48,7 @@ public class HeroBookTests
         Assert.NotNull(GameData.instance.myPlayer.getHeroByHeroID(103));
         Assert.Equal(0, GameData.instance.myPlayer.bag.getGoodsNumByConfigID(40103));
         _game.Click("UI/pre_ui_com_gain_hero_box(Clone)/okBtn");
+        Assert.Contains("label  heroMes/heroChipText: 0/10", _game.Screen());
         UIManager.instance.closeAllWindow();
         _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn28");
         _game.Click("UI/pre_ui_hero_main(Clone)/tabPanel/bookBtn");

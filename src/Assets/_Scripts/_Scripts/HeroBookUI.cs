@@ -111,6 +111,11 @@ public class HeroBookUI : WindowBase
                 item.updateByConfig(data.config);
             }
         }
+        // the hero shown in the detail called: his fragments as the bag now holds them
+        if (data.config.heroID == _selectID)
+        {
+            selectHero(data.config);
+        }
     }
 
     private HeroConfig findFirstActiveHero()
