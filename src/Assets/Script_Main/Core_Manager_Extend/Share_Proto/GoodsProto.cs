@@ -172,6 +172,8 @@ public class GoodsProtoHandler
 		hero.heroExp = heroExp;
 		
 		MvcEventDispatcher.instance.dispatch( new EventSimpleParam("goods_use_secceed",new string[]{"heroid","lv","exp"}, new object[]{heroID,heroLv,heroExp}));
+		// the hero's level and exp as the server has them, for the windows that list him
+		MvcEventDispatcher.instance.dispatch( new EventSimpleParam("hero_data_change",new string[]{"oldData","newData"}, new object[]{hero,hero}));
 	}
 
 	static private void goodHaveNull(DynamicObj obj)
