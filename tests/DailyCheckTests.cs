@@ -2,7 +2,8 @@ using Xunit;
 
 // J59: the daily check-in (DailyCheckUI, pre_ui_gift, opened by the main interface's gift button btn1) shows this month's
 // days of DailyConfig (December 2026 from the server time) and the check-in state of the main city's gift info answer (602: 3 days, today not yet);
-// checking in (603) marks today's day checked; the server answers the reward (606), the gold (121) and the new state (602)
+// checking in (603) marks today's day checked; the server answers the reward (606, in the goods tips alone: the gain
+// boxes are off around the claim), the gold (121) and the new state (602)
 [Collection("Game")]
 public class DailyCheckTests
 {
@@ -55,6 +56,7 @@ public class DailyCheckTests
         Assert.Contains("label  daysLabel: 4", s);
         Assert.Contains("label  rightTop/gold: 1100", s);
         Assert.Contains("label  grid/good(Clone)/awardsName: 金币", s);
+        Assert.DoesNotContain("[window] UI/pre_ui_com_gain_goods_box", s);
         Assert.Contains("sprite awardsPanel/goodsList/004/isCheck: sign_checked", s);
         Assert.DoesNotContain("004/isCurrent", s);
 

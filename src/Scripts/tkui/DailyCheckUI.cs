@@ -207,6 +207,7 @@ public class DailyCheckUI : WindowBase
 		item.atransform.Find ("isCheck").gameObject.SetActive (true);
 		item.atransform.Find ("isCurrent").gameObject.SetActive (false);
 		_daysLabel.text = (GameData.instance.myPlayer.dailyCheckDay + 1).ToString();
+		GainItemManager.instance.mode = 3;
 		NetManager.instance.sendProtoParams (603);
 	}
 }
