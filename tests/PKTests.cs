@@ -57,7 +57,7 @@ public class PKTests
 
         // a challenge of 小明 (his data from 23..29) with the arena team (艾琳 alone, as PKSelectUI sets it): the fight
         // runs to its end, reported won (732), the server's end (734) and new rank (725: 60); the win window shows the
-        // honour and the role; back to the city
+        // honour and the role; back to the city, the daily system's arena tip
         GameData.instance.myPlayer.pkData1.fightHero[0] = GameData.instance.myPlayer.getHeroByID(102);
         _game.Click(MAIN + "view/grid/changeGrid(Clone)#1/pkBtn");
         _game.FramesUntil("pvp/top/pTime");
@@ -69,6 +69,8 @@ public class PKTests
         _game.Click("UI/pre_ui_fight_activity_win(Clone)/returnBtn");
         _game.FramesUntil("[window] UI/pre_ui_main\n");
         Assert.Equal(3, GameModeController.curState);
+        _game.Click(BTNS + "btn5");
+        Assert.Contains("label  Page1/playTips/04/num: 3", _game.FramesUntil("[window] UI/pre_ui_daily_system(Clone)"));
         UIManager.instance.closeAllWindow();
     }
 
