@@ -2,8 +2,9 @@ using Xunit;
 
 // J45 the PK arena, for a role 斗士 at level 25 with 100 diamonds and 150 honour. From the daily system (box5) the arena
 // (PKMain): its opponents (721 -> 723), the top 50 (738 -> 739), the honour shop (753), clearing the cool-down (735 ->
-// 736), a challenge fought to its end (732 -> 725, 734). From the grow-up book's 挑战竞技场 the arena window (PKUI): buying challenges (742 -> 743), new opponents, the
-// records (740 -> 741), its team (pre_ui_pk_select: 729 -> 728) and its shop (pre_ui_pk_store)
+// 736), a challenge fought to its end (732 -> 725, 734), then the daily system's arena tip. From the arena's modes (PKMode,
+// the debug panel's openui) the arena window (PKUI): buying challenges (742 -> 743), new opponents, the records (740 ->
+// 741), its team (pre_ui_pk_select: 729 -> 728) and its shop (pre_ui_pk_store); the grow-up book's 挑战竞技场 opens PKMain
 [Collection("Game")]
 public class PKTests
 {
@@ -87,13 +88,11 @@ public class PKTests
     }
 
     [Fact]
-    public void J45_TheArenaWindowFromTheGrowUpBook()
+    public void J45_TheArenaWindowFromTheArenaModes()
     {
-        _game.NewRoleGuideDone("斗士");
-        _game.Click(BTNS + "btn32");
-        _game.FramesUntil("[window] UI/pre_ui_grow_up_book(Clone)");
-        _game.Click("UI/pre_ui_grow_up_book(Clone)/tab/tab1");
-        _game.Click("UI/pre_ui_grow_up_book(Clone)/rightPage/grid/012/goToBtn");
+        WeaponWays.OpenUI(_game, "斗士", "pre_ui_pk_mode");
+        UIManager.instance.closeWindow("pre_ui_chat");
+        _game.Click("UI/pre_ui_pk_mode(Clone)/enter1");
         Assert.Contains("label  retainTime: 0/5", _game.FramesUntil("[window] " + PK.TrimEnd('/')));
 
         // buying 5 challenges: with 40 diamonds too few (the mistake), with 100 bought for 50
@@ -138,6 +137,14 @@ public class PKTests
         s = _game.FramesUntil("[window] UI/pre_ui_pk_store(Clone)");
         Assert.Contains("label  curHonor: 150", s);
         Assert.Contains("label  view/grid/itemGrid(Clone)#2/honor: 300", s);
+        UIManager.instance.closeAllWindow();
+
+        // the grow-up book's 挑战竞技场 opens the arena as the daily system does
+        _game.Click(BTNS + "btn32");
+        _game.FramesUntil("[window] UI/pre_ui_grow_up_book(Clone)");
+        _game.Click("UI/pre_ui_grow_up_book(Clone)/tab/tab1");
+        _game.Click("UI/pre_ui_grow_up_book(Clone)/rightPage/grid/012/goToBtn");
+        Assert.Contains("[window] " + MAIN.TrimEnd('/'), _game.FramesUntil("starObj/retainTime: 3/3"));
         UIManager.instance.closeAllWindow();
     }
 
