@@ -49,6 +49,7 @@ public class DailyCheckTests
         Assert.Contains("sprite awardsPanel/goodsList/004/isCurrent: sign_current", s);
 
         // today's day: its detail offers the check-in; the server's answer: today checked
+        _game.CloseGainBoxes();
         _game.Click(WIN + "awardsPanel/goodsList/004");
         _game.Click(WIN + "detailBox/getBtn");
         WaitFor(4, 1);
