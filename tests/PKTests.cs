@@ -57,8 +57,8 @@ public class PKTests
         Assert.Contains("label  rightTop/diamand: 80", _game.FramesUntil("diamand: 80"));
 
         // a challenge of 小明 (his data from 23..29) with the arena team (艾琳 alone, as PKSelectUI sets it): the fight
-        // runs to its end, reported won (732), the server's end (734) and new rank (725: 60); the win window shows the
-        // honour and the role; back to the city, the daily system's arena tip
+        // runs to its end, reported won (732), the server's honour (123: 160), end (734) and new rank (725: 60); the win
+        // window shows the honour and the role; back to the city, the daily system's arena tip
         GameData.instance.myPlayer.pkData1.fightHero[0] = GameData.instance.myPlayer.getHeroByID(102);
         _game.Click(MAIN + "view/grid/changeGrid(Clone)#1/pkBtn");
         _game.FramesUntil("pvp/top/pTime");
@@ -66,6 +66,7 @@ public class PKTests
         s = fightUntil("[window] UI/pre_ui_fight_activity_win(Clone)");
         Assert.Contains("label  pvpObj/value: +10", s);
         Assert.Contains("label  heros/hero4/name: 斗士", s);
+        Assert.Equal(160, GameData.instance.myPlayer.honor);
         Assert.Equal(60, GameData.instance.myPlayer.pkData1.rank);
         _game.Click("UI/pre_ui_fight_activity_win(Clone)/returnBtn");
         _game.FramesUntil("[window] UI/pre_ui_main\n");
