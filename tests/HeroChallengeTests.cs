@@ -69,6 +69,10 @@ public class HeroChallengeTests
         s = _game.FramesUntil("[window] UI/pre_ui_main\n");
         Assert.Equal(3, GameModeController.curState);
         Assert.DoesNotContain("pre_ui_fight_activity_win", s);
+        // the reward is the player's: 莫克's fragments in the bag, the gold (1200; it comes last)
+        Assert.Contains("label  rightTop/gold: 1200", _game.FramesUntil("label  rightTop/gold: 1200"));
+        _game.CloseGainBoxes();
+        Assert.Equal(2, GameData.instance.myPlayer.bag.getGoodsNumByConfigID(40103));
         UIManager.instance.closeAllWindow();
         HeroChallengeProtoHandler.challengeInfoInited = false;
         _game.NewRoleGuideDone("阿飞");
