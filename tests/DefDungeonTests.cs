@@ -32,6 +32,9 @@ public class DefDungeonTests
         _game.Click(RESULT + "okBtn");
         _game.FramesUntil("[window] UI/pre_ui_main\n");
         Assert.Equal(3, GameModeController.curState);
+        Assert.Contains("label  rightTop/gold: 1300", _game.FramesUntil("label  rightTop/gold: 1300"));
+        _game.CloseGainBoxes();
+        Assert.Equal(12, GameData.instance.myPlayer.bag.getGoodsNumByConfigID(30001));
         UIManager.instance.closeAllWindow();
     }
 }
