@@ -19,7 +19,7 @@ public class DefDungeonTests
     [Fact]
     public void J41_ADefendRoomIsStartedFoughtAndEnded()
     {
-        TeamDungeonTests.CreateRoom(_game, "勇者", "main1");
+        Assert.Contains("label  rewardTime: 3", TeamDungeonTests.CreateRoom(_game, "勇者", "main1"));
 
         _game.Click("UI/pre_ui_team_detail(Clone)/starBtn");
         string s = _game.FramesUntil("[window] " + RESULT.TrimEnd('/'));

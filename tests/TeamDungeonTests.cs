@@ -45,6 +45,7 @@ public class TeamDungeonTests
         _game.Click("UI/pre_ui_team_room(Clone)/createBtn");
         string s = _game.FramesUntil("view/grid/icon1/rName: 小明");
         Assert.Contains("sprite view/grid/icon1/ready: ready", s);
+        Assert.Contains("label  rewardTime: 3", s);
 
         _game.Click(ROOM + "starBtn");
         s = _game.FramesUntil("[window] " + WIN.TrimEnd('/'));
@@ -55,6 +56,9 @@ public class TeamDungeonTests
         _game.Click(WIN + "returnBtn");
         _game.FramesUntil("[window] UI/pre_ui_main\n");
         Assert.Equal(3, GameModeController.curState);
+        Assert.Contains("label  rightTop/gold: 1300", _game.FramesUntil("label  rightTop/gold: 1300"));
+        _game.CloseGainBoxes();
+        Assert.Equal(12, GameData.instance.myPlayer.bag.getGoodsNumByConfigID(30001));
         UIManager.instance.closeAllWindow();
     }
 }
