@@ -49,6 +49,11 @@ public class TempleTests
         s = _game.FramesUntil("label  title: 神庙");
         Assert.Contains("[window] UI/pre_ui_main", s);
         Assert.Equal(3, GameModeController.curState);
+        // the reward is the player's: the lilian (70), the bag (12 of 30001), the gold (1200; it comes last)
+        Assert.Contains("label  rightTop/gold: 1200", _game.FramesUntil("label  rightTop/gold: 1200"));
+        _game.CloseGainBoxes();
+        Assert.Equal(70, GameData.instance.myPlayer.lilian);
+        Assert.Equal(12, GameData.instance.myPlayer.bag.getGoodsNumByConfigID(30001));
         _game.Click(PREPARE + "pages/scroll/next");
         Assert.Contains("label  openObj/lv: 25", _game.Screen());
         _game.Click(PREPARE + "enterBtn");
@@ -74,6 +79,7 @@ public class TempleTests
         // a floor's reward box is taken once (708: the reward, 709, in the goods tips); the rules; the exchange window
         _game.Click(TEMPLE + "view/lvBtn1/reward");
         Assert.Contains("grid/good(Clone)#3/awardsNumber: X2", _game.FramesUntil("[window] UI/pre_ui_goods_tips(Clone)"));
+        Assert.Contains("label  rightTop/gold: 1200", _game.FramesUntil("label  rightTop/gold: 1200"));
         _game.Click("UI/pre_ui_goods_tips(Clone)/closeBtn");
         _game.Click(TEMPLE + "ruleBtn");
         s = _game.Screen();
