@@ -267,6 +267,8 @@ public class GameModeController : MonoBehaviour
 
     private void returnToMap()
     {
+        //战斗已结束：主城载入前不再驱动副本(否则清空的战场会被当作打完)
+        isLoadingMap = true;
         NGUITools.SetActive(DungeonSceneMan.instance.fightUI.gameObject, false);
         NGUITools.SetActive(DungeonSceneMan.instance.fightNum.gameObject, false);
         MapProtoHandler.sendMapEnter();
