@@ -35,12 +35,9 @@ public class TempleTests
         Assert.Equal("小明", GameData.instance.myPlayer.templeData.lvRoles[0].rName);
         Assert.Equal(3, DungeonSceneMan.instance.teams[DungeonSceneMan.instance.enemyTeamID].heros.Count);
 
-        // the test plays the shots: the floor's enemies killed
-        _game.player.Frames(5);
-        Team enemies = DungeonSceneMan.instance.teams[DungeonSceneMan.instance.enemyTeamID];
-        foreach (HeroAction h in enemies.heros.ToArray()) h.do_hurt(9999999, false, null, false);
-        foreach (MonAction m in enemies.mons.ToArray()) m.do_hurt(9999999, false, null);
+        // the fight runs: his role and heroes close in as in the arena (AIConfig), the role's shots win it
         s = _game.FramesUntil("[window] UI/pre_ui_fight_activity_win(Clone)");
+        Assert.DoesNotContain("pre_ui_fight_fail", s);
         Assert.Contains("label  gold/value: +200", s);
         Assert.Contains("label  goodGrids/goods0/itemNum: 2", s);
         Assert.DoesNotContain("goodGrids/goods1/itemNum", s);

@@ -94,6 +94,8 @@ public class TempleController
 
     private void initEnemy(HeroAction enemy, float rate)
     {
+        //对手的角色和英雄与竞技场一样走位：角色用AI 2，英雄用其配置的AI
+        enemy.ai = GameData.instance.configData.getAIConfig(enemy.heroData != null ? enemy.heroData.config.jAi : 2);
         enemy.enhanceByRate(rate);
         enemy.addLifeBar(1);
         enemy.autoFindEnemy = true;
