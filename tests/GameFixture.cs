@@ -13,6 +13,7 @@ public class StartedGame : IDisposable
 {
     public const string PRE = "UI/pre_ui_pre_preloading(Clone)/";
     public const string ROLE = "UI/pre_ui_role_create(Clone)/";
+    public const string BOX = "UI/pre_ui_message_box(Clone)/";
     public readonly GamePlayer player = new GamePlayer();
     public readonly string loginScreen;
     public readonly string notice;
@@ -62,6 +63,13 @@ public class StartedGame : IDisposable
         {
             player.Frames(1);
             s = Screen();
+            // the game's request timeout is 15 s of game time, which these frames pass in well under a second: a server
+            // answer slower than that (a busy machine) shows 请求超时, and the answer still comes; the user closes the box
+            if (s.Contains("label  mes: 请求超时") && !text.Contains("请求超时"))
+            {
+                Click(BOX + "btn0");
+                s = Screen();
+            }
         }
         return s;
     }
@@ -69,6 +77,12 @@ public class StartedGame : IDisposable
     // from wherever the game is: back to the login screen, log in (every login of the stand-in is a new account)
     public string LogIn()
     {
+        // boxes that a test left open, or that came after its end, are closed as the user would (one shows at a time)
+        for (int i = 0; i < 10 && Screen().Contains("button " + BOX + "btn0"); i++)
+        {
+            Click(BOX + (Screen().Contains("button " + BOX + "btn1") ? "btn1" : "btn0"));
+        }
+        CloseGainBoxes();
         if (SysProtoHandler.isLogined)
         {
             UIUtil.getGameMode().returnLogin(string.Empty);

@@ -211,7 +211,7 @@ public class ShopTests
         }
         See("sellPage/view/grid/10001/price: 99");
         _game.Click(WIN + "sellPage/view/grid/10001/dealBtn");
-        Assert.Contains("mes: 确定取消寄售？", _game.Screen());
+        Assert.Contains("mes: 确定取消寄售？", _game.FramesUntil("确定取消寄售？"));
         _game.Click(BOX);
         s = Gone("sellPage/view/grid/10001");
         Assert.Contains("label  sellPage/view/grid/30001#1/num: 1", s);

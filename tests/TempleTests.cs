@@ -68,8 +68,8 @@ public class TempleTests
         _game.FramesUntil("rightPage/grid/001#2/gName");
         _game.Click("UI/pre_ui_grow_up_book(Clone)/tab/tab1");
         _game.Click("UI/pre_ui_grow_up_book(Clone)/rightPage/grid/015/goToBtn");
-        string s = _game.FramesUntil("[window] " + TEMPLE.TrimEnd('/'));
-        Assert.Contains("label  retainTime: 0", s);
+        string s = _game.FramesUntil("label  retainTime: 0");
+        Assert.Contains("[window] " + TEMPLE.TrimEnd('/'), s);
         Assert.DoesNotContain(TEMPLE + "startBtn", s);
         Assert.DoesNotContain("[window] UI/pre_ui_grow_up_book", s);
 
