@@ -356,7 +356,7 @@ public class PlayerData
         if (heroConfig.main_weapon != 0)
         {
             WeaponData weaponData = new WeaponData(heroConfig.main_weapon, 0, heroConfig.main_weapon, 0);
-            // the hero holds the player's gun of that id where the player has it, as HeroData.setEqipID gives it
+            //玩家有这把枪时英雄拿的就是玩家的枪(同HeroData.setEqipID)
             weaponData = getWeaponDataByID(heroConfig.main_weapon) ?? weaponData;
             data.setEquip((int)GunType.Main, weaponData);
         }

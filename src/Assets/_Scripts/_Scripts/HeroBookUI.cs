@@ -111,7 +111,7 @@ public class HeroBookUI : WindowBase
                 item.updateByConfig(data.config);
             }
         }
-        // the hero shown in the detail called: his fragments as the bag now holds them
+        //召唤的正是详情里的武将：按背包现有的碎片刷新详情
         if (data.config.heroID == _selectID)
         {
             selectHero(data.config);

@@ -108,7 +108,7 @@ public class GunProtoHandler
         GameData.instance.myPlayer.role.gun1CritHurt = Convert.ToInt32(obj["gun_crit_hurt"]);
         GameData.instance.myPlayer.role.gun1AddHurt = Convert.ToInt32(obj["gun_add_hurt"]);
         GameData.instance.myPlayer.role.gun1Absorb = Convert.ToInt32(obj["gun_absorb"]);
-        // the weapon draws' next free times (gold, diamonds, honor; no message carries them): free now
+        //武器抽奖的下次免费时间(金币、钻石、荣誉；没有协议带来)：现在就免费
         GameData.instance.myPlayer.setWeaponDrawFreeTime(new uint[3]);
 
         DynamicObj[] list = obj["count"] as DynamicObj[];

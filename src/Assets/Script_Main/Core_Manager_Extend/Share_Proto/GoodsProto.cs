@@ -172,7 +172,7 @@ public class GoodsProtoHandler
 		hero.heroExp = heroExp;
 		
 		MvcEventDispatcher.instance.dispatch( new EventSimpleParam("goods_use_secceed",new string[]{"heroid","lv","exp"}, new object[]{heroID,heroLv,heroExp}));
-		// the hero's level and exp as the server has them, for the windows that list him
+		//英雄的等级和经验以服务器为准，通知列出英雄的界面
 		MvcEventDispatcher.instance.dispatch( new EventSimpleParam("hero_data_change",new string[]{"oldData","newData"}, new object[]{hero,hero}));
 	}
 

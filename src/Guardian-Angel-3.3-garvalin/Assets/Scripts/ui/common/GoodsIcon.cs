@@ -257,7 +257,7 @@ public class GoodsIcon
 			isNull = true;
 			this._itemConfig = null;
 			this._itemData = null;
-			// an emptied place shows no goods' name, price, description or level
+			//清空后不再显示物品的名字、价格、描述和等级
 			if (_itemName) { _itemName.text = string.Empty; }
 			if (_itemPrice) { _itemPrice.text = string.Empty; }
 			if (_itemDes) { _itemDes.text = string.Empty; }
