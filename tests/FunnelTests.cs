@@ -1,9 +1,9 @@
 using Xunit;
 
 // J31 the funnels (浮游炮, btn19: FunnelUI, pre_ui_funnel_ui): a level 2 role's funnel 1005 from the login (1272) is
-// levelled up (1282: 1283) and sent to fight (1273: 1274); the mistakes the window checks (nothing sent): a funnel
-// may not pass the role's level, a funnel in the fight is not split; a level 35 role's level 30 funnel levelled up and
-// washed (1276: 1278)
+// levelled up for gold (1282: 121, 1283) and sent to fight (1273: 1274); the mistakes the window checks (nothing sent):
+// a funnel may not pass the role's level, nor cost more gold than the role has, a funnel in the fight is not split; a
+// level 35 role's level 30 funnel levelled up and washed (1276: 1278)
 [Collection("Game")]
 public class FunnelTests
 {
@@ -29,7 +29,8 @@ public class FunnelTests
         s = _game.FramesUntil("升级成功！");
         Assert.Contains("label  commonPage/center/paoLv: Lv 2", s);
         Assert.Contains("label  upLvPage/baseHp: 106", s);
-        Assert.Contains("label  upLvPage/needGold: 2", s);
+        Assert.Contains("label  upLvPage/needGold: 200", s);
+        Assert.Contains("label  upLvPage/myGold: 900", s);
         _game.Click(WIN + "upLvPage/lvUpBtn");
         Assert.Contains("主角升到3级才能继续升级哦", _game.FramesUntil("主角升到3级才能继续升级哦"));
         Assert.Equal(2, GameData.instance.myPlayer.role.getFunnelDataById(1005).lv);
@@ -44,13 +45,16 @@ public class FunnelTests
         Assert.NotNull(GameData.instance.myPlayer.role.getFunnelDataById(1005));
         UIManager.instance.closeAllWindow();
 
-        // 炮手 (level 35) levels his level 30 funnel 1005 up, and washes it (1276: 1278) for one of his three wash
-        // stones: attack 20 -> 35
+        // 炮手 (level 35) levels his level 30 funnel 1005 up (3000 of his 3900 gold), has too little for the next level
+        // (3100), and washes it (1276: 1278) for one of his three wash stones: attack 20 -> 35
         _game.NewRoleGuideDone("炮手");
         _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn19");
         _game.FramesUntil("[window] " + WIN.TrimEnd('/'));
         _game.Click(WIN + "upLvPage/lvUpBtn");
         Assert.Contains("label  commonPage/center/paoLv: Lv 31", _game.FramesUntil("升级成功！"));
+        _game.Click(WIN + "upLvPage/lvUpBtn");
+        Assert.Contains("金币不足!", _game.FramesUntil("金币不足!"));
+        Assert.Equal(31, GameData.instance.myPlayer.role.getFunnelDataById(1005).lv);
         _game.Click(WIN + "top/tab1");
         Assert.Contains("label  washPage/myStone: 3", _game.Screen());
         _game.Click(WIN + "washPage/washBtn");

@@ -31,7 +31,7 @@ public class PKTests
         Assert.Contains("label  view/grid/changeGrid(Clone)#1/pName: 小明", s);
         Assert.Contains("label  view/grid/changeGrid(Clone)#2/pRank: 70", s);
         Assert.Contains("label  rank: 80", s);
-        Assert.Contains("label  starObj/retainTime: 3/3", s);
+        Assert.Contains("label  starObj/retainTime: 3/5", s);
 
         // the top 50: 小明 and 小红 from the server, robots after them
         _game.Click(MAIN + "tab1");
@@ -145,7 +145,7 @@ public class PKTests
         _game.FramesUntil("[window] UI/pre_ui_grow_up_book(Clone)");
         _game.Click("UI/pre_ui_grow_up_book(Clone)/tab/tab1");
         _game.Click("UI/pre_ui_grow_up_book(Clone)/rightPage/grid/012/goToBtn");
-        Assert.Contains("[window] " + MAIN.TrimEnd('/'), _game.FramesUntil("starObj/retainTime: 3/3"));
+        Assert.Contains("[window] " + MAIN.TrimEnd('/'), _game.FramesUntil("starObj/retainTime: 3/5"));
         UIManager.instance.closeAllWindow();
     }
 
