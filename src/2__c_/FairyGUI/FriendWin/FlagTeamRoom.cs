@@ -200,6 +200,7 @@ public class FlagTeamRoom : WindowBase
         for (int i = 0; i < _grids.Count; i++)
         {
             TransformUtil.destroyAllChild(_grids[i]._modelObj.transform);
+            _grids[i].curRoleID = -1;
         }
         TimerUtil.instance.unregistRepeatFunc(chageWaitSecond);
         
