@@ -738,7 +738,7 @@ public class MonAction : ActionBase
         if ( _animator != null )
         {
             //在动画行为中改变速度
-            if (_animator.speed > 0 && this._moveSpeed > 0)
+            if (_animator.speed > 0)
             {
                 _oldAnimatorSpeed = _animator.speed;
             }
