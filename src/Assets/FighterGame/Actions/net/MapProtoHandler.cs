@@ -153,6 +153,10 @@ public class MapProtoHandler : MonoBehaviour
             int faceID = System.Convert.ToInt32(msg["face_id"]);
 
             MapHero mh = MainMapControl.instance.getMapHero(uid);
+            if (mh == null)
+            {
+                return;
+            }
             mh.title = GameData.instance.configData.getRoleTitle(signID);
             mh.wingId = wingID;
             mh.uName = userName;
