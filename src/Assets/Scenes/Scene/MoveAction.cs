@@ -478,6 +478,7 @@ public class MoveAction : MonoBehaviour{
 		_heroConfig = null;
 		
 		loadModel();
+		initWeapon();
 	}
 	#region label
 	private Transform _nameLabelParent;
