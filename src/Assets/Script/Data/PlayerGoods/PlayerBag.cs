@@ -124,7 +124,7 @@ public class PlayerBag
 		int num = 0;
 		foreach (GoodsData data in _goods) {
 			if (data.config.goodsId == id) {
-				return data.num;
+				num += data.num;
 			}
 		} 
 		
