@@ -724,7 +724,7 @@ public class FunnelUI:WindowBase
         }
         else if(GameData.instance.myPlayer.role.getAllFunnelData().Count>0)
         {
-            _currIcon.updateByData(GameData.instance.myPlayer.role.getAllFunnelData()[0]);
+            _currIcon.updateByData(_currIcon.fData);
         }
 
         selectPage(_currIndex);
