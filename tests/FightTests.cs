@@ -140,6 +140,24 @@ public class FightEndTests
         Assert.DoesNotContain("pre_ui_fight_fail", screen);
         UIManager.instance.closeAllWindow();
     }
+
+    // the dungeon's time runs out: the fight fails once, not again every ten frames after it
+    [Fact]
+    public void TheDungeonsTimeRunningOutFailsItOnce()
+    {
+        enterDungeon1001();
+        int results = 0;
+        EventDispatcher.EventDelegate count = e => results++;
+        MvcEventDispatcher.instance.addEventListener("fight_result", count);
+        DungeonSceneMan.instance.dungeonControl.winProcessor.update(GameData.instance.configData.getDungeonsByID(1001).maxTime + 1);
+        _game.FramesUntil("[window] UI/pre_ui_fight_fail(Clone)");
+        _game.player.Frames(60);
+        MvcEventDispatcher.instance.removeEventListener("fight_result", count);
+        Assert.Equal(1, results);
+        _game.Click("UI/pre_ui_fight_fail(Clone)/returnBtn");
+        _game.FramesUntil("[window] UI/pre_ui_main\n");
+        UIManager.instance.closeAllWindow();
+    }
 }
 
 // J38 a dungeon passed at three stars is swept from its detail: the sweeps left drop and the result shows the reward

@@ -45,6 +45,7 @@ public class DungeonController
 
     UnityEngine.GameObject _jumpPointObj;
     UnityEngine.GameObject _jumpPointInstance;
+    bool _isLoadingJumpPoint;
 
     int _curDunType;
 
@@ -151,6 +152,9 @@ public class DungeonController
                             }
 
                             ToolTipManager.instance.showNormalMes("时间到");
+
+                            stop();
+                            return;
                         }
 
                         if (_mapController.isCurrentMapFinish())
@@ -406,7 +410,11 @@ public class DungeonController
         {
             if (_jumpPointObj == null)
             {
-                ResManager.instance.load("JumpPointRes", loadJumpPointFinishHandler, null, null, null);
+                if (!_isLoadingJumpPoint)
+                {
+                    _isLoadingJumpPoint = true;
+                    ResManager.instance.load("JumpPointRes", loadJumpPointFinishHandler, null, null, null);
+                }
             }
             else
             {
@@ -418,6 +426,7 @@ public class DungeonController
 
     private void loadJumpPointFinishHandler(object asset, object param)
     {
+        _isLoadingJumpPoint = false;
         _jumpPointObj = asset as UnityEngine.GameObject;
         _jumpPointInstance = createJumpPointAt(_mapsConfig.maps[_currentMapIndex].jumpPoint);
         _jumpPointInstance.GetComponent<JumpPointController>().addCallBack(enterNextMap);
