@@ -742,7 +742,7 @@ public class HeroIcon
         if (rh == null) rh = TransformUtil.GetTransform(_model.transform, "Bip001 R Hand");
         if (lh == null) lh = TransformUtil.GetTransform(_model.transform, "Bip001 L Hand");
         GameObject wpObject = res as GameObject;
-        WeaponConfig wpConfig = GameData.instance.configData.getWeaponConfigByID(_config.main_weapon);
+        WeaponConfig wpConfig = (_data != null && _data.getMainWeaponData() != null) ? _data.getMainWeaponData().config : GameData.instance.configData.getWeaponConfigByID(_config.main_weapon);
         WeaponModel modelData = GameData.instance.configData.getWeaponModelConfig(wpConfig.model);
         GameObject rho = GameObject.Instantiate(wpObject, rh.position, rh.rotation) as GameObject;
         rho.transform.localScale = Vector3.one * modelData.modleScale;
@@ -868,10 +868,6 @@ public class HeroIcon
             wps[2] = lho;
         }
         wps[0] = rho;
-        if (finish != null)
-        {
-            finish(mObj, wps);
-        }
         finishLoadeHModel(args);
     }
 
