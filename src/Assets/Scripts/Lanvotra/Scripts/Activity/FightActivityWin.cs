@@ -324,7 +324,7 @@ public class FightActivityWin : WindowBase
             FightUtil.backToMain();
             ActivityFlowController.instance.prepareActivity(DungeonType.StrikeDungeon);
         }
-        else
+        else if (_curType != 0)
         {
             FightUtil.backToMain();
         }
