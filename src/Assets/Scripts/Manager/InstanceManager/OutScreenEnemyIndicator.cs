@@ -186,6 +186,7 @@ public class OutScreenEnemyIndicator : MonoBehaviour
             if (nearest == null || checkHasMonInScreen())
             {
                if (!pointAtJumpPoint()) shouwEffect = false;
+               else nearest = _jumpPoint.transform;
             }
         }
 
