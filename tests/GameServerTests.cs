@@ -84,4 +84,19 @@ public class GameServerTests
             srv.stop();
         }
     }
+
+    // a signed byte (the shop's buy_state, 752) keeps its sign written and read back: -1 is not 127
+    [Fact]
+    public void SignedBytesKeepTheirSign()
+    {
+        ArrayList buffer = new ArrayList();
+        ProtoStreamUtil.write(new DynamicObj("shopid", 1, "refresh_num", 0, "count", new System.Collections.Generic.List<DynamicObj> {
+            new DynamicObj("id", 1, "buy_state", -1), new DynamicObj("id", 2, "buy_state", 5) }), ProtoStructArr.getProtoStruct(752), buffer);
+        bool ok;
+        DynamicObj obj = ProtoStreamUtil.read(new BinaryReader(new MemoryStream((byte[])buffer.ToArray(typeof(byte)))), ProtoStructArr.getProtoStruct(752), out ok);
+        Assert.True(ok);
+        IList count = (IList)obj["count"];
+        Assert.Equal(-1, ((DynamicObj)count[0])["buy_state"]);
+        Assert.Equal(5, ((DynamicObj)count[1])["buy_state"]);
+    }
 }

@@ -191,7 +191,7 @@ public class ProtoStreamUtil
 				byte bv1;
 				if(a < 0)
 				{
-					bv1 = (byte)(a + 128);
+					bv1 = (byte)(128 - a);
 				}
 				else
 				{
