@@ -176,7 +176,10 @@ public class PlayerProtoHandler
             DailyVitalityUI.isDailyVitalityOpen = false;
         }
 
-        MainMapControl.instance.mainPlayer.lv = sceNewLv;
+        if (MainMapControl.instance.mainPlayer != null)
+        {
+            MainMapControl.instance.mainPlayer.lv = sceNewLv;
+        }
         UIUtil.showFightChange();
 
         if (sceOldLv != 0 && sceNewLv != sceOldLv)
