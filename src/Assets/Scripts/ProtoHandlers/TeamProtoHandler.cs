@@ -156,11 +156,10 @@ public class TeamProtoHandler
 		pt.difficulty = difficulty;
 		for (int i = 0; i < TeamTotalNum; i++)
 		{
-			if (i >= list.Length)
-			{
-				pt.roleOrHero[i] = null;
-			}
-			else
+			pt.roleOrHero[i] = null;
+		}
+		for (int i = 0; i < list.Length; i++)
+		{
 			{
 				int pos = Convert.ToInt32(list[i]["pos"]);
 				int rtype = Convert.ToInt32(list[i]["rtype"]);
