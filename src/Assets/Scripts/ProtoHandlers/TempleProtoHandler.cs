@@ -41,7 +41,8 @@ public class TempleProtoHandler
         CollectionUtil.resizeArr<HeroData[]>(td.lvHeros, _level);
         td.lvPowRates[_level - 1] = powRate;
 
-        UIUtil.sendRoleInfoAndCallBack(rid, false, getRoleInfoOKHandler);
+        int level = _level;
+        UIUtil.sendRoleInfoAndCallBack(rid, false, info => { _level = level; getRoleInfoOKHandler(info); });
     }
 
     private static void getRoleInfoOKHandler(System.Object info)
