@@ -61,4 +61,22 @@ public class WeaponTests
         UIUtil.getGameMode().returnLogin(string.Empty);
         _game.FramesUntil(StartedGame.PRE + "startObj/startBtn");
     }
+
+    // a role without a main gun (the login's gun1 0 leaves weapons[0] empty): the window still lists the guns, and a gun
+    // clicked is compared with none and equipped
+    [Fact]
+    public void TheWeaponWindowOpensWithoutAMainGun()
+    {
+        _game.NewRoleGuideDone("阿飞");
+        GameData.instance.myPlayer.role.weapons[0] = null;
+        _game.Click(BTNS + "btn30");
+        string s = _game.FramesUntil(GRID + "1102/name");
+        Assert.Contains("label  " + GRID + "1101/name: 沙漠之鹰", s);
+        _game.Click(WIN + GRID + "1102");
+        Assert.Contains("label  comparePage/two/name: M4突击步枪", _game.Screen());
+        _game.Click(WIN + "comparePage/two/equipBtn");
+        for (int i = 0; i < 600 && GameData.instance.myPlayer.role.weapons[0] == null; i++) _game.player.Frames(1);
+        Assert.Equal(1102, GameData.instance.myPlayer.role.weapons[0].config.id);
+        UIManager.instance.closeAllWindow();
+    }
 }

@@ -478,7 +478,7 @@ public class WeaponDetail : WindowBase
                 defaultObj = grid.transform.parent.gameObject;
                 _currGun = icon;
             }
-            else if (!isBuyGunSucceed && GameData.instance.myPlayer.role.weapons[isMainGun - 1].config.id == configs[i].id)
+            else if (!isBuyGunSucceed && GameData.instance.myPlayer.role.weapons[isMainGun - 1] != null && GameData.instance.myPlayer.role.weapons[isMainGun - 1].config.id == configs[i].id)
             {
                 defaultObj = grid.transform.parent.gameObject;
                 _currGun = icon;
@@ -666,7 +666,7 @@ public class WeaponDetail : WindowBase
     private void selectGuns(WeaponIcon icon)
     {
         _currGun = icon;
-        if (icon.data.serverID == GameData.instance.myPlayer.role.weapons[0].serverID)
+        if (GameData.instance.myPlayer.role.weapons[0] != null && icon.data.serverID == GameData.instance.myPlayer.role.weapons[0].serverID)
         {
             InitialDetailPage(icon);
         } else
@@ -719,6 +719,11 @@ public class WeaponDetail : WindowBase
         }
 
         WeaponData data = GameData.instance.myPlayer.role.weapons[0];
+        if (data == null)
+        {
+            _changedGunTip.SetActive(false);
+            return;
+        }
         WeaponSuccessConfig config = GameData.instance.configData.getWeaponSuccess(GameData.instance.myPlayer.role.gun1Lv);
         float rate = GameData.instance.configData.getWeaponStrengPriceRate(data.config.quality);
         int num = System.Convert.ToInt32(config.cost * rate);
