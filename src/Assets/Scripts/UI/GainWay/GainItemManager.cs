@@ -71,6 +71,8 @@ public class GainItemManager : EventDispatcher
 				return;
 			_lastMode = _mode;
 			_mode = value;
+			if (_mode == MODE_SHOW_MES && _mesList.Count > 0)
+				showNextMes();
 		}
 	}
 
