@@ -698,8 +698,19 @@ public class TeamFriend : WindowBase
     {
         if (UIButton.current == hic.addBtn)
         {
-            int teamID = GameData.instance.myPlayer.teamData.curTeam.teamID;
-            NetManager.instance.sendProtoParams(643u, hic.data.id, ChatUI.sendFriendRequest + "邀请您参加守卫水晶活动[87CEFA][点击进入][-] " + teamID);
+            PlayerTeam team = GameData.instance.myPlayer.teamData.curTeam;
+            int teamID = team.teamID;
+            DungeonType type = (DungeonType)team.dungeonType;
+            string levelName = string.Empty;
+            if (type == DungeonType.DefDungeon)
+            {
+                levelName = TeamHallTabAndSubTab.MAIN_TAB_NAMES[1] + "." + DefDungeonController.DEF_LEVELS_NAME[team.difficulty - 1];
+            }
+            if (type == DungeonType.TeamBattle)
+            {
+                levelName = TeamHallTabAndSubTab.MAIN_TAB_NAMES[0] + "." + GameData.instance.configData.getTeamDungeonConfigByDifficulty(team.difficulty).difficultyName;
+            }
+            NetManager.instance.sendProtoParams(643u, hic.data.id, ChatUI.sendFriendRequest + "邀请您参加" + levelName + "[87CEFA][点击进入][-] " + (int)type + " " + teamID);
 
             hic.called.gameObject.SetActive(true);
             hic.addBtn.isEnabled = false;
