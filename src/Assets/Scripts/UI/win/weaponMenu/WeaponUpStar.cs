@@ -414,6 +414,7 @@ public class WeaponUpStar : WindowBase {
 			int val = 0;
 			int num = getGoodsNum(data.serverId);
 			if(num <= 0){
+				if(gNum > data.num) gNum = data.num;
 				_datas.Add(data);
 				_nums.Add(gNum);
 				val = gNum;
