@@ -78,7 +78,7 @@ public class HeroMainSubReadyUI : WindowBase
 			return;
 		}
 		HeroReadyFightObj readyObj = paramMono.p5 as HeroReadyFightObj;
-		GameData.instance.myPlayer.setCurFightHero(readyObj.idx+1,0);//清空阵型上的英雄信息
+		if (readyObj != null) GameData.instance.myPlayer.setCurFightHero(readyObj.idx+1,0);//清空阵型上的英雄信息
 		if (UICamera.hoveredObject != null) {
 			fightDrop(UICamera.hoveredObject,go);
 		}
