@@ -32,6 +32,8 @@ public class PlayerTeamUp:WindowBase
 
         UserLvIcon oldIcon = new UserLvIcon(_oldObj.transform);
         UserLvIcon newIcon = new UserLvIcon(_newObj.transform);
+        oldIcon.UpdataData(oldUser, false, 0);
+        newIcon.UpdataData(newUser, true, 0);
 
         SoundController.instance.playUI("sound_raise");
 
