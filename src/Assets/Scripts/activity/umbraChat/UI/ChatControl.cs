@@ -48,6 +48,11 @@ public class ChatControl : MonoBehaviour
         MvcEventDispatcher.instance.addEventListener("chat_change", chatChangeHandler, false);
     }
 
+    void OnDestroy() {
+        TimerUtil.instance.unregistRepeatFunc(sendSmallSystemChat);
+        MvcEventDispatcher.instance.removeEventListener("chat_change", chatChangeHandler);
+    }
+
     private void ClickBgShowWindow() {
         TimerUtil.instance.unregistRepeatFunc(sendSmallSystemChat);
         UIUtil.openUI("pre_ui_chat", null);
@@ -79,17 +84,18 @@ public class ChatControl : MonoBehaviour
     }
 
     private void checkRecordCount() {
-        if (_records.Count > 20) {
+        for (int n = _records.Count - 20; n > 0; n--) {
             StartCoroutine(resetTable());
         }
     }
 
     IEnumerator resetTable() {
         _records.RemoveAt(0);
-        yield return 0;
-        Destroy(_recordsIcon[0].transform.gameObject);
-        yield return 0;
+        ChatRecord _icon = _recordsIcon[0];
         _recordsIcon.RemoveAt(0);
+        yield return 0;
+        Destroy(_icon.transform.gameObject);
+        yield return 0;
         yield return 0;
         _smallChatsTable.repositionNow = true;
     }
