@@ -560,10 +560,11 @@ public partial class FightUI : MonoBehaviour {
 	private void updateCD(){
 		if ( DungeonSceneMan.instance.curHeroAction != null ) {
             Skill[] sks = DungeonSceneMan.instance.curHeroAction.skills;
-			for( int i = 0; i < sks.Length; ++i ) {
-				if ( _skillBtns[i].transform.gameObject.activeSelf ) {
-					_skillBtns[i].shieldBar.fillAmount = 1 - sks[i].getCDFlount();
-					float time = sks[i].retainTime();
+			for( int i = 0; i < _skillBtns.Count; ++i ) {
+				if ( _skillBtns[i].transform.gameObject.activeSelf && _skillBtns[i].idx < sks.Length ) {
+					Skill btnSkill = sks[_skillBtns[i].idx];
+					_skillBtns[i].shieldBar.fillAmount = 1 - btnSkill.getCDFlount();
+					float time = btnSkill.retainTime();
 					if (time < 0) {
 						time = 0;
 					}
