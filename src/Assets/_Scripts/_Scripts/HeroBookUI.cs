@@ -197,7 +197,7 @@ public class HeroBookUI : WindowBase
             if (!hasUnActive && !got && !active)
             {
                 hasUnActive = true;
-                gridY = i == 0 ? 0 : i / _heroGrid.maxPerLine * _heroGrid.cellHeight;
+                gridY = i == 0 ? 0 : -((i + _heroGrid.maxPerLine - 1) / _heroGrid.maxPerLine) * _heroGrid.cellHeight;
                 _unGot.transform.localPosition = new Vector3(_unGot.transform.localPosition.x, gridY + _gY);
                 gridY -= 205;
                 gotNum = 0;
