@@ -221,6 +221,7 @@ public class HeroDetailT : WindowBase
             return;
         }
         NetManager.instance.sendProtoParams(404, _itemData.serverId, _data.id, _useCount);
+        _useCount = 0;
     }
 
     private void iconOnDrag(GameObject icon, Vector2 dela)
