@@ -67,11 +67,12 @@ public class TeamRoomUI : WindowBase
 	{
 		int id = -1;
 		PlayerTeamData data = GameData.instance.myPlayer.teamData;
-		for (int i = 0 ; i < data.teamList.Count ; i ++)
+		List<PlayerTeam> teams = data.getPlayerTeamsByDuntypeAndDifficulty(_data.dunType,_data.difficulty);
+		for (int i = 0 ; i < teams.Count ; i ++)
 		{
-			if (data.teamList[i].curNum < data.teamList[i].totalNum && data.teamList[i].isPassword == 0)
+			if (teams[i].curNum < teams[i].totalNum && teams[i].isPassword == 0)
 			{
-				id = data.teamList[i].teamID;
+				id = teams[i].teamID;
 				break;
 			}
 		}
