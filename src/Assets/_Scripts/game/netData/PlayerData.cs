@@ -792,6 +792,10 @@ public class PlayerRoleData
             gun1AddHurt = source.gun1AddHurt,
             gun1Absorb = source.gun1Absorb,
             gun1CritHurt = source.gun1CritHurt,
+            gun2Lv = source.gun2Lv,
+            gun2AddHurt = source.gun2AddHurt,
+            gun2Absorb = source.gun2Absorb,
+            gun2CritHurt = source.gun2CritHurt,
             equips = source.equips,
             otherFightPowFromSvr = source.otherFightPowFromSvr,
             otherHeroLisFromSvr = cloneHarr(source.otherHeroLisFromSvr),
@@ -813,6 +817,10 @@ public class PlayerRoleData
             _wingDatas = source._wingDatas,
             _roleTitleList = source._roleTitleList,
             _skillList = source._skillList,
+            _wImprintData = source._wImprintData,
+            _imprintStage = source._imprintStage,
+            _skillPassiveList = source._skillPassiveList,
+            curPassiveSkill = source.curPassiveSkill,
         };
     }
 
@@ -1296,8 +1304,9 @@ public class PlayerShopData
     {
         System.DateTime cTime = GameData.instance.serverTime;
         int nextHour = getNextGiftRefreshHour();
+        int lastPoint = giftRefreshHourPoint[giftRefreshHourPoint.Length - 1];
 
-        if (cTime.Hour >= nextHour)
+        if (cTime.Hour >= nextHour && (_lastGiftRefreshHour < nextHour || (_lastGiftRefreshHour >= lastPoint && cTime.Hour < lastPoint)))
         {
             return true;
         }
