@@ -93,7 +93,7 @@ public class MessageBoxManager : EventDispatcher
     {
         if (this._mode != MODE_SHOW_MES)
         {
-            this._isShowing = false;
+            this._isShowing = this._curMes != null;
             return;
         }
         if (this._mesList.Count <= 0)
