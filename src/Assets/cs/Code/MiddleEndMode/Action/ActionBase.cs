@@ -598,7 +598,7 @@ public class ActionBase : MonoBehaviour {
 				break;
 			case 4:		// 仅仅是HP 可以用HP 最大值比例.
 
-				if(BaseVal.Equals(_hp))
+				if(BaseVal.Equals(_hpMax))
 					BaseVal = (int)((100 + Val) * this._hpMax * 0.01f);
 				break;
 
@@ -1233,7 +1233,7 @@ public class ActionBase : MonoBehaviour {
 				this._critRate += (int)(this._critRate * rate);
 				break;
 			case VARIATION_TYPE_SPEED:
-				this._moveSpeed += (int)(this._moveSpeed * rate);
+				this._moveSpeed += this._moveSpeed * rate;
 				break;
 			default:
 				break;
