@@ -706,7 +706,7 @@ public class ResManager
                 List<string> rss = new List<string>();
                 for (int j = 0; j < _resConfig2.Count; ++j)
                 {
-                    if (_resConfig2[j].bInfo.name == bdName)
+                    if (_resConfig2[j].bInfo != null && _resConfig2[j].bInfo.name == bdName)
                     {
                         rss.Add(_resConfig2[j].rInfo.name);
                     }
@@ -736,7 +736,7 @@ public class ResManager
         ResLoadInfo rinfo = _boundles [bundleName];
 		AssetBundle bundle = rinfo.res as AssetBundle;
 		for (int i = 0; i < _resConfig2.Count; ++i) {
-			if(_resConfig2[i].bInfo.name==bundleName){
+			if(_resConfig2[i].bInfo != null && _resConfig2[i].bInfo.name==bundleName){
                 try
                 {
                     object res = bundle.Load(_resConfig2[i].rInfo.name, getTypeByTypeStr(_resConfig2[i].rInfo.type));
@@ -770,7 +770,7 @@ public class ResManager
         AssetBundle bundle = rinfo.res as AssetBundle;
         for (int i = 0; i < _resConfig2.Count; ++i)
         {
-            if (_resConfig2[i].bInfo.name == bundleName&&_resConfig2[i].rInfo.name==resName)
+            if (_resConfig2[i].bInfo != null && _resConfig2[i].bInfo.name == bundleName&&_resConfig2[i].rInfo.name==resName)
             {
                 try
                 {
@@ -935,7 +935,10 @@ public class ResManager
             rinfo.lastCallTime = Time.realtimeSinceStartup;
             return rinfo.res;
         }
-        _boundles.TryGetValue(rc.bInfo.name, out rbdinfo);
+        if (rc.bInfo != null)
+        {
+            _boundles.TryGetValue(rc.bInfo.name, out rbdinfo);
+        }
         if (rbdinfo != null)
         {
             AssetBundle abd = rbdinfo.res as AssetBundle;
@@ -1272,7 +1275,7 @@ public class ResManager
 
     private string getFullPath(ResConfig config)
     {
-        string path = config.bInfo != null ? _baseURL + config.bInfo.name + ".assetbundle" : config.rInfo.path;
+        string path = config.bInfo != null ? _baseURL + config.bInfo.name + (config.bInfo.scene != null && config.bInfo.scene.Length > 0 ? ".unity3d" : ".assetbundle") : config.rInfo.path;
         if (isWinMode())
         {
             if (!path.StartsWith(_fileUrlHead))
