@@ -20,6 +20,7 @@ public class DrawResultUI : WindowBase {
     private List<DrawGoodsIcon> _icons;
     private bool _isPlaying;//正在播放抽奖动画
     private int _curShowIdx;
+    private int _drawCount;
     private GameObject _effect;
     private GameObject _contain;
     private GoodsDrawCostConfig gdc;
@@ -134,7 +135,7 @@ public class DrawResultUI : WindowBase {
 
     private void showNextDraw() {
         _curShowIdx++;
-        if (_curShowIdx >= _icons.Count || _type == 1) {
+        if (_curShowIdx >= _icons.Count || _curShowIdx >= _drawCount || _type == 1) {
             _isPlaying = false;
             Debug.Log("draw play end");
             MvcEventDispatcher.instance.dispatch(new EventBase("draw_play_end"));
@@ -146,6 +147,7 @@ public class DrawResultUI : WindowBase {
 
     private void playDraw(IList<object> datas) {
         _curShowIdx = 0;
+        _drawCount = datas.Count;
         if (datas.Count > 2) {
             _isPlaying = true;
             for (int i = 0; i < _icons.Count && i < datas.Count; i++) {
