@@ -294,7 +294,7 @@ public class RoleEquipOption : WindowBase
         }
 
         _starConfig = GameData.instance.configData.getEquipStarByLv(_starLv + 1);
-        if (_starConfig != null && _starConfig.nextExp < 1)
+        if (_starConfig == null || _starConfig.nextExp < 1)
         {
             ToolTipManager.instance.showNormalMes("已达到最大星级");
             return;
