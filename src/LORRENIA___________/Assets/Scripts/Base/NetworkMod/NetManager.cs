@@ -108,8 +108,12 @@ public class NetManager
 			{
 				_parseDelayTime -= Time.deltaTime;
 				
-                byte[] b = _recvBuffer[i];
-				_recvBuffer.RemoveAt(i);
+                byte[] b;
+				lock (_recvBuffer)
+				{
+					b = _recvBuffer[i];
+					_recvBuffer.RemoveAt(i);
+				}
 				_retainRcvCount--;
 				
 				if(_retainRcvCount <= 0){
@@ -213,6 +217,7 @@ public class NetManager
 		_calbacks.TryGetValue(protoID, out callbacks);
 		if (callbacks != null)
 		{
+			callbacks = new List<HandlProtoDelegate>(callbacks);
 			for (int i = 0, lenth = callbacks.Count; i < lenth; i++) {
 				callbacks[i](protoObj);
 			}
@@ -469,7 +474,17 @@ public class NetManager
 	private void sendCallBackHandler(IAsyncResult IR)
 	{
 		
-		if (_socket.EndSend( IR ) == (IR.AsyncState as byte[]).Length)
+		int sent;
+		try
+		{
+			sent = _socket.EndSend( IR );
+		}
+		catch (Exception ex)
+		{
+			Debug.LogWarning("end send error:" + ex.Message);
+			sent = -1;
+		}
+		if (sent == (IR.AsyncState as byte[]).Length)
 		{
 			if (!_isReloginBack )
 			{
@@ -593,6 +608,7 @@ public class NetManager
 	
 	private void receiveHead(ushort data_left)
 	{
+		_readState = ReadState.Head;
 		_rf.data = headerbuffer;
 		_rf.data_left = data_left;
 		_socket.BeginReceive(headerbuffer, headerbuffer.Length - data_left, data_left, SocketFlags.None,receiveCallBack, _rf);
@@ -610,7 +626,16 @@ public class NetManager
 	private void receiveCallBackHandler( IAsyncResult IR )
 	{
 			_rf = (ReadFlag)IR.AsyncState;
-			int recTemp = _socket.EndReceive( IR );
+			int recTemp;
+			try
+			{
+				recTemp = _socket.EndReceive( IR );
+			}
+			catch (Exception ex)
+			{
+				Debug.LogWarning("end receive error:" + ex.Message);
+				return;
+			}
 			if (recTemp == _rf.data_left)
 			{
                 if (_readState == ReadState.Head)
@@ -624,11 +649,14 @@ public class NetManager
 				{
 					_readState = ReadState.Head;
 					//获得一个完整的包,添加到接受缓冲
-					_recvBuffer.Add(_rf.data);
+					lock (_recvBuffer)
+					{
+						_recvBuffer.Add(_rf.data);
+					}
 					receiveHead((ushort)headerbuffer.Length);
 				}
 			}
-			else if (recTemp < _rf.data_left)
+			else if (recTemp > 0 && recTemp < _rf.data_left)
 			{
                 if (_readState == ReadState.Head)
 				{
