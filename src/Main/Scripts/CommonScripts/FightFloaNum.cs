@@ -71,6 +71,10 @@ public class FightFloaNum: MonoBehaviour
         {
             return;
         }
+        if (_endTween != null)
+        {
+            EventDelegate.Add(_endTween.onFinished, endTweenHandler);
+        }
         for (int i = 0; i < _tween.Length; i++) {
             _tween[i].ResetToBeginning ();
             _tween[i].Play ();
