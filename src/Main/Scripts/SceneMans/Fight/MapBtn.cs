@@ -176,7 +176,7 @@ public class MapBtn
         //锁
         _lockIcon.gameObject.SetActive(_isLocked);
 
-        if (_isCurrent || isOpen || _isLocked)
+        if ((!_isCurrent && !isOpen) || _isLocked)
         {
             _btn.SetState(UIButtonColor.State.Disabled, true);
         }
