@@ -391,9 +391,10 @@ public class DealUI : WindowBase
 			    {
 			        GoodsData gdata = GameData.instance.myPlayer.bag.getGoodsDataByID(data.serverID);
 					icon.updateByData(gdata);
-					if (_operateLeft != null)
+					if (_operateLeft != null && _operateLeft.itemData != null && _operateLeft.itemData.serverId == data.serverID)
 					{
 						_operateLeft.updateByData(gdata);
+						_maxCount = gdata.num;
 					}
 			    }
 				break;
@@ -532,7 +533,7 @@ public class DealUI : WindowBase
 		{
 			if (getPastDueResult(marketData[i].endTime))
 			{
-				return;
+				continue;
 			}
 			go = NGUITools.AddChild(_buyRGrid.gameObject, _buySellItem);
 			go.name = string.Format("{0:D3}", marketData[i].goodsId);
