@@ -197,6 +197,7 @@ public class bulletAction : MonoBehaviour
 		{
 			this._particle.GetParticles( this._parts );
 			this._parts[ 0 ].lifetime = 0.0f;
+			this._particle.SetParticles( this._parts, collisionNum );
 		}
 	}
 }
