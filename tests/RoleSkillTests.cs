@@ -58,8 +58,13 @@ public class RoleSkillTests
         Assert.Contains("等级不足", _game.FramesUntil("等级不足"));
         Assert.Null(GameData.instance.myPlayer.role.getSkill(20303));
 
-        // 冲锋 placed in the first slot, for the fight's skill buttons: sent on closing (953), answered (956) in time
+        // 冲锋 placed in the first slot, for the fight's skill buttons: sent on closing (953), answered (956) in time; 召唤
+        // stays the chosen skill, so the learn button still asks for it and spends nothing
         _game.Click(WIN + "atView/atGrid/tree1/skill0/upBtn");
+        _game.Click(WIN + "atObj/learnBtn");
+        _game.player.Frames(10);
+        Assert.DoesNotContain("技能重置勋章", _game.Screen());
+        Assert.Null(GameData.instance.myPlayer.role.getSkill(20303));
         _game.Click(WIN + "closeBtn");
         _game.player.Frames(480);
         Assert.DoesNotContain("请求超时", _game.Screen());

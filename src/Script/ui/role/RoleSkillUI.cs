@@ -630,7 +630,7 @@ public class RoleSkillUI : WindowBase
                 if (rs[i] != null)
                 {
                     _lockIcons[i].update(rs[i].skill);
-                    if (_curSelectSkill != null)
+                    if (_curSelectSkill == null)
                     {
                         _curSelectSkill = rs[i].skill;
                     }
