@@ -271,7 +271,7 @@ public class GuidHand
             if (_curStep.type == 1)
             {
                 GameObject go = findWithoutUnActive(_curStep.path);
-                if (go == null)
+                if (go == null && _curStep.pName != "active")
                 {
                     Debug.Log("can not find guid btn :" + _curStep.path);
                 }
@@ -817,6 +817,8 @@ public class GuidHand
         
 
         TimerUtil.instance.unregistRepeatFunc(checkRange);
+        TimerUtil.instance.unregistRepeatFunc(setGoBtnShield);
+        TimerUtil.instance.unregistRepeatFunc(checkMonHP);
 
         Debug.Log("finish guid " + _curGuid.id);
         _guidObj.SetActive(false);
