@@ -40,7 +40,7 @@ public class SceneObstacleAction : MonoBehaviour {
 	public void pause(){
 		if (_effects != null || _effects.Length > 0) {
 			foreach(ParticleSystem ps in _effects){
-				ps.Play();
+				ps.Pause();
 			}		
 		}
 	}
