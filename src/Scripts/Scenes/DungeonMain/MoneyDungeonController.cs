@@ -160,7 +160,13 @@ public class MoneyDungeonController
                 _monIDs.Add(monid);
             }
         }
-        _monIDs.Sort(randomSortFunction);
+        for (int k = _monIDs.Count - 1; k > 0; k--)
+        {
+            int r = Random.Range(0, k + 1);
+            int tmp = _monIDs[k];
+            _monIDs[k] = _monIDs[r];
+            _monIDs[r] = tmp;
+        }
 	}
 
     private void initMonPoses()
@@ -355,8 +361,8 @@ public class MoneyDungeonController
             {
                 tps[j].onFinished.Clear();
                 tps[j].ResetToBeginning();
-                PoolObjManager.recycleGameObj(flyingObj[i]);
             }
+            PoolObjManager.recycleGameObj(flyingObj[i]);
         }
         flyingObj.Clear();
     }
