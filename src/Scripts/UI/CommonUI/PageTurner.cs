@@ -129,11 +129,11 @@ public class PageTurner
 	{
 		if (UIButton.current.Equals(_prevPageBtn))
 		{
+			turnPage(-1);
 		}
 		else if (UIButton.current.Equals(_nextPageBtn))
 		{
-			_currentPageIndex++;
-			tweenForPage(1);
+			turnPage(1);
 		}
 	}
 
