@@ -421,7 +421,7 @@ public class HeroUI : WindowBase
     private bool weaponCanStrengthen()
     {
         int playerLevel = GameData.instance.myPlayer.playerLevel;
-        if (_data.getMainWeaponData() != null)
+        if (_data != null && _data.getMainWeaponData() != null)
         {
             WeaponSuccessConfig config = GameData.instance.configData.getWeaponSuccess(_data.getMainWeaponData().strengthenLevel);
             bool mainCanCost = true;
