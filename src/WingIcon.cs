@@ -95,7 +95,7 @@ public class WingIcon
 			{
 				_wingTransf.gameObject.layer = LayerMask.NameToLayer("UI3D");
 			}
-			MoveAction.setBackEffect(data.wConfig.id,1,_wingTransf);
+			if (data.wConfig != null) MoveAction.setBackEffect(data.wConfig.id,1,_wingTransf);
 		}
 		if (data.wConfig != null && _wingName)
 		{
