@@ -255,9 +255,9 @@ public class LifeBar
 		if (eventSimpleParam.objParams is HeroAction)
 		{
 			HeroAction heroAction = eventSimpleParam.objParams as HeroAction;
-			if (heroAction != null && heroAction.teamid == DungeonSceneMan.instance.enemyTeamID)
+			if (heroAction != null && heroAction.teamid == DungeonSceneMan.instance.enemyTeamID && heroAction.isBoss)
 			{
-				_boss = heroAction;
+				_boss = null;
 				_tranform.gameObject.SetActive(false);
 			}
 		}
