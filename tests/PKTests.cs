@@ -56,13 +56,14 @@ public class PKTests
         _game.Click(BOX + "btn0");
         Assert.Contains("label  rightTop/diamand: 80", _game.FramesUntil("diamand: 80"));
 
-        // a challenge of 小明 (his data from 23..29) with the arena team (艾琳 alone, as PKSelectUI sets it): the fight
-        // runs to its end, reported won (732), the server's honour (123: 160), end (734) and new rank (725: 60); the win
+        // a challenge of 小明 (his data from 23..29) with the arena team (艾琳 alone, as PKSelectUI sets it): a 1v1, the
+        // role alone on the field at the start (艾琳 comes in if the role falls); the fight runs to its end, reported won
+        // (732), the server's honour (123: 160), end (734) and new rank (725: 60); the win
         // window shows the honour and the role; back to the city, the daily system's arena tip
         GameData.instance.myPlayer.pkData1.fightHero[0] = GameData.instance.myPlayer.getHeroByID(102);
         _game.Click(MAIN + "view/grid/changeGrid(Clone)#1/pkBtn");
         _game.FramesUntil("pvp/top/pTime");
-        Assert.Equal("艾琳", Assert.Single(DungeonSceneMan.instance.teams[0].heros, h => h.heroData != null).heroData.config.name);
+        Assert.Null(Assert.Single(DungeonSceneMan.instance.teams[0].heros).heroData);
         s = fightUntil("[window] UI/pre_ui_fight_activity_win(Clone)");
         Assert.Contains("label  pvpObj/value: +10", s);
         Assert.Contains("label  heros/hero4/name: 斗士", s);

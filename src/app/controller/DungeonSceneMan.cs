@@ -303,6 +303,7 @@ public class DungeonSceneMan {
     /// 时间到了，分胜负
     /// </summary>
     private void pvpTimeOver() {
+        TimerUtil.instance.unregistRepeatFunc(pvpTimeOver);
         if (_hasResult) {
             return;
         }
@@ -345,7 +346,7 @@ public class DungeonSceneMan {
         HeroAction ha = null;
         Transform parent = GameObject.Find("/pvpPos").transform;
         Transform[] trs = TransformUtil.getChildsByPreName(parent, team == 0 ? "Team0Born" : "Team1Born");
-        int total = _pkType == 1 ? 5 : 3;
+        int total = _pkType == 1 ? 1 : 3;
         List<HeroData> data = team == 0 ? _pvpData1 : _pvpData2;
         List<HeroData> other = team == 0 ? _pvpData2 : _pvpData1;
         int teamIndex = 0;
@@ -761,7 +762,7 @@ public class DungeonSceneMan {
         if (_curHeroAction == null || force) {
             HeroAction ha = null;
 
-            ha = AddHero(0, pos, null, GameData.instance.myPlayer.role);
+            ha = hd != null ? AddHero(0, pos, hd) : AddHero(0, pos, null, GameData.instance.myPlayer.role);
             ha.gameObject.AddComponent<OutScreenEnemyIndicator>();
             
             SetPlayer(ha);
