@@ -507,8 +507,8 @@ public class HeroAction : ActionBase
 			CalVal(ref _defence, skill.calType, val);
 			break;
 		case 3:
-			CalVal(ref _hp, skill.calType, val);
 			CalVal(ref _hpMax, skill.calType, val);
+			_hp = Mathf.Min(_hp, _hpMax);
 			DungeonSceneMan.instance.fightUI.updateHeroHP();
 			break;
 		case 4:
@@ -1837,7 +1837,11 @@ public class HeroAction : ActionBase
 			}
 		}
 		if(index >= 0){
-			readyCastSkill(index);
+			if(isForce){
+				castSkill(index, true);
+			}else{
+				readyCastSkill(index);
+			}
 		}else{
 			Debug.LogWarning("can not find hero skill :" + skillID);
 		}
@@ -2049,6 +2053,10 @@ public class HeroAction : ActionBase
 		switch (_attackState) {
 		case SKILL_ATTACK:
 			shoot(false);
+			if(_nextSkill < 0){
+				_attackState = NORMAL_ATATCK;
+				break;
+			}
 			ActiveSkill skillData = _skills[_nextSkill].data;
 			if(skillData.target == 2){
 				SetAIMoveTarget(_targetEnemy.position, skillData.approach / 2f);
