@@ -359,7 +359,7 @@ public class ToolTipManager
 
                 if (yValue[i] >= yValue[i - 1])
                 {
-                    if (Math.Abs(yValue[i] - targetBound.center.y) < Math.Abs(yValue[i - 1] - targetBound.extents.y))
+                    if (Math.Abs(yValue[i] - targetBound.center.y) < Math.Abs(yValue[i - 1] - targetBound.center.y))
                     {
                         anchorPos.y = yValue[i];
                     }
@@ -375,7 +375,7 @@ public class ToolTipManager
             {
                 if (xValue[i + 1] >= xValue[i])
                 {
-                    if (Math.Abs(xValue[i + 1] - targetBound.center.x) < Math.Abs(xValue[i] - targetBound.extents.x))
+                    if (Math.Abs(xValue[i + 1] - targetBound.center.x) < Math.Abs(xValue[i] - targetBound.center.x))
                     {
                         anchorPos.x = xValue[i + 1];
                     }
