@@ -17,7 +17,7 @@ public class AccountTests
     }
 
     [Fact]
-    public void J3_LogInReceivesTimeAndThePlayersData()
+    public void LogInReceivesTimeAndThePlayersData()
     {
         string screen = _game.LogIn();
         Assert.True(SysProtoHandler.isLogined);
@@ -28,7 +28,7 @@ public class AccountTests
     }
 
     [Fact]
-    public void J4_CreateRoleRefusesEmptyAndIllegalNamesThenOpensTheMainCity()
+    public void CreateRoleRefusesEmptyAndIllegalNamesThenOpensTheMainCity()
     {
         _game.LogIn();
         // the window is made once: a name typed at an earlier creation is still there
@@ -65,7 +65,7 @@ public class AccountTests
     }
 
     [Fact]
-    public void J5_ChangeNameRefusesEmptyLongAndUsedNamesThenShowsTheNewName()
+    public void ChangeNameRefusesEmptyLongAndUsedNamesThenShowsTheNewName()
     {
         NewRoleInCity("阿飞");
         _game.Click(MAIN + "leftTop/mesClick");
@@ -102,7 +102,7 @@ public class AccountTests
     }
 
     [Fact]
-    public void J6_DebugPanelFromTheChatReturnsToLoginThenLoggingInAgainWorks()
+    public void DebugPanelFromTheChatReturnsToLoginThenLoggingInAgainWorks()
     {
         _game.ToMainCity("阿飞");
         // the settings (menu button 14, 系统) hold no return to login; an empty activation code is refused

@@ -1,6 +1,6 @@
 using Xunit;
 
-// J39 J40 J42 the activity dungeons from the daily system (btn5) and the main city (btn22): the prepare window
+// the activity dungeons from the daily system (btn5) and the main city (btn22): the prepare window
 // (ActivityPrepareUI) shows each difficulty, its opening level and the times left (VIP counts of the login), refuses a
 // difficulty above the role's level, and enters: the money dungeon (its coins counted, won on its boss, the server's
 // 508 reward in the activity win window), the iron dungeon (a fight against the clock, its score sent, its reward and
@@ -35,7 +35,7 @@ public class ActivityDungeonTests
     }
 
     [Fact]
-    public void J39_J42_TheMoneyDungeonCountsItsCoinsAndIsWonOnItsBoss()
+    public void TheMoneyDungeonCountsItsCoinsAndIsWonOnItsBoss()
     {
         // level 12: 新手 opens at 10, 精英 at 20 (MoneyDungeonConfig)
         string s = openPrepare("猎手", "box2");
@@ -75,7 +75,7 @@ public class ActivityDungeonTests
     }
 
     [Fact]
-    public void J40_TheIronDungeonFromTheCityIsFoughtAgainstTheClock()
+    public void TheIronDungeonFromTheCityIsFoughtAgainstTheClock()
     {
         _game.NewRoleGuideDone("勇者");
         _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn22");

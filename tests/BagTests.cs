@@ -1,6 +1,6 @@
 using Xunit;
 
-// J33 the bag (背包, btn9: BagUI, pre_ui_bag) of a new account's goods from the login answer (402): an item's detail and
+// the bag (背包, btn9: BagUI, pre_ui_bag) of a new account's goods from the login answer (402): an item's detail and
 // where it drops (BagItemDetail), using exp water (on a hero: the hero list, whose detail uses an exp potion), selling
 // (431: goods update 403, gold 121, sell ok 432), splitting (440: ok 441 / refused 442) and opening a box (443: its
 // rewards in the reward window pre_ui_goods_tips, the gain boxes off meanwhile)
@@ -35,7 +35,7 @@ public class BagTests
     }
 
     [Fact]
-    public void J33_TheBagShowsAnItemsDetailSellsAndSplitsIt()
+    public void TheBagShowsAnItemsDetailSellsAndSplitsIt()
     {
         string s = OpenBag();
         Assert.Contains("label  view/grid/30001/itemName: 枪械零件", s);
@@ -89,7 +89,7 @@ public class BagTests
     }
 
     [Fact]
-    public void J33_OpeningABoxShowsItsRewardsInTheRewardWindow()
+    public void OpeningABoxShowsItsRewardsInTheRewardWindow()
     {
         OpenBag();
         _game.Click(BAG + "view/grid/80001");

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// J50 chat: the main interface's chat box opens the chat; its channels world, union, private and team send to the
+// chat: the main interface's chat box opens the chat; its channels world, union, private and team send to the
 // server (641, 642, 643, 653) and show its answers (645, 647, 649, 654); the channels' refusals
 [Collection("Game")]
 public class ChatTests
@@ -25,7 +25,7 @@ public class ChatTests
     }
 
     [Fact]
-    public void J50_ChatOnTheWorldUnionPrivateAndTeamChannels()
+    public void ChatOnTheWorldUnionPrivateAndTeamChannels()
     {
         // 阿紫 is in union 1; the world has 小明's question from before (644), once
         _game.NewRoleGuideDone("阿紫");
@@ -62,7 +62,7 @@ public class ChatTests
     }
 
     [Fact]
-    public void J50_TheUnionNeedsAUnionAndAPrivateWordAnotherPlayerOnline()
+    public void TheUnionNeedsAUnionAndAPrivateWordAnotherPlayerOnline()
     {
         // 阿飞 is in no union and has chosen no one to talk to
         _game.NewRoleGuideDone("阿飞");
@@ -88,7 +88,7 @@ public class ChatTests
     }
 
     [Fact]
-    public void J50_ARecordShowsItsChannelAndARepeatWithinTheSameSecondIsSkipped()
+    public void ARecordShowsItsChannelAndARepeatWithinTheSameSecondIsSkipped()
     {
         Assert.Equal("[B3EE3A][世界] [-][87CEFA]小明：[-][ffffff]你好", ChatRecord.chatFormat(0, "小明", 0, 0, "你好"));
         Assert.Equal("[faea3c][组队邀请] [-][87CEFA]小明：[-][ffffff]来", ChatRecord.chatFormat(10, "小明", 0, 0, "来"));

@@ -1,6 +1,6 @@
 using Xunit;
 
-// J30 compose (ComposeEquipmentBox, pre_ui_equipSynthetic_ui): the hero league's team, 李察's detail, his military window
+// compose (ComposeEquipmentBox, pre_ui_equipSynthetic_ui): the hero league's team, 李察's detail, his military window
 // (EquipMilitary), a piece's choice box (WearMilitaryEquipmentBox) and its compose button. A military piece's composeNeed
 // is [type, id, num] (HeroEquipMain, PlayerBag): the cap for 6 of the login's 10 gun parts (435: 436), then the shirt
 // with 4 left: too few, its compose button off (nothing sent)
@@ -18,7 +18,7 @@ public class ComposeTests
     }
 
     [Fact]
-    public void J30_ComposeTheCapThenTooFewPartsForTheShirt()
+    public void ComposeTheCapThenTooFewPartsForTheShirt()
     {
         _game.NewRoleGuideDone("阿飞");
         _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn0");

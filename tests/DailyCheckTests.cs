@@ -1,6 +1,6 @@
 using Xunit;
 
-// J59: the daily check-in (DailyCheckUI, pre_ui_gift, opened by the main interface's gift button btn1) shows this month's
+// the daily check-in (DailyCheckUI, pre_ui_gift, opened by the main interface's gift button btn1) shows this month's
 // days of DailyConfig (December 2026 from the server time) and the check-in state of the main city's gift info answer (602: 3 days, today not yet);
 // checking in (603) marks today's day checked; the server answers the reward (606, in the goods tips alone: the gain
 // boxes are off around the claim), the gold (121) and the new state (602)
@@ -28,7 +28,7 @@ public class DailyCheckTests
     }
 
     [Fact]
-    public void J59_CheckInMarksTodaysDayAndTheSameDayCannotBeCheckedTwice()
+    public void CheckInMarksTodaysDayAndTheSameDayCannotBeCheckedTwice()
     {
         // a new role in the main city; its first guide done the user's way (open, then close the menu)
         _game.LogIn();

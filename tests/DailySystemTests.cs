@@ -1,6 +1,6 @@
 using Xunit;
 
-// J61 the daily system (btn5, DailySystemUI): the activity entries locked below their level (GoodsGainWayConfig, the
+// the daily system (btn5, DailySystemUI): the activity entries locked below their level (GoodsGainWayConfig, the
 // dungeon configs) and an open one's way in (the team dungeon: the team hall on the server's 1104); its vitality page
 // (tab1: the tasks of the server's 622 answer to 621), whose task's go button leads to its window (the dungeon map)
 [Collection("Game")]
@@ -15,7 +15,7 @@ public class DailySystemTests
     }
 
     [Fact]
-    public void J61_TheActivityListAndItsWaysIn()
+    public void TheActivityListAndItsWaysIn()
     {
         _game.NewRoleGuideDone("教官");
         _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn5");

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J60: the vitality window (活动, btn2: DailyVitalityUI) with its reward boxes (ActiveConfig); a box pressed without
+// the vitality window (活动, btn2: DailyVitalityUI) with its reward boxes (ActiveConfig); a box pressed without
 // enough vitality shows its reward tip (VitalityTipUI) and its click claims nothing; the achievement list (成就, btn27:
 // DailyTaskUI) shows the login's daily tasks 101/102 (DailyTaskConfig) and tells that an unfinished one is not claimed
 [Collection("Game")]
@@ -17,7 +17,7 @@ public class DailyTaskTests
     }
 
     [Fact]
-    public void J60_TheDailyTasksAndTheVitalityTip()
+    public void TheDailyTasksAndTheVitalityTip()
     {
         string s = _game.NewRoleGuideDone("阿飞");
         _game.Click(BTNS + "btn2");
@@ -57,7 +57,7 @@ public class DailyTaskTests
     // strengthening the gun (304) raises task 102 to 1/1; its reward taken (624) brings vitality 10 -> 20: box 1 opens
     // and is claimed (625): the reward window shows its 10 diamonds, the box shows it taken
     [Fact]
-    public void J60_ProgressRewardAndTheVitalityBox()
+    public void ProgressRewardAndTheVitalityBox()
     {
         int mode = GainItemManager.instance.mode;
         _game.NewRoleGuideDone("老兵");

@@ -1,6 +1,6 @@
 using Xunit;
 
-// J41 the defend dungeon: a defend room created in the team hall (daily system btn5, box0; the create window's tab 1) by
+// the defend dungeon: a defend room created in the team hall (daily system btn5, box0; the create window's tab 1) by
 // 勇者, whom 小明 joins ready (1101: 1102, 1107), is started (1115: 1116); the defend scene is entered (1051: the player
 // at the place 1052 names (the stand-in's 1053 gives that place 卫士's uid) and 小明 placed, the crystal, wave 1, its
 // monster), the player's damage reported (1058) kills it on the server's word (1063) and ends it (1067): the result
@@ -17,7 +17,7 @@ public class DefDungeonTests
     }
 
     [Fact]
-    public void J41_ADefendRoomIsStartedFoughtAndEnded()
+    public void ADefendRoomIsStartedFoughtAndEnded()
     {
         Assert.Contains("label  rewardTime: 3", TeamDungeonTests.CreateRoom(_game, "勇者", "main1"));
 

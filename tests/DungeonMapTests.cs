@@ -1,6 +1,6 @@
 using Xunit;
 
-// J34: the dungeon map shows the chapters and the player's stars from the server's answers, pages between chapters
+// the dungeon map shows the chapters and the player's stars from the server's answers, pages between chapters
 // and claims a chapter's star reward
 [Collection("Game")]
 public class DungeonMapTests
@@ -15,7 +15,7 @@ public class DungeonMapTests
     }
 
     [Fact]
-    public void J34_TheMapShowsTheChapterStarsAndItsRewardIsClaimed()
+    public void TheMapShowsTheChapterStarsAndItsRewardIsClaimed()
     {
         // a new account: a dungeon won earlier in the same login is recorded (502)
         _game.NewRoleGuideDone("阿豹");

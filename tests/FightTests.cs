@@ -1,6 +1,6 @@
 using Xunit;
 
-// J35-J37: from the dungeon map's detail into a fight; the fight runs by the game's own rules (the enemies come, the
+// from the dungeon map's detail into a fight; the fight runs by the game's own rules (the enemies come, the
 // shots hit, the HUD counts) to its win; the win window shows the stars and the server's rewards, the draw box opens a
 // box, and the game returns to the main city
 [Collection("Game")]
@@ -17,13 +17,13 @@ public class FightTests
     }
 
     [Fact]
-    public void J35_J36_J37_ADungeonIsEnteredFoughtWonAndLeft()
+    public void ADungeonIsEnteredFoughtWonAndLeft()
     {
         // a new role at level 1 (1003 needs 5)
         _game.NewRoleGuideDone("阿战");
         _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn4");
         _game.FramesUntil("label  title: 第一章 萤火燎原");
-        // J35 mistake: 1003 needs level 5; then 1001's detail (its three star targets) and enter
+        // mistake: 1003 needs level 5; then 1001's detail (its three star targets) and enter
         _game.Click(MAP + "pages/page0/m1003");
         Assert.Contains("mes: 等级达到5级解锁", _game.FramesUntil("等级达到5级解锁"));
         _game.Click(MAP + "pages/page0/m1001");
@@ -32,7 +32,7 @@ public class FightTests
         Assert.Contains("label  detail/money: +100", screen);
         _game.Click(MAP + "detail/enterBtn");
 
-        // J36: the fight scene, its HUD; the enemies come and the hits count
+        // the fight scene, its HUD; the enemies come and the hits count
         screen = _game.FramesUntil("label  top/fightName: 废弃小镇");
         Assert.Equal(4, GameModeController.curState);
         Assert.Contains("sprite leftTop/hero1/icon: 101", screen);
@@ -40,7 +40,7 @@ public class FightTests
         Assert.Contains("label  top/BossLifeBar/name: 变异丧尸", screen);
         Assert.Contains("label  combo/count: ", _game.FramesUntil("label  combo/count: "));
 
-        // J37: won, three stars, the heroes' exp from the server; the draw box's first box is free
+        // won, three stars, the heroes' exp from the server; the draw box's first box is free
         screen = _game.FramesUntil("[window] " + WIN.TrimEnd('/'));
         Assert.Contains("sprite targets/target3/star: icon_star01", screen);
         Assert.Contains("label  targets/target3/target: 120秒内通关", screen);
@@ -66,7 +66,7 @@ public class FightTests
     }
 }
 
-// J36/J37 the ways out of a fight: pausing and going on, quitting from the pause panel (back to the city), and the
+// the ways out of a fight: pausing and going on, quitting from the pause panel (back to the city), and the
 // player's role killed (the fail window, back to the city); the role's skill buttons
 [Collection("Game")]
 public class FightEndTests
@@ -160,7 +160,7 @@ public class FightEndTests
     }
 }
 
-// J38 a dungeon passed at three stars is swept from its detail: the sweeps left drop and the result shows the reward
+// a dungeon passed at three stars is swept from its detail: the sweeps left drop and the result shows the reward
 [Collection("Game")]
 public class SweepTests
 {
@@ -173,7 +173,7 @@ public class SweepTests
     }
 
     [Fact]
-    public void J38_AThreeStarDungeonIsSwept()
+    public void AThreeStarDungeonIsSwept()
     {
         _game.ToMainCity("阿战");
         _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn4");

@@ -1,6 +1,6 @@
 using Xunit;
 
-// J47 flag PK: no line of src/ opens its windows, and their buttons have no handlers yet; the debug panel's openui
+// flag PK: no line of src/ opens its windows, and their buttons have no handlers yet; the debug panel's openui
 // opens the entry (pre_ui_flag_ready: FlagReady) and the team list (pre_ui_flag_team: FlagTeam, of the player's flag
 // team data, which no server message fills: empty)
 [Collection("Game")]
@@ -16,7 +16,7 @@ public class FlagPKTests
     }
 
     [Fact]
-    public void J47_FlagWindowsOpenFromTheDebugPanel()
+    public void FlagWindowsOpenFromTheDebugPanel()
     {
         _game.NewRoleGuideDone("阿飞");
         _game.Click("UI/pre_ui_main/leftBottom/chat/showChat/showBtn");

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// J51 friends: the main interface's friends button (13, and 24 too) opens the list from the server (681), finds
+// friends: the main interface's friends button (13, and 24 too) opens the list from the server (681), finds
 // players by name (692) and asks one to be a friend (683), removes a friend after asking (696); the refusals
 [Collection("Game")]
 public class FriendTests
@@ -25,7 +25,7 @@ public class FriendTests
     }
 
     [Fact]
-    public void J51_TheFriendsListFindingAndAddingAPlayerAndRemovingAFriend()
+    public void TheFriendsListFindingAndAddingAPlayerAndRemovingAFriend()
     {
         _game.ToMainCity("阿飞");
         _game.Click(BTNS + "btn13");
@@ -59,7 +59,7 @@ public class FriendTests
     }
 
     [Fact]
-    public void J51_AnUnknownNameAFriendAlreadyAndACancelledRemovalChangeNothing()
+    public void AnUnknownNameAFriendAlreadyAndACancelledRemovalChangeNothing()
     {
         _game.ToMainCity("阿飞");
         _game.Click(BTNS + "btn24");
@@ -86,7 +86,7 @@ public class FriendTests
     }
 
     [Fact]
-    public void J51_ALastLoginShowsHowLongAgoAndTheFriendLimitGrowsWithTheLevel()
+    public void ALastLoginShowsHowLongAgoAndTheFriendLimitGrowsWithTheLevel()
     {
         FriendIcon icon = new FriendIcon(new GameObject("friendPre").transform);
         DateTime now = new DateTime(2026, 12, 10, 20, 0, 0);

@@ -1,6 +1,6 @@
 using Xunit;
 
-// J31 the funnels (浮游炮, btn19: FunnelUI, pre_ui_funnel_ui): a level 2 role's funnel 1005 from the login (1272) is
+// the funnels (浮游炮, btn19: FunnelUI, pre_ui_funnel_ui): a level 2 role's funnel 1005 from the login (1272) is
 // levelled up for gold (1282: 121, 1283) and sent to fight (1273: 1274); the mistakes the window checks (nothing sent):
 // a funnel may not pass the role's level, nor cost more gold than the role has, a funnel in the fight is not split; a
 // level 35 role's level 30 funnel levelled up and washed (1276: 1278)
@@ -16,7 +16,7 @@ public class FunnelTests
     }
 
     [Fact]
-    public void J31_LevelUpAFunnelSendItToFightButNotSplitIt()
+    public void LevelUpAFunnelSendItToFightButNotSplitIt()
     {
         _game.NewRoleGuideDone("老兵");
         _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn19");

@@ -1,6 +1,6 @@
 using Xunit;
 
-// J62 the grow-up book (btn32, GrowUpUI): its two pages of GrowUpBookConfig rows, each with its way in
+// the grow-up book (btn32, GrowUpUI): its two pages of GrowUpBookConfig rows, each with its way in
 // (GoodsGainWayConfig): one locked below its level, the weapon strengthen page's, the offer tasks' opens their window
 [Collection("Game")]
 public class GrowUpTests
@@ -14,7 +14,7 @@ public class GrowUpTests
     }
 
     [Fact]
-    public void J62_TheGrowUpBookPagesAndTheirWaysIn()
+    public void TheGrowUpBookPagesAndTheirWaysIn()
     {
         int mode = GainItemManager.instance.mode;
         _game.NewRoleGuideDone("猎手");

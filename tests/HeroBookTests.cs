@@ -1,6 +1,6 @@
 using Xunit;
 
-// J12 the hero book (HeroBookUI, from the main interface's hero league btn0): a role 书生 holds the 10 fragments that
+// the hero book (HeroBookUI, from the main interface's hero league btn0): a role 书生 holds the 10 fragments that
 // call 莫克 (103); the book lists him first, calls him (210 -> 203) and the gain box shows him; the book's button on a
 // hero already held opens the detail of his fragment instead (BagItemDetail); the hero list's book page (HeroMainSubBook)
 // shows all three held, 莫克's fragments used up
@@ -16,7 +16,7 @@ public class HeroBookTests
     }
 
     [Fact]
-    public void J12_TheBookCallsAHeroFromHisFragmentsAndShowsTheFragmentOfOneHeld()
+    public void TheBookCallsAHeroFromHisFragmentsAndShowsTheFragmentOfOneHeld()
     {
         _game.NewRoleGuideDone("书生");
         // the goods the role came with, each in a gain box

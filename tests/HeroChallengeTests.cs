@@ -1,6 +1,6 @@
 using Xunit;
 
-// J18 hero challenge (HeroChallengeUI, the daily window's box1 after the challenge info 217 -> 218): locked below level
+// hero challenge (HeroChallengeUI, the daily window's box1 after the challenge info 217 -> 218): locked below level
 // 8; at level 10 it lists the server's challenges with their boss (HeroChallengeConfig), times left and power; one with
 // no times left is refused (216 -> 221)
 [Collection("Game")]
@@ -16,7 +16,7 @@ public class HeroChallengeTests
     }
 
     [Fact]
-    public void J18_TheChallengeIsLockedAtLevel1AndListsTheServersChallengesAtLevel10()
+    public void TheChallengeIsLockedAtLevel1AndListsTheServersChallengesAtLevel10()
     {
         // a mistake: at level 1 the box is locked and opens nothing
         _game.NewRoleGuideDone("阿挑");
@@ -45,10 +45,10 @@ public class HeroChallengeTests
         _game.NewRoleGuideDone("阿飞");
     }
 
-    // J18 the challenge's fight: 216 -> 220 enters the boss's scene (type 13); the boss 丧尸王 is a hero (MonsterConfig
+    // the challenge's fight: 216 -> 220 enters the boss's scene (type 13); the boss 丧尸王 is a hero (MonsterConfig
     // 5005): his death wins it, its end (219) brings the reward (222) in the win window, whose return goes to the city
     [Fact]
-    public void J18_AChallengesFightIsWonOnTheBosssDeathAndBringsItsReward()
+    public void AChallengesFightIsWonOnTheBosssDeathAndBringsItsReward()
     {
         // the challenge info is asked once a run (a static flag that a new login keeps)
         HeroChallengeProtoHandler.challengeInfoInited = false;

@@ -1,6 +1,6 @@
 using Xunit;
 
-// J16 draws: the wishing pool (DrawUI, MainUI btn6) draws on the server (420, ten: 423 -> 421, DrawResultUI), ten of them
+// draws: the wishing pool (DrawUI, MainUI btn6) draws on the server (420, ten: 423 -> 421, DrawResultUI), ten of them
 // give the hero 莫克; the hero league's draws (HeroDrawUI, HeroDrawResultUI) draw in the game from GoodsDrawConfig and
 // pay gold, diamonds or hearts
 [Collection("Game")]
@@ -18,7 +18,7 @@ public class HeroDrawTests
     }
 
     [Fact]
-    public void J16_ThePoolDrawsOnTheServerAndTheLeagueDrawsTenForDiamondsButNotWithoutHearts()
+    public void ThePoolDrawsOnTheServerAndTheLeagueDrawsTenForDiamondsButNotWithoutHearts()
     {
         // 星星 has 10000 gold: ten draws of the pool for 9000, the third the hero 莫克 (his gain box as it is shown)
         _game.NewRoleGuideDone("星星");

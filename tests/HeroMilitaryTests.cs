@@ -1,6 +1,6 @@
 using Xunit;
 
-// J19 military equipment: a role 老将 holds 李察's cap (51101) and shirt (51102); the hero detail's empty slots open
+// military equipment: a role 老将 holds 李察's cap (51101) and shirt (51102); the hero detail's empty slots open
 // HeroEquipMain, wearing goes to the server (412 -> 414) and the detail shows the piece worn; the trousers are missing;
 // the league team's military window (EquipMilitary) shows the pieces worn, its rank-up wants all six, it closes
 [Collection("Game")]
@@ -16,7 +16,7 @@ public class HeroMilitaryTests
     }
 
     [Fact]
-    public void J19_TheCapAndShirtAreWornAndTheMissingTrousersAreNot()
+    public void TheCapAndShirtAreWornAndTheMissingTrousersAreNot()
     {
         _game.NewRoleGuideDone("老将");
         // the goods the role came with, each in a gain box

@@ -1,6 +1,6 @@
 using Xunit;
 
-// J14 raise a hero's stars (the hero detail HeroDetailT, its result HeroUpStarResult): a role 星星 holds 李察's 20
+// raise a hero's stars (the hero detail HeroDetailT, its result HeroUpStarResult): a role 星星 holds 李察's 20
 // fragments and 10000 gold; 艾琳 without fragments is refused, 李察 is raised to 2 stars by the server (207 -> 209); the
 // league team's stars window (HeroUI) shows the hero it is opened on
 [Collection("Game")]
@@ -17,7 +17,7 @@ public class HeroStarTests
     }
 
     [Fact]
-    public void J14_AHeroWithoutFragmentsIsRefusedAndOneWithThemGetsHisSecondStar()
+    public void AHeroWithoutFragmentsIsRefusedAndOneWithThemGetsHisSecondStar()
     {
         _game.NewRoleGuideDone("星星");
         // the goods the role came with, each in a gain box

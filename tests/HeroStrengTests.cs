@@ -1,6 +1,6 @@
 using Xunit;
 
-// J13: strengthen a hero (HeroStrengUI, HeroStrengResult). The game decides it itself (no request): the gold of the
+// strengthen a hero (HeroStrengUI, HeroStrengResult). The game decides it itself (no request): the gold of the
 // login answer pays the cost of the window's table _strengConfig (plain form), level 1 is sure, level 2 only by luck.
 // The way in: the main interface's hero league (btn0, HeroLeagueUI), its team (HeroTeam), a hero's detail.
 [Collection("Game")]
@@ -27,7 +27,7 @@ public class HeroStrengTests
     }
 
     [Fact]
-    public void J13_StrengthenAHeroShowsTheNewLevelThenAFailureAndTooLittleGold()
+    public void StrengthenAHeroShowsTheNewLevelThenAFailureAndTooLittleGold()
     {
         _game.LogIn();
         _game.Type(StartedGame.ROLE + "roleName", "阿强");

@@ -1,6 +1,6 @@
 using Xunit;
 
-// J15 set the fight team (the hero list HeroMainSubReadyUI): a hero's down and up buttons empty and fill the fight
+// set the fight team (the hero list HeroMainSubReadyUI): a hero's down and up buttons empty and fill the fight
 // places, closing the list sends them (137 -> 138); a place opens at player level 0, 10, 15, 20. The league's team
 // (HeroTeam) shows the places; a hero dragged into one is set there and sent
 [Collection("Game")]
@@ -16,7 +16,7 @@ public class HeroTeamTests
     }
 
     [Fact]
-    public void J15_AtLevel1TheUpButtonTakesTheOnlyOpenPlaceAndTheServerKeepsIt()
+    public void AtLevel1TheUpButtonTakesTheOnlyOpenPlaceAndTheServerKeepsIt()
     {
         _game.NewRoleGuideDone("阿队");
         _game.Click(BTN28);

@@ -1,6 +1,6 @@
 using Xunit;
 
-// J11: the hero list (HeroMain, its list HeroMainSubReadyUI) shows the heroes of the login answer; a hero's detail (HeroDetailT)
+// the hero list (HeroMain, its list HeroMainSubReadyUI) shows the heroes of the login answer; a hero's detail (HeroDetailT)
 [Collection("Game")]
 public class HeroTests
 {
@@ -14,7 +14,7 @@ public class HeroTests
     }
 
     [Fact]
-    public void J11_TheHeroListShowsTheServersHeroesAndAHerosDetail()
+    public void TheHeroListShowsTheServersHeroesAndAHerosDetail()
     {
         _game.NewRoleGuideDone("阿杰");
 

@@ -1,6 +1,6 @@
 using Xunit;
 
-// J17 hero training (HeroTrainingUI; nothing in the game names it: the debug panel's `openui pre_ui_hero_training`):
+// hero training (HeroTrainingUI; nothing in the game names it: the debug panel's `openui pre_ui_hero_training`):
 // a role 教官 at level 10 has three places; train (783 -> 785, 782), leave (786 -> 787, 782); the server refuses place 3 (784)
 [Collection("Game")]
 public class HeroTrainingTests
@@ -16,7 +16,7 @@ public class HeroTrainingTests
     }
 
     [Fact]
-    public void J17_TwoHeroesTrainAThirdPlaceFindsNoneAndOneLeaves()
+    public void TwoHeroesTrainAThirdPlaceFindsNoneAndOneLeaves()
     {
         _game.NewRoleGuideDone("教官");
         _game.Click("UI/pre_ui_main/leftBottom/chat/showChat/showBtn");

@@ -1,6 +1,6 @@
 using Xunit;
 
-// J52 mail: the main city's mail button opens the mail list from the server (664), the first mail's text and
+// mail: the main city's mail button opens the mail list from the server (664), the first mail's text and
 // attachment (666), taking it (668) with the reward window (pre_ui_goods_tips); a mail without attachment shows no take button
 [Collection("Game")]
 public class MailTests
@@ -15,7 +15,7 @@ public class MailTests
     }
 
     [Fact]
-    public void J52_MailListReadAndTakeAttachment()
+    public void MailListReadAndTakeAttachment()
     {
         _game.ToMainCity("阿飞");
         _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn12");

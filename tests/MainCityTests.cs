@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J7: the main city: the HUD shows the server's values, its menu buttons open windows, the hero walks on the map
+// the main city: the HUD shows the server's values, its menu buttons open windows, the hero walks on the map
 [Collection("Game")]
 public class MainCityTests
 {
@@ -24,7 +24,7 @@ public class MainCityTests
     }
 
     [Fact]
-    public void J7_TheHudShowsTheServersValuesAndMenuButtonsOpenWindows()
+    public void TheHudShowsTheServersValuesAndMenuButtonsOpenWindows()
     {
         string screen = NewRoleInCity("阿飞");
         Assert.Equal(3, GameModeController.curState);
@@ -46,7 +46,7 @@ public class MainCityTests
     }
 
     [Fact]
-    public void J7_TheHeroWalksToTheDungeonGateWhichOpensTheDungeonMap()
+    public void TheHeroWalksToTheDungeonGateWhichOpensTheDungeonMap()
     {
         NewRoleInCity("阿龙");
         MapHero hero = MainMapControl.instance.mainPlayer;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J10: message boxes, tool tips and gain boxes, met in the main city
+// message boxes, tool tips and gain boxes, met in the main city
 [Collection("Game")]
 public class MessageTipTests
 {
@@ -47,7 +47,7 @@ public class MessageTipTests
     }
 
     [Fact]
-    public void J10_MessageBoxesCloseOnTheirButtonsAndRunTheirCallbacks()
+    public void MessageBoxesCloseOnTheirButtonsAndRunTheirCallbacks()
     {
         ToCityWithoutBoxes();
         // a name the server refuses (as the change name window sends it): an OK box
@@ -78,7 +78,7 @@ public class MessageTipTests
     }
 
     [Fact]
-    public void J10_TipsShowAndGoAway()
+    public void TipsShowAndGoAway()
     {
         ToCityWithoutBoxes();
         ToolTipManager.instance.showNormalMes("你没有改名卡哦！");
@@ -105,7 +105,7 @@ public class MessageTipTests
     }
 
     [Fact]
-    public void J10_FinishingADailyTaskShowsTheGainedGoodsBox()
+    public void FinishingADailyTaskShowsTheGainedGoodsBox()
     {
         ToCityWithoutBoxes();
         int before = GameData.instance.myPlayer.bag.getGoodsNumByConfigID(30001);
@@ -124,7 +124,7 @@ public class MessageTipTests
     }
 
     [Fact]
-    public void J10_ActivatingAHeroShowsTheGainedHeroBox()
+    public void ActivatingAHeroShowsTheGainedHeroBox()
     {
         ToCityWithoutBoxes();
         // the hero book's icon with enough fragments (HeroMainSubBook.iconClick) asks for hero 103

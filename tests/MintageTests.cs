@@ -1,6 +1,6 @@
 using Xunit;
 
-// J32 the gold mintage (MintageUI; nothing in the game names it: the debug panel's `openui pre_ui_mintage`): its times
+// the gold mintage (MintageUI; nothing in the game names it: the debug panel's `openui pre_ui_mintage`): its times
 // from the server (425: 426, none minted today) of its VIP times (power type 9: 20) and the gold a mint gives (20000 +
 // 100 a level); a mint (427: 428) for 10 diamonds; ten mints want 250 diamonds, more than the role has (nothing sent)
 [Collection("Game")]
@@ -17,7 +17,7 @@ public class MintageTests
     }
 
     [Fact]
-    public void J32_TheMintageShowsItsTimesAndMints()
+    public void TheMintageShowsItsTimesAndMints()
     {
         _game.NewRoleGuideDone("阿飞");
         _game.Click("UI/pre_ui_main/leftBottom/chat/showChat/showBtn");

@@ -1,6 +1,6 @@
 using Xunit;
 
-// J63 the offer tasks (OfferRewardUI, from the grow-up book): the list (630 -> 631) with each task's reward from the
+// the offer tasks (OfferRewardUI, from the grow-up book): the list (630 -> 631) with each task's reward from the
 // player's level and the day's finished count, accepting (632: taken, or refused with 633), refreshing for 50
 // diamonds (634) and refused by the client without them
 [Collection("Game")]
@@ -26,7 +26,7 @@ public class OfferRewardTests
     }
 
     [Fact]
-    public void J63_OfferTasksAcceptRefuseAndRefresh()
+    public void OfferTasksAcceptRefuseAndRefresh()
     {
         int mode = GainItemManager.instance.mode;
         string s = Open("猎手");
@@ -64,7 +64,7 @@ public class OfferRewardTests
     // the reward: level / 10 x 1000 x 0.5 x the task's level x 10 up to 10 finished today, then x 50 / finished
     // (not x 10); below level 12 the window closes at once
     [Fact]
-    public void J63_TheRewardFallsAfterTenAndTheWindowNeedsLevel12()
+    public void TheRewardFallsAfterTenAndTheWindowNeedsLevel12()
     {
         int mode = GainItemManager.instance.mode;
         Open("猎手");

@@ -1,6 +1,6 @@
 using Xunit;
 
-// J45 the PK arena, for a role 斗士 at level 25 with 100 diamonds and 150 honour. From the daily system (box5) the arena
+// the PK arena, for a role 斗士 at level 25 with 100 diamonds and 150 honour. From the daily system (box5) the arena
 // (PKMain): its opponents (721 -> 723), the top 50 (738 -> 739), the honour shop (753), clearing the cool-down (735 ->
 // 736), a challenge fought to its end (732 -> 725, 734), then the daily system's arena tip. From the arena's modes (PKMode,
 // the debug panel's openui) the arena window (PKUI): buying challenges (742 -> 743), new opponents, the records (740 ->
@@ -21,7 +21,7 @@ public class PKTests
     }
 
     [Fact]
-    public void J45_TheArenaFromTheDailySystem()
+    public void TheArenaFromTheDailySystem()
     {
         _game.NewRoleGuideDone("斗士");
         _game.Click(BTNS + "btn5");
@@ -90,7 +90,7 @@ public class PKTests
     }
 
     [Fact]
-    public void J45_TheArenaWindowFromTheArenaModes()
+    public void TheArenaWindowFromTheArenaModes()
     {
         WeaponWays.OpenUI(_game, "斗士", "pre_ui_pk_mode");
         UIManager.instance.closeWindow("pre_ui_chat");

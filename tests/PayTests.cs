@@ -1,7 +1,7 @@
 using Xunit;
 
-// J57 pay (PayUI, the main interface's 充值 button btn31): the diamond items and the month card of DiamondAddConfig;
-// the billing stand-in answers unpaid, so no diamonds come; J58 the gift code of the settings (SettingUI's code page,
+// pay (PayUI, the main interface's 充值 button btn31): the diamond items and the month card of DiamondAddConfig;
+// the billing stand-in answers unpaid, so no diamonds come; the gift code of the settings (SettingUI's code page,
 // 605): the server's rewards (606) in the reward window, its refusals (607)
 [Collection("Game")]
 public class PayTests
@@ -23,7 +23,7 @@ public class PayTests
     }
 
     [Fact]
-    public void J57_PayingForDiamondsOrTheMonthCardIsAskedAndLeftUnpaid()
+    public void PayingForDiamondsOrTheMonthCardIsAskedAndLeftUnpaid()
     {
         const string WIN = "UI/pre_ui_pay(Clone)/";
         _game.ToMainCity("阿飞");
@@ -56,7 +56,7 @@ public class PayTests
     }
 
     [Fact]
-    public void J58_AGiftCodeGivesItsRewardsOnceAndAnEmptyCodeIsAskedFor()
+    public void AGiftCodeGivesItsRewardsOnceAndAnEmptyCodeIsAskedFor()
     {
         const string WIN = "UI/pre_ui_setting(Clone)/";
         _game.ToMainCity("阿飞");

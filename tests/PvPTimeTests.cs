@@ -1,6 +1,6 @@
 using Xunit;
 
-// J46 PvP time (PvPTImeUI, the daily system's box7, from level 20), for a role 斗士 at level 25: its rank (1251 -> 1252:
+// PvP time (PvPTImeUI, the daily system's box7, from level 20), for a role 斗士 at level 25: its rank (1251 -> 1252:
 // third) and points (1186 -> 1187), its two heroes (pre_ui_pvp_hero), the PvP rank list (pre_ui_pvp_rank), a match
 // cancelled (1184 -> 1185), the match (1151 -> 1188: an AI opponent) and its fight to its end
 [Collection("Game")]
@@ -16,7 +16,7 @@ public class PvPTimeTests
     }
 
     [Fact]
-    public void J46_PvPTimeHeroesRankAndMatch()
+    public void PvPTimeHeroesRankAndMatch()
     {
         _game.NewRoleGuideDone("斗士");
         _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn5");
@@ -73,11 +73,11 @@ public class PvPTimeTests
         UIManager.instance.closeAllWindow();
     }
 
-    // J46 the fight won, for a role 拳手: the AI's team down (as the player's team would beat it; the stand-in's AI at three
+    // the fight won, for a role 拳手: the AI's team down (as the player's team would beat it; the stand-in's AI at three
     // times the power wins on its own), the fight's result reported (1189 result=1) and won, 20 points
     // (1166); the result window (pre_ui_fight_activity_win), back to the city
     [Fact]
-    public void J46_PvPTimeFightWon()
+    public void PvPTimeFightWon()
     {
         _game.NewRoleGuideDone("拳手");
         _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn5");

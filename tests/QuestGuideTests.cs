@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J8 the main quest at its NPC (accept, talk, reward against the server stand-in) and J9 a guide's steps with the
+// the main quest at its NPC (accept, talk, reward against the server stand-in) and a guide's steps with the
 // hand on the step's button, each on a new account in the main city.
 [Collection("Game")]
 public class QuestGuideTests
@@ -28,7 +28,7 @@ public class QuestGuideTests
     }
 
     [Fact]
-    public void J8_MainQuestIsAcceptedTalkedAndRewardedAtTheNpc()
+    public void MainQuestIsAcceptedTalkedAndRewardedAtTheNpc()
     {
         newPlayer("阿飞");
         string s = _game.FramesUntil("[主线]初到小镇");
@@ -66,7 +66,7 @@ public class QuestGuideTests
     }
 
     [Fact]
-    public void J9_GuideStepsPutTheHandOnTheStepsButton()
+    public void GuideStepsPutTheHandOnTheStepsButton()
     {
         string s = newPlayer("阿飞");
         Assert.Contains("[window] " + GUID, s);

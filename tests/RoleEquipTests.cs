@@ -1,6 +1,6 @@
 using Xunit;
 
-// J30 the equipment (装备强化, btn21: RoleEquipOption, pre_ui_role_equip_options): a level 2 role's five pieces from the
+// the equipment (装备强化, btn21: RoleEquipOption, pre_ui_role_equip_options): a level 2 role's five pieces from the
 // server (1001: 1002), the helmet strengthened (1003: 1004) from level 1 to 2, the armour by the one-key strengthen
 // (1018); the mistakes the window checks (nothing sent): a piece may not pass the role's level, the stars open at level 20
 [Collection("Game")]
@@ -15,7 +15,7 @@ public class RoleEquipTests
     }
 
     [Fact]
-    public void J30_StrengthenAPieceUpToTheRolesLevel()
+    public void StrengthenAPieceUpToTheRolesLevel()
     {
         _game.NewRoleGuideDone("老兵");
         _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn21");
@@ -48,14 +48,15 @@ public class RoleEquipTests
         _game.FramesUntil(StartedGame.PRE + "startObj/startBtn");
     }
 
-    // J30 a level 30 工匠's helmet: a star for one high up-star stone (1015: 1016; no low stones: nothing sent), then a
+    // a level 30 工匠's helmet: a star for one high up-star stone (1015: 1016; no low stones: nothing sent), then a
     // life chip inset in its first socket (1006: 1007; no chip chosen: nothing sent)
     [Fact]
-    public void J30_RaiseAPiecesStarsThenInsetAChip()
+    public void RaiseAPiecesStarsThenInsetAChip()
     {
         _game.NewRoleGuideDone("工匠");
         _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn21");
-        _game.FramesUntil("strengPage/needGold");
+        // the window of an earlier role may still show its pieces until the server's answer (1002) comes
+        _game.FramesUntil("leftView/grid/1/StrengLv: 强化等级1");
         _game.Click(WIN + "tabs/tab1");
         Assert.Contains("label  upStarPage/upStar3/itemNum: 2", _game.Screen());
         _game.player.Run("press " + WIN + "upStarPage/upStar1");

@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-// J27 the role information window (RoleMesUI, leftTop/mesClick) shows the player's data of reply 102; another player
+// the role information window (RoleMesUI, leftTop/mesClick) shows the player's data of reply 102; another player
 // of the city (小明 of reply 803, answering the creation of role 阿虎) looked at by his name (MoveAction -> 23/25/27 -> mainLookRoleUI): name, level, fight
 // power, weapon 1101, heroes 101/102 and funnel 1005 of replies 24/26/28
 [Collection("Game")]
@@ -18,7 +18,7 @@ public class RoleInfoTests
     }
 
     [Fact]
-    public void J27_RoleInfoShowsThePlayerThenLookingAtAnotherPlayerShowsHim()
+    public void RoleInfoShowsThePlayerThenLookingAtAnotherPlayerShowsHim()
     {
         _game.LogIn();
         while (_game.Screen().Contains("button " + BOX + "btn0"))

@@ -1,6 +1,6 @@
 using Xunit;
 
-// J28 the role skills (技能, btn25: RoleSkillUI, pre_ui_role_skill): a level 2 role (老兵) learns 冲锋 (963: 100 gold)
+// the role skills (技能, btn25: RoleSkillUI, pre_ui_role_skill): a level 2 role (老兵) learns 冲锋 (963: 100 gold)
 // and levels it up (958: 50 gold, UserLvConfig lv 1); the skill's level may not pass the role's, and a skill above the
 // role's level is not learnt (the mistakes the window checks, nothing sent); a second skill learnt; a level 30 role
 // relearns its first tree with the skill reset medal (966: 967)
@@ -16,7 +16,7 @@ public class RoleSkillTests
     }
 
     [Fact]
-    public void J28_LearnAndLevelUpASkill()
+    public void LearnAndLevelUpASkill()
     {
         _game.NewRoleGuideDone("老兵");
         _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn25");

@@ -1,6 +1,6 @@
 using Xunit;
 
-// J29 the wings (翅膀, btn10: RoleWingUI, pre_ui_role_wing): the wings of WingConfig, 天使之翼 activated for the login's 5
+// the wings (翅膀, btn10: RoleWingUI, pre_ui_role_wing): the wings of WingConfig, 天使之翼 activated for the login's 5
 // feathers (1353: answer 1354, the gained wing box), then its star exp raised with an up-star stone 90000 (1356: 1357);
 // and worn (1359: 1360); the mistakes the window checks (nothing sent): 恶魔之翼 needs 10 feathers, ten times need ten
 // stones, the imprints open at level 39, where 翼王 makes one (1362: 1363)
@@ -17,7 +17,7 @@ public class RoleWingTests
     }
 
     [Fact]
-    public void J29_ActivateAWingThenRaiseItsStar()
+    public void ActivateAWingThenRaiseItsStar()
     {
         _game.NewRoleGuideDone("阿飞");
         _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn10");

@@ -1,8 +1,8 @@
 using Xunit;
 
-// J53 the VIP shop (VipShopUI: the main interface's 充值 button btn7, the gold add button's supermarket page) and the VIP
-// daily reward; J54 the shop (pre_ui_shop_ui, btn29: VipShopUI too): the gift shop's list from the server (752), buying
-// (754); J55 the black market (pre_ui_black_market, btn20) and J56 the deal place (pre_ui_deal_place, btn17): DealUI on
+// the VIP shop (VipShopUI: the main interface's 充值 button btn7, the gold add button's supermarket page) and the VIP
+// daily reward; the shop (pre_ui_shop_ui, btn29: VipShopUI too): the gift shop's list from the server (752), buying
+// (754); the black market (pre_ui_black_market, btn20) and the deal place (pre_ui_deal_place, btn17): DealUI on
 // the market's answers (1382 list, 1384 bought, 1387 listed, 1390 my sales, 1392 taken back)
 [Collection("Game")]
 public class ShopTests
@@ -66,7 +66,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J53_TheSupermarketRefusesTooDearABuyAndTheVipRewardIsClaimedOnce()
+    public void TheSupermarketRefusesTooDearABuyAndTheVipRewardIsClaimedOnce()
     {
         City();
         GainItemManager.instance.mode = GainItemManager.MODE_SHOW_MES;
@@ -115,7 +115,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J54_TheShopBuysFromTheServersListAndKeepsItsDailyLimit()
+    public void TheShopBuysFromTheServersListAndKeepsItsDailyLimit()
     {
         City();
         GainItemManager.instance.mode = GainItemManager.MODE_SHOW_MES;
@@ -143,7 +143,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J55_TheBlackMarketBuysTwoSalesAndRefusesOneTooDear()
+    public void TheBlackMarketBuysTwoSalesAndRefusesOneTooDear()
     {
         const string WIN = "UI/pre_ui_black_market(Clone)/";
         const string GRID = "buyPage/buyView/buyGrid/";
@@ -175,7 +175,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J56_TheDealPlaceListsAGoodOnlyUnderItsLimitAndTakesOneBack()
+    public void TheDealPlaceListsAGoodOnlyUnderItsLimitAndTakesOneBack()
     {
         const string WIN = "UI/pre_ui_deal_place(Clone)/";
         _game.NewRoleGuideDone("阿商");

@@ -12,7 +12,7 @@ public class StartTests
     }
 
     [Fact]
-    public void J1_StartShowsNoticeAndVersion()
+    public void StartShowsNoticeAndVersion()
     {
         Assert.Contains("[window] " + PRE.TrimEnd('/'), _game.loginScreen);
         Assert.Contains("noticeObj/cView/content: " + _game.notice, _game.loginScreen);
@@ -21,7 +21,7 @@ public class StartTests
     }
 
     [Fact]
-    public void J2_ServerListPicksAServer()
+    public void ServerListPicksAServer()
     {
         if (SysProtoHandler.isLogined)
         {

@@ -1,6 +1,6 @@
 using Xunit;
 
-// J43 the team dungeon: from the team battle window (the debug panel's openui; the login's 509 reward times) the rooms of
+// the team dungeon: from the team battle window (the debug panel's openui; the login's 509 reward times) the rooms of
 // 简单, where a team created by 勇者, whom 小明 joins ready (1101: 1102, 1107), is started (1115: 1116); the dungeon is
 // entered (1401: begun, 小明's role info and place, its monster), the player's shots reported (1410) kill it on the
 // server's word (1422) and win it (1421): the activity win window shows the reward
@@ -35,7 +35,7 @@ public class TeamDungeonTests
     }
 
     [Fact]
-    public void J43_ATeamDungeonIsStartedFoughtWithATeammateAndWon()
+    public void ATeamDungeonIsStartedFoughtWithATeammateAndWon()
     {
         WeaponWays.OpenUI(_game, "勇者", "pre_ui_team_battle");
         UIManager.instance.closeWindow("pre_ui_chat");

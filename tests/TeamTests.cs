@@ -1,6 +1,6 @@
 using Xunit;
 
-// J48 team hall and rooms: the daily system's team dungeon box opens the hall on the server's room list (1103/1104); a
+// team hall and rooms: the daily system's team dungeon box opens the hall on the server's room list (1103/1104); a
 // room with a password is joined (TeamPsd, 1105: 1106 and its members 1107) and the player gets ready (1112/1113); a
 // created room (CreateTeamUI, 1101/1102) has its captain alone, who cannot start yet
 [Collection("Game")]
@@ -40,7 +40,7 @@ public class TeamTests
     }
 
     [Fact]
-    public void J48_TheHallListsTheRoomsAndOneIsJoinedWithItsPasswordAndReadied()
+    public void TheHallListsTheRoomsAndOneIsJoinedWithItsPasswordAndReadied()
     {
         // the team dungeon rooms of the list; 阿花's defend room is in the other tab
         string s = ToHall();
@@ -79,7 +79,7 @@ public class TeamTests
     }
 
     [Fact]
-    public void J48_ACreatedRoomHasItsCaptainAloneWhoCannotStartYet()
+    public void ACreatedRoomHasItsCaptainAloneWhoCannotStartYet()
     {
         ToHall();
         // no play chosen yet: refused by the window
@@ -110,7 +110,7 @@ public class TeamTests
     }
 
     [Fact]
-    public void J48_TheTeamBattleWindowOpensTheRoomsOfItsDungeon()
+    public void TheTeamBattleWindowOpensTheRoomsOfItsDungeon()
     {
         // no line of src/ opens it: the debug panel's openui
         const string BATTLE = "UI/pre_ui_team_battle(Clone)/";
@@ -154,7 +154,7 @@ public class TeamTests
     }
 
     [Fact]
-    public void J48_JoinsThatAreRefused()
+    public void JoinsThatAreRefused()
     {
         ToHall();
         // the defend tab: 阿花's room is full (the server's reason 2)

@@ -1,6 +1,6 @@
 using Xunit;
 
-// J44 the temple: from the daily system (btn5, box4) its prepare window (ActivityPrepareUI, type 10) enters a floor
+// the temple: from the daily system (btn5, box4) its prepare window (ActivityPrepareUI, type 10) enters a floor
 // (705: the floor's opponent 小明 (706), his role info, the fight); won, 708 -> 709 its reward in the activity win window,
 // then its prepare window again; the temple window (TempleUI) from the grow-up book
 [Collection("Game")]
@@ -15,7 +15,7 @@ public class TempleTests
     }
 
     [Fact]
-    public void J44_ATempleFloorIsEnteredFromItsPrepareWindowAndWon()
+    public void ATempleFloorIsEnteredFromItsPrepareWindowAndWon()
     {
         // level 20: 初级 opens at 15, 高级 at 25 (TempleConfig); 3 times left of 3
         _game.NewRoleGuideDone("队长");
@@ -59,7 +59,7 @@ public class TempleTests
     }
 
     [Fact]
-    public void J44_TheTempleWindowOpensFromTheGrowUpBook()
+    public void TheTempleWindowOpensFromTheGrowUpBook()
     {
         // the grow-up book's way 6 (GoodsGainWayConfig: pre_ui_temple); the login's 701 -> 702: no resets left
         const string TEMPLE = "UI/pre_ui_temple(Clone)/";

@@ -1,6 +1,6 @@
 using Xunit;
 
-// J64 the top list (btn26, TopListUI): each tab asks the server for its list (1251 {type}) and shows the answer
+// the top list (btn26, TopListUI): each tab asks the server for its list (1251 {type}) and shows the answer
 // (1252): the power list (the first three with their medal, the fourth with its number), the honor list, and an empty
 // one
 [Collection("Game")]
@@ -15,7 +15,7 @@ public class TopListTests
     }
 
     [Fact]
-    public void J64_ThePowerHonorAndEmptyLists()
+    public void ThePowerHonorAndEmptyLists()
     {
         _game.ToMainCity("阿飞");
         _game.Click("UI/pre_ui_main/right/btnObjs2/btnTnObj/btn26");

@@ -1,6 +1,6 @@
 using Xunit;
 
-// J49 union: the main interface's union button (MainUI idx 18) opens the union list when the player has none
+// union: the main interface's union button (MainUI idx 18) opens the union list when the player has none
 // (JoinUnionUI, 1441/1442), where applying (1443) and creating (1462) are checked; a created union (1463, its info
 // 1447/1448 and members 1450/1451) opens the union's main window (its notice edited, 1472; its applications 1455, one
 // refused 1456, one accepted 1452), which the same button opens from then on
@@ -24,7 +24,7 @@ public class UnionTests
     }
 
     [Fact]
-    public void J49_TheUnionListTakesAnApplicationAndRefusesTheOthers()
+    public void TheUnionListTakesAnApplicationAndRefusesTheOthers()
     {
         _game.NewRoleGuideDone("阿飞");
         _game.Click(BTN18);
@@ -49,7 +49,7 @@ public class UnionTests
     }
 
     [Fact]
-    public void J49_CreatingAUnionWantsItsNameAndGold()
+    public void CreatingAUnionWantsItsNameAndGold()
     {
         // 1000 gold: an empty name, then too little gold for a union (20000)
         _game.NewRoleGuideDone("阿飞");
@@ -68,7 +68,7 @@ public class UnionTests
     }
 
     [Fact]
-    public void J49_ACreatedUnionOpensItsMainWindow()
+    public void ACreatedUnionOpensItsMainWindow()
     {
         // 30000 gold: the union 雄鹰 is made, its main window shows it with its leader and members
         _game.NewRoleGuideDone("会长");

@@ -1,6 +1,6 @@
 using Xunit;
 
-// J23 the weapon book (WeaponBookUI), from the weapon lottery's weapon store button: the guns of WeaponConfig by type
+// the weapon book (WeaponBookUI), from the weapon lottery's weapon store button: the guns of WeaponConfig by type
 // tab (all, one hand, two hands, double guns), the player's own first, then by id; a gun's detail; its compose button
 // activates the gun (315): 1103 for the 5 chips 40001 that the role 枪谱 comes with (the server's 303)
 [Collection("Game")]
@@ -16,7 +16,7 @@ public class WeaponBookTests
     }
 
     [Fact]
-    public void J23_TheBookListsTheGunsByTypeAndShowsOnesDetail()
+    public void TheBookListsTheGunsByTypeAndShowsOnesDetail()
     {
         WeaponWays.OpenUI(_game, "枪谱", "pre_ui_weapon_lottery");
         _game.Click("UI/pre_ui_com_gain_goods_box(Clone)/okBtn");

@@ -1,6 +1,6 @@
 using Xunit;
 
-// J25 equip a weapon (WeaponMenu, WeaponEquip), from a hero's detail of the team (`openui pre_ui_hero_team`, HeroDetail):
+// equip a weapon (WeaponMenu, WeaponEquip), from a hero's detail of the team (`openui pre_ui_hero_team`, HeroDetail):
 // the hero's weapon icon opens its menu; taking the side gun off empties the hero's slot (the team list shows its add
 // button), which opens the free guns of that kind; equipping one gives it to the hero (HeroData.setEqipID, as
 // WeaponEquipSelect does): 307 {gun_id} would change the role's gun
@@ -18,7 +18,7 @@ public class WeaponEquipTests
     }
 
     [Fact]
-    public void J25_TakeAHerosSideGunOffAndEquipAFreeGun()
+    public void TakeAHerosSideGunOffAndEquipAFreeGun()
     {
         WeaponWays.OpenUI(_game, "换枪", "pre_ui_hero_team");
         _game.Click(TEAM + "/heroView/Grid/gridPre(Clone)#2");

@@ -40,7 +40,7 @@ public static class WeaponWays
     }
 }
 
-// J24 the weapon lottery (WeaponLotteryUI, `openui pre_ui_weapon_lottery`): the game draws itself (HeroDrawUI.sendDraw,
+// the weapon lottery (WeaponLotteryUI, `openui pre_ui_weapon_lottery`): the game draws itself (HeroDrawUI.sendDraw,
 // draw types 3..5 of GoodsDrawConfig: gun parts 30001 and gun chips 40001..40003) and shows the draw result; the gold
 // box's one draw is free at first, then costs 1000 gold (the window's table cost); ten draws cost 9000
 [Collection("Game")]
@@ -71,7 +71,7 @@ public class WeaponLotteryTests
     }
 
     [Fact]
-    public void J24_DrawOnceFreeThenForGoldButNotTenWithoutTheGold()
+    public void DrawOnceFreeThenForGoldButNotTenWithoutTheGold()
     {
         int mode = GainItemManager.instance.mode;
         WeaponWays.OpenUI(_game, "抽枪", "pre_ui_weapon_lottery");

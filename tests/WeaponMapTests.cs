@@ -1,6 +1,6 @@
 using Xunit;
 
-// J26 the weapon map (WeaponMapUI, `openui pre_ui_weapon_map`): the got page with the gun chips 40001..40003 of the bag
+// the weapon map (WeaponMapUI, `openui pre_ui_weapon_map`): the got page with the gun chips 40001..40003 of the bag
 // and the guns not had (1103), exchanged for their chips (315, the server's 303), the all page with the player's guns
 // (the login's 302), a gun's detail with its power factor
 [Collection("Game")]
@@ -16,7 +16,7 @@ public class WeaponMapTests
     }
 
     [Fact]
-    public void J26_TheMapShowsThePlayersGunsAndOnesDetail()
+    public void TheMapShowsThePlayersGunsAndOnesDetail()
     {
         WeaponWays.OpenUI(_game, "枪谱", "pre_ui_weapon_map");
         _game.Click("UI/pre_ui_com_gain_goods_box(Clone)/okBtn");

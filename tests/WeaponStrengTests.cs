@@ -1,8 +1,8 @@
 using Xunit;
 
-// J21 strengthen the main gun on the weapon window's strengthen page (WeaponDetail tab1, request 304, answer 306):
+// strengthen the main gun on the weapon window's strengthen page (WeaponDetail tab1, request 304, answer 306):
 // a level 2 role (老兵) strengthens 沙漠之鹰 from +1 to +2 for 200 gold (WeaponSuccessConfig lv 1 x rate 1);
-// the gun level may not pass the role's level (a mistake the window checks); the weapon list (J22) is open beside it
+// the gun level may not pass the role's level (a mistake the window checks); the weapon list is open beside it
 [Collection("Game")]
 public class WeaponStrengTests
 {
@@ -17,7 +17,7 @@ public class WeaponStrengTests
     }
 
     [Fact]
-    public void J21_StrengthenTheMainGunShowsTheNewLevel()
+    public void StrengthenTheMainGunShowsTheNewLevel()
     {
         string s = WeaponWays.OpenUI(_game, "老兵", "pre_ui_weapon_lottery");
         _game.Click("UI/pre_ui_weapon_lottery(Clone)/qianghua");

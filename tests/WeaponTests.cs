@@ -1,6 +1,6 @@
 using Xunit;
 
-// J20 the weapon window of the main city (WeaponDetail, button btn30): the guns of config WeaponConfig.txt by unlock
+// the weapon window of the main city (WeaponDetail, button btn30): the guns of config WeaponConfig.txt by unlock
 // level, the player's own ones (1101, 1102 of the login's 302) among them; a gun's detail shows its config values
 [Collection("Game")]
 public class WeaponTests
@@ -16,7 +16,7 @@ public class WeaponTests
     }
 
     [Fact]
-    public void J20_TheWeaponWindowListsTheGunsAndShowsAGunsDetail()
+    public void TheWeaponWindowListsTheGunsAndShowsAGunsDetail()
     {
         string s = _game.NewRoleGuideDone("阿飞");
         Assert.NotNull(GameData.instance.myPlayer.getWeaponDataByConfigID(1101));

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J22 a weapon's stars (WeaponUpStar), from the weapon list (WeaponUI, the weapon lottery's strengthen button): the
+// a weapon's stars (WeaponUpStar), from the weapon list (WeaponUI, the weapon lottery's strengthen button): the
 // list by type tab, a gun picked, its star window with the bag's forge materials (GoodsConfig.addForgeExp > 0: 30001)
 // put into its places and taken out again, then used up by the star button (1000 gold an exp, from the 30000 of the
 // role 会长), which gives the gun their exp and shows the result box; a hero's weapon menu stars the player's gun he holds
@@ -18,7 +18,7 @@ public class WeaponUpStarTests
     }
 
     [Fact]
-    public void J22_AGunsStarWindowShowsItsMaterialsAndNeedsOne()
+    public void AGunsStarWindowShowsItsMaterialsAndNeedsOne()
     {
         WeaponWays.OpenUI(_game, "会长", "pre_ui_weapon_lottery");
         _game.Click("UI/pre_ui_weapon_lottery(Clone)/qianghua");
