@@ -81,7 +81,7 @@ public class BagTests
         Assert.Contains("label  yaoshuiObj/itemNum0: 5", _game.Screen());
         _game.Click("UI/pre_ui_hero_detail2(Clone)/yaoshuiObj/item0");
         Assert.Contains("label  heroLv: 2", _game.FramesUntil("yaoshuiObj/itemNum0: 4"));
-        for (int i = 0; i < 600 && GameData.instance.myPlayer.getHeroByID(101).level != 2; i++) _game.player.Frames(1);
+        _game.FramesUntil(() => GameData.instance.myPlayer.getHeroByID(101).level == 2);
         Assert.Equal(4, GameData.instance.myPlayer.bag.getGoodsNumByConfigID(60101));
         // the hero list behind shows the level the server answered
         Assert.Contains("label  fObj/heroView/grid/icon1000/heroLv: 2", _game.Screen());

@@ -74,6 +74,16 @@ public class StartedGame : IDisposable
         return s;
     }
 
+    // runs frames until the game's data shows the server's answer (at most 20 s, as above)
+    public void FramesUntil(Func<bool> answered)
+    {
+        System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+        while (!answered() && watch.ElapsedMilliseconds < 20000)
+        {
+            player.Frames(1);
+        }
+    }
+
     // from wherever the game is: back to the login screen, log in (every login of the stand-in is a new account)
     public string LogIn()
     {

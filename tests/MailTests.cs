@@ -36,7 +36,7 @@ public class MailTests
         s = _game.FramesUntil("[window] " + GAIN);
         Assert.Contains("grid/good(Clone)/awardsName: " + name, s);
         Assert.Contains("grid/good(Clone)/awardsNumber: X5", s);
-        for (int i = 0; i < 100 && GameData.instance.myPlayer.bag.getGoodsNumByConfigID(30001) != 15; i++) _game.player.Frames(1);
+        _game.FramesUntil(() => GameData.instance.myPlayer.bag.getGoodsNumByConfigID(30001) == 15);
         Assert.Equal(15, GameData.instance.myPlayer.bag.getGoodsNumByConfigID(30001));
         UIManager.instance.closeAllWindow();
     }

@@ -75,7 +75,7 @@ public class WeaponTests
         _game.Click(WIN + GRID + "1102");
         Assert.Contains("label  comparePage/two/name: M4突击步枪", _game.Screen());
         _game.Click(WIN + "comparePage/two/equipBtn");
-        for (int i = 0; i < 600 && GameData.instance.myPlayer.role.weapons[0] == null; i++) _game.player.Frames(1);
+        _game.FramesUntil(() => GameData.instance.myPlayer.role.weapons[0] != null);
         Assert.Equal(1102, GameData.instance.myPlayer.role.weapons[0].config.id);
         UIManager.instance.closeAllWindow();
     }
