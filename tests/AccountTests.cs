@@ -143,5 +143,16 @@ public class AccountTests
         _game.Type(StartedGame.ROLE + "roleName", "阿飞");
         _game.Click(StartedGame.ROLE + "okBtn");
         Assert.DoesNotContain("战斗力", _game.FramesUntil("[window] UI/pre_ui_main"));
+
+        // the main interface, hidden at the return to login and shown again, still follows the money
+        _game.Click(MAIN + "leftBottom/chat/showChat/showBtn");
+        _game.Type(CHAT + "worldBtnPage/worldSendInput", "@zhaoxidebug");
+        _game.Click(CHAT + "sendBtn");
+        _game.Type(DEBUG + "input", "addgold 5000");
+        _game.Click(DEBUG + "send");
+        Assert.Contains("label  rightTop/diamand: 5000", _game.Screen());
+        _game.Type(DEBUG + "input", "relogin");
+        _game.Click(DEBUG + "send");
+        _game.Click(DEBUG + "close");
     }
 }

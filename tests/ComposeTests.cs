@@ -37,6 +37,7 @@ public class ComposeTests
         _game.Click("UI/pre_ui_com_gain_goods_box(Clone)/okBtn");
         s = _game.FramesUntil("button " + CHOOSE + "equip1/equipButton");
         Assert.Contains("label  equip1/icon/itemNum: 1", s);
+        Assert.Contains("label  equip1/config/baseInfo/bPowerItem/power: +20", s);
         Assert.DoesNotContain("pre_ui_equipSynthetic_ui", s);
         Assert.Equal(4, GameData.instance.myPlayer.bag.getGoodsNumByConfigID(30001));
 

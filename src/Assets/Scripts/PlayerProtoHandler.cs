@@ -256,7 +256,7 @@ public class PlayerProtoHandler
 
         GainItemManager.instance.addMes(new int[]{ 9, 0, changeNum});
 
-        WorthChange worthChange = new WorthChange(RewardType.Gold, changeNum, GameData.instance.myPlayer.sumHonor);
+        WorthChange worthChange = new WorthChange(RewardType.Honor, changeNum, GameData.instance.myPlayer.sumHonor);
         MvcEventDispatcher.instance.dispatch(new EventSimpleParam("gold_change", worthChange));
     }
 

@@ -30,6 +30,13 @@ public class EnemyCreator
 		_list = list;
 		_updateLiving = updateLiving;
 		_unSpawned = unspawnedEnemy;
+		if (DungeonSceneMan.instance.currentMode == DramaDungeonMode.Elite) {
+			if (_isHero == 1 || GameData.instance.configData.getMonsterConfigByID (_enemyID).type == 4) {
+				_variationType = 0;
+			} else {
+				_variationType = VariationController.instance.getARandomVariationType ();
+			}	
+		}
 		if(delay == 0 || _batchIndex == 0)
 		{
 			if(_batchIndex > 0)
@@ -41,15 +48,6 @@ public class EnemyCreator
 			_unSpawned.num++;
 			TimerUtil.instance.registRepeatFunc(createEnemy, Mathf.Max(delay,0.02f), 1);
 		}
-
-		if (DungeonSceneMan.instance.currentMode == DramaDungeonMode.Elite) {
-			if (_isHero == 1 || GameData.instance.configData.getMonsterConfigByID (_enemyID).type == 4) {
-				_variationType = 0;
-			} else {
-				_variationType = VariationController.instance.getARandomVariationType ();
-			}	
-		}
-		
 	}
 	
 	private void createEnemy()

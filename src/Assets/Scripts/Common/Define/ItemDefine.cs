@@ -43,6 +43,7 @@ public enum RewardType
     Lilian = 3,     // 历练宝石
     Goods = 5,
     Exp = 8,
+    Honor = 9,      // 竞技点数
     HeroPoint = 12, // 招募币
     PinkDiamond = 14    // 绑定钻
 }

@@ -208,8 +208,8 @@ public class TeamMesUI : WindowBase
 
     public void showRename(bool state)
     {
-        NGUITools.SetActive(_cgNameObj, state);
         updateByModle(null);
+        NGUITools.SetActive(_cgNameObj, state);
     }
 
     private void btnHandler()

@@ -199,6 +199,10 @@ public class MainUI : MonoBehaviour
     private void Start()
     {
         Debug.Log("main start");
+    }
+
+    private void OnEnable()
+    {
         MvcEventDispatcher.instance.addEventListener("gold_change", goldChangeHandler);
         MvcEventDispatcher.instance.addEventListener("energy_change", goldChangeHandler);
         MvcEventDispatcher.instance.addEventListener("lv_change", teamsUpdate);
@@ -209,10 +213,6 @@ public class MainUI : MonoBehaviour
 
         MvcEventDispatcher.instance.addEventListener("gold_change", updateAllTip);
         MvcEventDispatcher.instance.addEventListener("lv_change", updateAllTip);
-    }
-
-    private void OnEnable()
-    {
         freshTipsState();
         TimerUtil.instance.registRepeatFunc(updateXunbaoButtonTips, 2f, -1);
     }

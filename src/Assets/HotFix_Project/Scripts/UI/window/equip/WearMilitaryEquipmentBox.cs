@@ -181,10 +181,12 @@ class EquipChooseBoxItem  {
 	private void updateProperties(GoodsConfig config) {
 		_life.text = "+"+config.hpAdd;
 		_crit.text = "+" + config.critical;
+		_power.text = "+" + config.attAdd;
 		_def.text = "+"+ config.defAdd;
 		
 		_lifeObj.gameObject.SetActive (config.hpAdd > 0);
 		_critObj.gameObject.SetActive (config.critical > 0);
+		_powerObj.gameObject.SetActive (config.attAdd > 0);
 		_defObj.gameObject.SetActive (config.defAdd > 0);
 	}
 
